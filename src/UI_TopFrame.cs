@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UI_TopFrame : MonoBehaviour {
+
+    public static UI_TopFrame Create(Transform parent)
+    {
+        UI_TopFrame inst = OBJ.CreateUI("UI/UI_TopFrame", parent).GetComponent<UI_TopFrame>();
+
+        return inst;
+    }
+
+    /// <summary>
+    /// This destroys the parent object, so the frame closes the window it was created under.
+    /// </summary>
+    public void Close() { Destroy(transform.parent.gameObject); }
+
+}
