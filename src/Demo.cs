@@ -22,7 +22,7 @@ public class Demo : MonoBehaviour
     /// <summary>
     /// On death, moves the role unit back to the origin position held in the game data.
     /// </summary>
-    public static void OnRoleUnitDeath(RoleUnit ru)
+    public static void OnRoleUnitDeath(CharacterUnit ru)
     {
         ru.transform.position = GameData.GetInstance().od.originPos.ToVecotr3();
     }

@@ -55,7 +55,7 @@ public class EditorManager
 		/// <summary>
 		/// Clearing here makes the next lookup rebuild the array from current game data.
 		/// </summary>
-		public void OnLoadScene (Scene scene, LoadSceneMode lsm)
+		public void OnLoadScene (UnityEngine.SceneManagement.Scene scene, LoadSceneMode lsm)
 		{
 			ClearAvailableDataArray ();
 		}

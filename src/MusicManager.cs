@@ -72,7 +72,7 @@ public class MusicManager : MonoBehaviour
   /// Only loading the "Load" scene tears down every created source; other scene loads keep music
   /// and sounds playing.
   /// </summary>
-  void OnLoadScene(Scene scene, LoadSceneMode lsm)
+  void OnLoadScene(UnityEngine.SceneManagement.Scene scene, LoadSceneMode lsm)
   {
     if (scene.name != "Load")
     {

@@ -31,7 +31,7 @@ public class SK_ResetJumpTimes : Skill
         {
             pc.SetCurrentJumpCount(0);
             // Deferred, so the jump that triggered this spends its count first.
-            Timer.Create(SetJumpCount);
+            Timer.Create_DelayFrame(SetJumpCount);
             XTween xt = XTween.Create(transform.gameObject);
 
             xt.AddAnimationCurve("Scale", 0.3f, new XTween.TV(0, 1), new XTween.TV(0.6f, 0.8f), new XTween.TV(0.8f, 1.1f), new XTween.TV(1f, 1));

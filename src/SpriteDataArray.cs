@@ -77,7 +77,7 @@ public class SpriteDataArray : DataArray
 
         for (int i = 0; i < fia.Length; i++)
         {
-            string name = Path.GetFileNameWithoutExtension(fia[i].Name);
+            string name = System.IO.Path.GetFileNameWithoutExtension(fia[i].Name);
             SpriteData sd = new SpriteData();
 
             if (classify != null)

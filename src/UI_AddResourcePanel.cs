@@ -180,7 +180,7 @@ public class UI_AddResourcePanel : MonoBehaviour
                     {
                         // The raw bytes and the extension taken from the URL go to the callback
                         // with the clip.
-                        De_AddAudioEnd(ac, www.bytes, Path.GetExtension(www.url));
+                        De_AddAudioEnd(ac, www.bytes, System.IO.Path.GetExtension(www.url));
                     }
                     OnClickAddButton();
                 }

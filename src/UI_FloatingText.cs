@@ -246,7 +246,7 @@ public class UI_FloatingText : MonoBehaviour
     /// </summary>
     public static UI_FloatingText Create(UI_FloatingTextManager ftm)
     {
-        RectTransform rt = OBJ.CreateUI("UI/UI_FloatingText", ftm.transform);
+        GameObject rt = OBJ.CreateUI("UI/UI_FloatingText", ftm.transform);
         // The bottom-centre pivot makes the text sit above the point it marks.
         rt.GetComponent<UI_FloatingText>().SetPivot(new Vector2(0.5f, 0f));
         rt.GetComponent<UI_FloatingText>().ftm = ftm;

@@ -419,11 +419,9 @@ public class UI_FunctionEditor : MonoBehaviour
             od.text = functionName;
             functionSelectFrame.options.Add(od);
 
-            if (initFd != null && initFd.name == functionInfoList[i].Name && initFd.declaringType == functionInfoList[i].DeclaringType.ToString())
+            if (initFd != null && initFd.name == functionInfoList[i].Name && initFd.declaringType == functionInfoList[i].DeclaringType.Name)
             {
-                // i indexes functionInfoList, not the filtered list, so it matches the option
-                // index only when no type filter skipped entries.
-                functionSelectFrame.value = i;
+                functionSelectFrame.value = currentFunctionInfoList.Count - 1;
             }
         }
         if (functionSelectFrame.options.Count > 0)

@@ -140,7 +140,7 @@ public class UI_GameInfo : UI_Root
             De_OnStartGame();
         }
         GameData.SetInstance(GameEditor.GameFileToGameData(gamePath, null));
-        Scene.LoadGameScene(null);
+        Scene.LoadGameScene();
     }
     public void RestartGame()
     {
@@ -156,6 +156,6 @@ public class UI_GameInfo : UI_Root
         GameData.SetInstance(GameEditor.GameFileToGameData(gamePath, null));
         // Restart loads the same data as start, then clears its archive before the scene loads.
         GameArchive.Clear(GameData.GetInstance());
-        Scene.LoadGameScene(null);
+        Scene.LoadGameScene();
     }
 }

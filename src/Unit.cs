@@ -770,7 +770,7 @@ public class Unit : MonoBehaviour {
 
         ud = u.ud;
         UnitManager.GetInstance().AddUnit(u);
-        ReturnFunctionManager.lastCreatedUnit = u;
+        lastCreatedUnit = u;
         u.OnCreateEnd();
         if (cp.createSkill) u.InitSkill(); //创建技能
         lastCreatedUnit = u;
