@@ -201,6 +201,7 @@ public class PlaceUnitArray : MonoBehaviour
     }
     rmt.Close();
     moveTouch = null;
+    XTouch.GetInstance();
     XTouch.E_TouchStart += OnTouchStart;
     XTouch.E_TouchEnd += OnTouchEnd;
   }

@@ -36,6 +36,7 @@ public class PlaceUnitControl : MonoBehaviour
     pop = UI_GameEditor.GetInstance().pop;
     pop.E_OnSelectUnitData += OnSelectUnitData;
     rmt.E_OnSelectEnd += OnSelectEnd;
+    XTouch.GetInstance();
     XTouch.E_TouchStart += OnTouchStart;
   }
 

@@ -1,7 +1,9 @@
 // Stands in for the Unity player, written for this project: it sets the data paths, registers what each
 // scene holds, loads "MainMenu" and runs frames, reading typed commands from standard input, one a line:
 //   frames N | key K | hold K | release K | click PATH | type PATH TEXT | choose PATH N | screen | quit
-// PATH is a hierarchy path from a scene root, e.g. Canvas/UI_MainMenu/StartButton; K is a KeyCode name.
+// PATH is the path of an active object from a scene root, e.g. Canvas/UI_MainMenu/StartButton (click and
+// choose take names with spaces, type's TEXT runs to the end of the line); K is a KeyCode name, e.g. Escape.
+// Usage: dotnet run --project stubs/Player -- [DATA], DATA being Application.dataPath (default ./run/data).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +28,7 @@ static class Program
     Application.platform = RuntimePlatform.LinuxPlayer;
     Application.isEditor = false;
     UnityEngine.Resources.folder = FindResources();
-    // the game's scripts, loaded as the player loads them, so that views find their component types
+    // 载入游戏脚本的程序集（如同播放器所做），视图才能按名字找到组件类型
     Assembly.Load("Game");
 
     foreach (string name in Scenes)
@@ -35,7 +37,8 @@ static class Program
       SceneManager.RegisterScene(scene, () => Build(scene));
     }
     SceneManager.LoadScene("MainMenu");
-    Engine.Tick();
+    // 场景在第一帧末载入，第二帧是场景的第一帧（Start）
+    Engine.Frames(2);
 
     string line;
     while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -56,7 +59,7 @@ static class Program
   }
 
   /// <summary>
-  /// Resources/ next to the build output or above it, else from the current directory up
+  /// 程序输出目录或其上级中的 Resources/，没有时从当前目录向上找
   /// </summary>
   static string FindResources()
   {
@@ -68,7 +71,7 @@ static class Program
   }
 
   /// <summary>
-  /// The scene's view is an inactive holder; its children become the scene's roots, each one waking as it is placed
+  /// 场景视图的根是不激活的容器：它的子物体依次成为场景的根物体（放好即 Awake、OnEnable），容器随后销毁
   /// </summary>
   static void Build(string scene)
   {
@@ -77,39 +80,64 @@ static class Program
     UnityEngine.Object.Destroy(holder);
   }
 
+  /// <summary>
+  /// 执行一条命令，然后运行一帧（frames 按其帧数；key 自己运行按下的那一帧）。命令写错时在这里提示
+  /// </summary>
   static void Run(string line)
   {
-    string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-    string cmd = w[0], arg = w.Length > 1 ? w[1] : null;
+    int space = line.IndexOf(' ');
+    string cmd = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
     int frames = 1;
     switch (cmd)
     {
       case "frames":
-        frames = int.Parse(arg);
+        if (!int.TryParse(rest, out frames))
+        {
+          Error("frames N");
+          return;
+        }
         break;
       case "key":
-        Input.SetKey(Key(arg), true);
-        Engine.Tick();
-        Input.SetKey(Key(arg), false);
-        frames = 0;
-        break;
       case "hold":
-        Input.SetKey(Key(arg), true);
-        break;
       case "release":
-        Input.SetKey(Key(arg), false);
+        if (!Enum.TryParse(rest, true, out KeyCode key))
+        {
+          Error(cmd + " K (a KeyCode name)");
+          return;
+        }
+        Input.SetKey(key, cmd != "release");
+        if (cmd == "key")
+        {
+          Engine.Tick();
+          Input.SetKey(key, false);
+          frames = 0;
+        }
         break;
       case "click":
-        Click(Find(arg));
+        var go = Find(rest);
+        if (go == null) return;
+        Click(go);
         break;
       case "type":
-        var field = Find(arg).GetComponent<InputField>();
-        field.text = w.Length > 2 ? w[2] : string.Empty;
+        int cut = rest.IndexOf(' ');
+        var field = Find(cut < 0 ? rest : rest.Substring(0, cut))?.GetComponent<InputField>();
+        if (field == null)
+        {
+          Error("type PATH TEXT (PATH an input field)");
+          return;
+        }
+        field.text = cut < 0 ? string.Empty : rest.Substring(cut + 1);
         field.onEndEdit.Invoke(field.text);
         break;
       case "choose":
-        var dd = Find(arg).GetComponent<Dropdown>();
-        dd.value = int.Parse(w[2]);
+        cut = rest.LastIndexOf(' ');
+        var dd = cut < 0 ? null : Find(rest.Substring(0, cut))?.GetComponent<Dropdown>();
+        if (dd == null || !int.TryParse(rest.Substring(cut + 1), out int n))
+        {
+          Error("choose PATH N (PATH a dropdown)");
+          return;
+        }
+        dd.value = n;
         dd.Select();
         break;
       case "screen":
@@ -117,16 +145,19 @@ static class Program
         frames = 0;
         break;
       default:
-        Console.WriteLine("unknown command: " + line);
+        Error("frames N | key K | hold K | release K | click PATH | type PATH TEXT | choose PATH N | screen | quit");
         return;
     }
     for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Tick();
   }
 
-  static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+  static void Error(string usage)
+  {
+    Console.WriteLine("usage: " + usage);
+  }
 
   /// <summary>
-  /// Press and release for pointer handlers, then a click for buttons, toggles and other click handlers
+  /// 点击物体：先对按下、松开的处理者发按下、松开，再对点击的处理者（按钮、开关等）发点击
   /// </summary>
   static void Click(GameObject go)
   {
@@ -137,7 +168,7 @@ static class Program
   }
 
   /// <summary>
-  /// The components of type T on the object itself
+  /// 物体自身上的 T 组件
   /// </summary>
   static List<T> On<T>(GameObject go)
   {
@@ -147,7 +178,7 @@ static class Program
   }
 
   /// <summary>
-  /// The scene's active roots, in scene order
+  /// 场景中激活的根物体，按场景中的次序
   /// </summary>
   static List<Transform> Roots()
   {
@@ -159,7 +190,7 @@ static class Program
   }
 
   /// <summary>
-  /// The active object at PATH: a root by name, then active children by name
+  /// 路径所指的激活物体：先按名字找根物体，再逐级按名字找激活的子物体；没有时提示并返回 null
   /// </summary>
   static GameObject Find(string path)
   {
@@ -172,12 +203,12 @@ static class Program
         if (t.GetChild(k).name == parts[i] && t.GetChild(k).gameObject.activeSelf) next = t.GetChild(k);
       t = next;
     }
-    if (t == null) throw new ArgumentException("no active object at " + path);
-    return t.gameObject;
+    if (t == null) Console.WriteLine("no active object at " + path);
+    return t?.gameObject;
   }
 
   /// <summary>
-  /// One line an active object, indented by depth: name, then its texts, values and buttons
+  /// 每个激活物体一行，按深度缩进：名字，然后是它的文本、控件的值和按钮
   /// </summary>
   static void Print(Transform t, int depth)
   {

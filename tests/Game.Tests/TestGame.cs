@@ -14,6 +14,7 @@ static class TestGame
   public static string Fresh()
   {
     Engine.Reset();
+    Forget(typeof(MusicManager), "isDestroy");
     string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     Directory.CreateDirectory(dir);
     Application.dataPath = dir;
