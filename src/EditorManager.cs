@@ -67,8 +67,9 @@ public class EditorManager
 
 		public AvailableData[] GetAvailableDataArray (string type)
 		{
-			// Only this cache is read; availableDataDic, which AddAvailableData writes to, is
-			// never looked at here.
+			if (availableDataDic.ContainsKey (type)) {
+				return availableDataDic [type];
+			}
 			if (availableDataDic_.ContainsKey (type)) {
 				return availableDataDic_ [type];
 			} else {

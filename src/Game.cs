@@ -400,6 +400,7 @@ public class Game : MonoBehaviour
         gd.LoadData();
         Game.Create(gd);
         PlayerManager.Create(PlayerManager.gamePlayerInfoArray);
+        CreatePlayerUnit();
         LoadGameResource();
         gd.tda.RegisterEvent();
         isStart = true;

@@ -81,7 +81,7 @@ public class UI_GameEditor : MonoBehaviour
 
     public void CreateGame()
     {
-        ge.CreateGame();
+        GameEditor.GetInstance().CreateGame();
     }
 
     public void SaveGame(bool saveEndRun = false)

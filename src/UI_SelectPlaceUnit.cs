@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 选择放置单位面板(旧版)
-/// 选中一个放置单位时显示,有移动开关;取消选择时关闭并发出E_SelectPlaceEnd
+/// 被选中的放置单位的移动开关和扩展属性(ea);取消选择时发出E_SelectPlaceEnd
 /// 新版的选择在PlaceUnitArray与UI_PlaceUnitAttributePanel中
 /// </summary>
 public class UI_SelectPlaceUnit : MonoBehaviour
@@ -19,11 +19,10 @@ public class UI_SelectPlaceUnit : MonoBehaviour
   public UI_ExtendedAttributes ea;
 
   /// <summary>
-  /// 设置选中的放置单位,为空时取消选择并关闭面板
+  /// 设置选中的放置单位,为空时取消选择(发出E_SelectPlaceEnd)
   /// </summary>
   public void SetPlaceUnit(PlaceUnit pu)
   {
-    gameObject.SetActive(pu != null);
     if (pu == null && E_SelectPlaceEnd != null)
     {
       E_SelectPlaceEnd();

@@ -37,7 +37,6 @@ public class UI_UnitDataSelectFrame : UI_SelectFrame
   {
     base.OnAwake();
     shrinkButton.onClick.AddListener(OnClickShrinkButton);
-    shrinkButton.gameObject.SetActive(false);
   }
 
   public void SetShrinkButtonActive(bool be)
