@@ -401,7 +401,7 @@ public class Level : MonoBehaviour {
     //让其产生的所有物体销毁
     public void Delete()
     {
-        for (int i = 0; i < puList.Count; i++)
+        for (int i = puList.Count - 1; i >= 0; i--)
         {
             PlaceUnitManager.OnDeletePlaceUnit(puList[i]);
         }

@@ -291,6 +291,7 @@ public class Skill : MonoBehaviour {
             unit.E_Update += OnUpdate;
             unit.E_FixedUpdate += OnFixedUpdate;
             unit.E_LateFixedUpdate += OnLateFixedUpdate;
+            unit.E_UnitInteraction += OnUnitInteraction;
             // Death and Revive callbacks are part of the regular set, so they stop when the skill
             // is inactive.
             unit.AddUnitEventCallback(UnitEvent.Death, OnDeath);
@@ -321,6 +322,7 @@ public class Skill : MonoBehaviour {
             unit.E_Update -= OnUpdate;
             unit.E_FixedUpdate -= OnFixedUpdate;
             unit.E_LateFixedUpdate -= OnLateFixedUpdate;
+            unit.E_UnitInteraction -= OnUnitInteraction;
             unit.RemoveUnitEventCallback(UnitEvent.Death, OnDeath);
             unit.RemoveUnitEventCallback(UnitEvent.Revive, OnRevive);
             isAddInternalEventEnd = false;

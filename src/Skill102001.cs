@@ -1411,6 +1411,8 @@ public class SK_Interaction : Skill
         // Interaction is blocked while the game is paused.
         if (Time.timeScale == 0)
             return;
+        // Every unit touched hears the interaction (signs with SK_DialogBox are not InteractiveSkills).
+        foreach (Unit u in unit.uc.GetAllCollisionUnit()) if (u) u.OnUnitInteraction(unit);
 
         if (isk != null && isk.TargetDetection(unit, isk.InteractiveUnitTargetType) && isk.CanInteractive)
         {

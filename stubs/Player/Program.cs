@@ -3,7 +3,8 @@
 //   frames N | key K | hold K | release K | click PATH | type PATH TEXT | choose PATH N | screen | quit
 // PATH is the path of an active object from a scene root, e.g. Canvas/UI_MainMenu/StartButton (click and
 // choose take names with spaces, type's TEXT runs to the end of the line); K is a KeyCode name, e.g. Escape.
-// Usage: dotnet run --project stubs/Player -- [DATA], DATA being Application.dataPath (default ./run/data).
+// Usage: dotnet run --project stubs/Player -- [DATA], DATA being Application.dataPath (default: the program's
+// folder, which holds StreamingAssets/GameFile.zip).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +21,7 @@ static class Program
 
   static void Main(string[] args)
   {
-    string data = System.IO.Path.GetFullPath(args.Length > 0 ? args[0] : System.IO.Path.Combine("run", "data"));
+    string data = System.IO.Path.GetFullPath(args.Length > 0 ? args[0] : AppContext.BaseDirectory);
     Directory.CreateDirectory(data);
     Application.dataPath = data;
     Application.persistentDataPath = System.IO.Path.Combine(data, "persistent");

@@ -57,7 +57,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// 与本碰撞体包围盒重叠（含相距不超过接触偏移）的其他碰撞体，按过滤条件筛选
+    /// 与本碰撞体包围盒真正重叠（仅边相接的不算）的其他碰撞体，按过滤条件筛选
     /// </summary>
     public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results)
     {
@@ -66,7 +66,9 @@ namespace UnityEngine
       foreach (Collider2D c in Physics2D.LiveColliders())
       {
         if (n == results.Length) break;
-        if (ReferenceEquals(c, this) || !contactFilter.Pass(c) || !b.Touches(c.WorldBox())) continue;
+        if (ReferenceEquals(c, this) || !contactFilter.Pass(c)) continue;
+        Physics2D.Box o = c.WorldBox();
+        if (b.OverlapX(o) <= 0 || b.OverlapY(o) <= 0) continue;
         results[n++] = c;
       }
       return n;
