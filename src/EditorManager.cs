@@ -133,7 +133,7 @@ public class EditorManager
 	public static EditorData ED {
 		get {
 			if (editorData == null) {
-				editorData = new EditorData ();
+				editorData = InternalData.Load<EditorData> (editorDataKey) ?? new EditorData ();
 				// The handler is registered once, when the singleton is first created.
 				SceneManager.sceneLoaded += editorData.OnLoadScene;
 			}

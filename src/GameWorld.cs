@@ -186,6 +186,9 @@ public class GameWorld : MonoBehaviour
                 return;
             }
             GameArchiveData.ClearanceData cd = saveGD.Cd;
+            // A cleared world stage unlocks its editor content (adaList); what is already unlocked is skipped.
+            EditorManager.AvailableDataArray ada = GetAvailableDataArray(saveGD.egid.id);
+            if (ada != null) EditorManager.UnlockAvailableData(ada.type, ada.ads);
             int star = cd.star;
             
             GameArchiveData.ClearanceData wclf = gameWorldData.Gad.GetClearanceData(saveGD.egid.id);

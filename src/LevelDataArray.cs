@@ -76,11 +76,13 @@ public class LevelDataArray : DataArray
 
 	public static LevelDataArray Set()
 	{
-		return null;
+		return GameData.GetInstance().lda = Create();
 	}
 
 	public static LevelDataArray Create()
 	{
-		return null;
+		LevelDataArray lda = new LevelDataArray();
+		lda.da = System.Array.ConvertAll(LevelManager.GetAllLevel(), level => (ObjectData)level.ld);
+		return lda;
 	}
 }

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// 单位数据集
 /// </summary>
@@ -7,6 +9,26 @@ public class UnitDataArray : DataArray
   {
     SetType<UnitData>();
     da = new UnitData[0];
+  }
+
+  /// <summary>
+  /// 加载内部数据:程序自带的单位(Resources 下 Data.UnitPath 的数据文件,单位数据的数组),
+  /// 再设置放置时的检测与数量限制(不保存在数据文件中)
+  /// </summary>
+  public override void LoadInternalData()
+  {
+    base.LoadInternalData();
+
+    UnitData[] udArray = XJson.ToObject<UnitData[]>(Resources.Load<TextAsset>(Data.UnitPath).text);
+    for (int i = 0; i < udArray.Length; i++)
+    {
+      AddInternalData(udArray[i]);
+    }
+
+    // 测试起点:每个游戏只有一个,放置新的时删除已放置的
+    UnitData ud = GetUnitData("Origin_Test");
+    ud.De_PlaceDetection = ud.PlaceOrigin_Test;
+    ud.SetMaxPlaceNumber(1);
   }
 
   public UnitData GetUnitData(string id)

@@ -24,6 +24,24 @@ static class TestGame
     return dir;
   }
 
+  /// <summary>
+  /// The scenes registered as stubs/Player registers them: each scene's view is instantiated and its
+  /// children become the scene's roots.
+  /// </summary>
+  public static void RegisterScenes()
+  {
+    foreach (string name in new[] { "MainMenu", "Load", "Game", "GameEditor_" })
+    {
+      string scene = name;
+      UnityEngine.SceneManagement.SceneManager.RegisterScene(scene, () =>
+      {
+        var holder = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/" + scene));
+        while (holder.transform.childCount > 0) holder.transform.GetChild(0).SetParent(null, false);
+        UnityEngine.Object.Destroy(holder);
+      });
+    }
+  }
+
   /// <summary>A static field set back to null, as a new start of the program finds it.</summary>
   public static void Forget(Type type, string field)
   {
