@@ -1,7 +1,8 @@
 // Stands in for the Unity player, written for this project: it sets the data paths, registers what each
 // scene holds, loads "MainMenu" and runs frames, reading typed commands from standard input, one a line:
 //   frames N | key K | hold K | release K | click PATH | type PATH TEXT | choose PATH N | screen | quit
-// PATH is the path of an active object from a scene root, e.g. Canvas/UI_MainMenu/StartButton (click and
+// PATH is the path of an active object from a scene root, e.g. Canvas/UI_MainMenu/StartButton, where "name#N" is
+// the N-th active child of that name (click and
 // choose take names with spaces, type's TEXT runs to the end of the line); K is a KeyCode name, e.g. Escape.
 // Usage: dotnet run --project stubs/Player -- [DATA], DATA being Application.dataPath (default: the program's
 // folder, which holds StreamingAssets/GameFile.zip).
@@ -199,9 +200,13 @@ static class Program
     Transform t = Roots().Find(r => r.name == parts[0]);
     for (int i = 1; t != null && i < parts.Length; i++)
     {
+      // "name#N": the N-th active child of that name (from 1), for siblings that share a name
+      string name = parts[i];
+      int n = 1, hash = name.LastIndexOf('#');
+      if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
       Transform next = null;
       for (int k = 0; k < t.childCount && next == null; k++)
-        if (t.GetChild(k).name == parts[i] && t.GetChild(k).gameObject.activeSelf) next = t.GetChild(k);
+        if (t.GetChild(k).name == name && t.GetChild(k).gameObject.activeSelf && --n == 0) next = t.GetChild(k);
       t = next;
     }
     if (t == null) Console.WriteLine("no active object at " + path);

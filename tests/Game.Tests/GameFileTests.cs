@@ -23,7 +23,7 @@ public class GameFileTests
     GameData gd = GameData.GetInstance();
     gd.gid.name = "测试";
     gd.uda.AddData(new UnitData { id = "Wall", name = "墙" });
-    gd.lda.ldArray[0].puda = new PlaceUnitDataArray { pudArray = new[] { new PlaceUnitData { t = "Wall" } } };
+    PlaceUnitManager.Place(new[] { new PlaceUnitData { ID = "w1", t = "Wall", p = new VectorData(2, 3) } }, LevelManager.GetAllLevel()[0]);
 
     GameEditor.SaveGame("Test", dir);
     GameData back = GameEditor.GameFileToGameData(dir, "AG_Test");
@@ -31,6 +31,7 @@ public class GameFileTests
     Assert.NotNull(back);
     Assert.Equal(Parts(gd), Parts(back));
     Assert.Equal("Wall", back.uda.GetUnitData("Wall").id);
+    Assert.Equal(new Vector2(2, 3), back.lda.ldArray[0].puda.pudArray.Single(p => p.ID == "w1").p.ToVector2());
     Assert.Equal("AG_Test", back.gid.GetFileName());
     File.Delete(System.IO.Path.Combine(dir, "AG_Test", "LevelDataArray.AG"));
     Assert.Null(GameEditor.GameFileToGameData(dir, "AG_Test"));

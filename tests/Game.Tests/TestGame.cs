@@ -48,7 +48,7 @@ static class TestGame
     type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
   }
 
-  static string Root()
+  public static string Root()
   {
     string d = AppContext.BaseDirectory;
     while (!File.Exists(System.IO.Path.Combine(d, "Game.sln"))) d = System.IO.Path.GetDirectoryName(d);
