@@ -43,7 +43,7 @@ public class SK_InteractiveLock : InteractiveSkill, IPointing
 
     public override void OnFirstEnter_InteractiveUnit(Unit interactiveUnit)
     {
-        base.OnEnter_InteractiveUnit(interactiveUnit);
+        base.OnFirstEnter_InteractiveUnit(interactiveUnit);
 
         // On first entry all four checks apply; the locked state is set when any one of them
         // fails.

@@ -31,9 +31,12 @@ public class StartTests
       "quit");
     TextReader stdin = Console.In;
     TextWriter stdout = Console.Out;
+    string cwd = Directory.GetCurrentDirectory();
     var output = new StringWriter();
     try
     {
+      // Started from the repository, as the README's command is, so the player finds Resources/
+      Directory.SetCurrentDirectory(TestGame.Root());
       Console.SetIn(new StringReader(commands));
       Console.SetOut(output);
       Assembly.Load("Player").GetType("Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)
@@ -43,6 +46,7 @@ public class StartTests
     {
       Console.SetIn(stdin);
       Console.SetOut(stdout);
+      Directory.SetCurrentDirectory(cwd);
     }
     string screen = output.ToString();
     Assert.Contains("\nGame\n", screen);

@@ -50,8 +50,9 @@ static class TestGame
 
   public static string Root()
   {
-    string d = AppContext.BaseDirectory;
-    while (!File.Exists(System.IO.Path.Combine(d, "Game.sln"))) d = System.IO.Path.GetDirectoryName(d);
-    return d;
+    // Written into the test assembly by Game.Tests.csproj, so the tests find it wherever they are built
+    foreach (var a in typeof(TestGame).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>())
+      if (a.Key == "RepoRoot") return System.IO.Path.GetFullPath(a.Value);
+    throw new DirectoryNotFoundException("RepoRoot");
   }
 }
