@@ -371,6 +371,7 @@ public class Game : MonoBehaviour
         CacheGameArchiveData = null;
         pauseCount = 0;
         deathPlayerCount = 0;
+        isAllPlayerDeath = false;
         gd = GameData.GetInstance();
         if (gd == null || gd.IsNullData()) {
             return;

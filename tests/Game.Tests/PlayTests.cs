@@ -9,22 +9,31 @@ using Xunit;
 /// </summary>
 public class PlayTests
 {
-  static readonly Vector2 Spawn = new Vector2(5, 2);
+  internal static readonly Vector2 Spawn = new Vector2(5, 2);
 
   /// <summary>A unit of a type placed with its centre at x, y, its size in pixels.</summary>
-  static PlaceUnitData Place(string id, string type, float x, float y, float w = 64, float h = 64)
+  internal static PlaceUnitData Place(string id, string type, float x, float y, float w = 64, float h = 64)
   {
     return new PlaceUnitData { ID = id, t = type, p = new VectorData(x, y), wh = new VectorData(w, h) };
   }
 
   /// <summary>
   /// The package is made and saved in the editor, then started as UI_GameHall.StartGame starts it,
-  /// and run through the "Load" scene into "Game".
+  /// and run through the "Load" scene into "Game". more adds to the package before it is saved; the
+  /// data folder is returned.
   /// </summary>
-  static void StartPackage()
+  internal static string StartPackage(System.Action<GameData> more = null)
   {
     string dir = TestGame.Fresh();
     TestGame.RegisterScenes();
+    Build(dir, "Play", more);
+    Start(dir, "AG_Play");
+    return dir;
+  }
+
+  /// <summary>The package made in the editor and saved as dir/AG_name.</summary>
+  internal static void Build(string dir, string name, System.Action<GameData> more = null)
+  {
     GameEditor.GetInstance().CreateGame();
     Engine.Frames(2);
     GameData gd = GameData.GetInstance();
@@ -49,21 +58,31 @@ public class PlayTests
 
     PlaceUnitManager.Place(new[] { Place("g", "Ground", 7, 1, 1200), Place("s", "Spike", 8, 1.64f), Place("c", "Coin", 3, 1.64f) },
       LevelManager.GetAllLevel()[0]);
-    GameEditor.SaveGame("Play", dir);
+    more?.Invoke(gd);
+    GameEditor.SaveGame(name, dir);
+  }
 
-    GameData.Create(dir, "AG_Play");
-    Scene.LoadGameScene("AG_Play");
-    Game.gli.loadMode = GameLoadInfo.GameLoadMode.Custom;
+  /// <summary>Started as the hall starts it: a world-mode package through GameWorld.</summary>
+  internal static void Start(string dir, string file)
+  {
+    if (GameEditor.GameFileToData<GameAttributeData>(dir, file).isWorldMode)
+      GameWorld.ToGameWorld(dir, file, GameLoadInfo.GameLoadMode.Custom);
+    else
+    {
+      GameData.Create(dir, file);
+      Scene.LoadGameScene(file);
+      Game.gli.loadMode = GameLoadInfo.GameLoadMode.Custom;
+    }
     Engine.Frames(60);
   }
 
-  static CharacterUnit PlayerUnit()
+  internal static CharacterUnit PlayerUnit()
   {
     return (CharacterUnit)PlayerManager.GetPlayer(0).uc.GetUnit(0);
   }
 
   /// <summary>Holds a key for some frames, then releases it for one.</summary>
-  static void Hold(KeyCode key, int frames)
+  internal static void Hold(KeyCode key, int frames)
   {
     Input.SetKey(key, true);
     Engine.Frames(frames);
@@ -72,7 +91,7 @@ public class PlayTests
   }
 
   /// <summary>Resting on the top of the ground.</summary>
-  static bool OnGround(Unit u)
+  internal static bool OnGround(Unit u)
   {
     float top = UnitManager.GetInstance().GetUnit("g").GetRect().yMax;
     return Mathf.Abs(u.GetRect().yMin - top) < 0.01f && u.uc.IsCollisionDown;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Reflection;
 using Xunit;
 
@@ -14,9 +13,7 @@ public class StartTests
   public void ThePlayerStartsAShippedGameFromTheHall()
   {
     string dir = TestGame.Fresh();
-    Directory.CreateDirectory(System.IO.Path.Combine(dir, "StreamingAssets"));
-    ZipFile.CreateFromDirectory(System.IO.Path.Combine(TestGame.Root(), "StreamingAssets", "GameFile"),
-      System.IO.Path.Combine(dir, "StreamingAssets", "GameFile.zip"));
+    TestGame.ShipGames(dir);
     string panel = "Canvas/UI_GameFileSelectPanel(Clone)", grid = panel + "/Left/SR/Grid";
     string commands = string.Join("\n",
       "click Canvas/UI_MainMenu/StartButton",

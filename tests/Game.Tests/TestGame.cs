@@ -11,17 +11,44 @@ using UnityEngine;
 /// </summary>
 static class TestGame
 {
-  public static string Fresh()
+  /// <summary>dir: the data folder of an earlier run, for the program started again on it.</summary>
+  public static string Fresh(string dir = null)
   {
     Engine.Reset();
     Forget(typeof(MusicManager), "isDestroy");
-    string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+    // What a run keeps in statics: the bundle unpacked once, the hall's last choices, the load info and
+    // world, the editor's place to return to, and the key sets and players read from the PlayerPrefs
+    // of the previous data folder
+    Forget(typeof(UI_MainMenu), "loadGameEnd");
+    Forget(typeof(UI_GameHall), "lastSelectGameInfo");
+    Forget(typeof(UI_GameHall), "lastSelectGameMode");
+    Forget(typeof(UI_GameHall), "pis");
+    Forget(typeof(KeyManager), "instance");
+    Forget(typeof(PlayerInfoManager), "instance");
+    Forget(typeof(GameWorld), "gameWorldData");
+    typeof(GameWorld).GetField("gld", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, GameLoadInfo.GameLoadMode.Game);
+    Game.gli = new GameLoadInfo();
+    GameEditor.useLevelId = null;
+    GameEditor.usePos = Data.NullVector2;
+    dir ??= System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     Directory.CreateDirectory(dir);
     Application.dataPath = dir;
     Application.persistentDataPath = System.IO.Path.Combine(dir, "persistent");
     PlayerPrefs.path = null;
     Resources.folder = System.IO.Path.Combine(Root(), "Resources");
+    PlayerManager.gamePlayerInfoArray = new[] { PlayerInfoManager.GetInstance().Get(0) };
     return dir;
+  }
+
+  /// <summary>
+  /// The shipped games zipped into StreamingAssets/GameFile.zip of the data folder, as the build puts
+  /// them beside the program for the main menu to unpack.
+  /// </summary>
+  public static void ShipGames(string dir)
+  {
+    Directory.CreateDirectory(System.IO.Path.Combine(dir, "StreamingAssets"));
+    System.IO.Compression.ZipFile.CreateFromDirectory(System.IO.Path.Combine(Root(), "StreamingAssets", "GameFile"),
+      System.IO.Path.Combine(dir, "StreamingAssets", "GameFile.zip"));
   }
 
   /// <summary>

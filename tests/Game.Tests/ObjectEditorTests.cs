@@ -1,0 +1,110 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The editor's object editor, opened by its tool button in the editor scene as the main menu enters
+/// it: the game's data objects by kind, each opened in the editor its kind has.
+/// </summary>
+public class ObjectEditorTests
+{
+  static UI_ObjectEditor OpenObjectEditor()
+  {
+    TestGame.RegisterScenes();
+    Scene.LoadScene("GameEditor_", 0.5f);
+    Engine.Frames(40);
+    Click(UI_GameEditor.GetInstance().transform.Find("UI_Tool/ObjectEditorButton"));
+    Engine.Frames(1);
+    return UI_GameEditor.GetInstance().oe;
+  }
+
+  static void Click(Component c)
+  {
+    c.GetComponent<Button>().onClick.Invoke();
+    Engine.Frames(2);
+  }
+
+  /// <summary>The listed entry of a data object.</summary>
+  static UI_ObjectSelectFrame Entry(ObjectData od)
+  {
+    return Object.FindObjectsOfType<UI_ObjectSelectFrame>().Single(osf => osf.obj == od);
+  }
+
+  /// <summary>Picking the animation "Player" shows its five animations with their names and frames.</summary>
+  [Fact]
+  public void AnAnimationOpensInTheAnimationEditorWithItsFrames()
+  {
+    TestGame.Fresh();
+    UI_ObjectEditor oe = OpenObjectEditor();
+    AnimationData ad = GameData.GetInstance().ada.GetAnimationData("Player");
+    Click(Entry(ad));
+
+    Assert.True(oe.ane.gameObject.activeInHierarchy);
+    UI_AnimationFrame[] frames = oe.ane.grid.GetComponentsInChildren<UI_AnimationFrame>();
+    Assert.Equal(new[] { "Idle", "MoveRight", "JumpUp", "JumpFall", "Climb" }, frames.Select(af => af.nameInputField.text));
+    Assert.Equal(new[] { "SanRen_Idle1", "SanRen_Idle2", "SanRen_Idle3", "SanRen_Idle4" },
+      frames[0].grid.GetComponentsInChildren<Image>().Select(i => i.sprite.name));
+  }
+
+  /// <summary>A new sound of a saved game gets its clip in the audio editor from a picked file, kept in the game's Audio folder.</summary>
+  [Fact]
+  public void ANewSoundGetsItsClipInTheAudioEditor()
+  {
+    string dir = TestGame.Fresh();
+    GameEditor.GetInstance().CreateGame();
+    Engine.Frames(2);
+    GameEditor.SaveGame("Sounds", dir);
+    GameData.Create(dir, "AG_Sounds");
+    UI_ObjectEditor oe = OpenObjectEditor();
+    Click(oe.transform.Find("AddAudioButton"));
+    string file = System.IO.Path.Combine(dir, "boom.wav");
+    File.WriteAllBytes(file, Media.Wav(2.5f));
+    Dialogs.FileDialog.nextFile = file;
+    Click(oe.aue.setButton);
+    Click(Object.FindObjectOfType<UI_AddResourcePanel>().transform.Find("LocalLoad"));
+    Engine.Frames(5);
+
+    AudioData ad = GameData.GetInstance().auda.GetDataArray<AudioData>().Single();
+    Assert.Equal("声音", Entry(ad).ost.tag);
+    Assert.Equal("2.50", oe.aue.ap.playMaxTimeText.text);
+    Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(System.IO.Path.Combine(dir, "AG_Sounds", "Audio", ad.id + ".wav")));
+  }
+
+  /// <summary>Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it.</summary>
+  [Fact]
+  public void AUnitTypeIsEditedFieldByField()
+  {
+    TestGame.Fresh();
+    UI_ObjectEditor oe = OpenObjectEditor();
+    UnitData ud = GameData.GetInstance().uda.GetData<UnitData>("Player");
+    Click(Entry(ud));
+
+    InputField classify = oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesFrame>()
+      .Single(eaf => eaf.nameText.text == Language.GetEditorValue("classify")).inputField;
+    classify.text = "角色";
+    classify.onEndEdit.Invoke(classify.text);
+    Assert.Equal("角色", ud.classify);
+  }
+
+  /// <summary>An image picked in the add-resource panel's file dialog becomes a sprite of the game, listed under 图片.</summary>
+  [Fact]
+  public void AnImportedImageIsAddedToTheGamesSprites()
+  {
+    TestGame.Fresh();
+    UI_ObjectEditor oe = OpenObjectEditor();
+    string file = System.IO.Path.Combine(Application.dataPath, "tree.png");
+    File.WriteAllBytes(file, Media.Png(48, 32));
+    Dialogs.FileDialog.nextFile = file;
+    Click(oe.transform.Find("AddSpriteButton"));
+    Click(Object.FindObjectOfType<UI_AddResourcePanel>().transform.Find("LocalLoad"));
+    Engine.Frames(5);
+
+    SpriteData sd = GameData.GetInstance().spda.GetDataArray<SpriteData>().Single();
+    Assert.Equal("图片", Entry(sd).ost.tag);
+    GameEditor.SaveGame("Sprites", Application.dataPath);
+    Sprite saved = GameEditor.GameFileToGameData(Application.dataPath, "AG_Sprites").spda.GetDataArray<SpriteData>().Single().GetSprite();
+    Assert.Equal(new[] { 48, 32 }, new[] { saved.texture.width, saved.texture.height });
+  }
+}

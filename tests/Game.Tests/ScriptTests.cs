@@ -1,0 +1,159 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// Scripts: functions edited in the level editor's function editors, and the timers, timer windows
+/// and tasks that script actions make in a game.
+/// </summary>
+public class ScriptTests
+{
+  static void OpenEditor()
+  {
+    TestGame.Fresh();
+    TestGame.Forget(typeof(GameData), "instance");
+    TestGame.RegisterScenes();
+    Scene.LoadScene("GameEditor_", 0.5f);
+    Engine.Frames(60);
+  }
+
+  static T Shown<T>() where T : Object
+  {
+    return Object.FindObjectOfType<T>();
+  }
+
+  static void Click(Component c, string child = null)
+  {
+    Transform t = child == null ? c.transform : c.transform.Find(child);
+    t.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData(EventSystem.current));
+    Engine.Tick();
+  }
+
+  /// <summary>The function editor's search picks the first function whose entry holds the text.</summary>
+  static void Pick(UI_FunctionEditor fe, string text)
+  {
+    fe.searchInputField.text = text;
+    fe.searchInputField.onValueChanged.Invoke(text);
+    Engine.Tick();
+  }
+
+  /// <summary>A parameter link of the function's text clicked, "输入..." chosen and the value typed.</summary>
+  static void Enter(UI_FunctionEditor fe, int parameter, string value)
+  {
+    fe.valueText.selectedHref = parameter;
+    Click(fe.valueText);
+    Click(Object.FindObjectsOfType<UI_SelectFrame>().First(f => f.value == "输入...").button);
+    UI_TextInputBox box = Shown<UI_TextInputBox>();
+    box.inputField.text = value;
+    Click(box, "Confirm");
+  }
+
+  /// <summary>J47: the function editor lists the actions (no events), refuses a function with an unset parameter, and hands back the chosen one with the parameters typed through its links.</summary>
+  [Fact]
+  public void TheFunctionEditorListsActionsAndBuildsTheChosenOneWithItsParametersSet()
+  {
+    OpenEditor();
+    FunctionData picked = null;
+    UI_FunctionEditor fe = UI_FunctionEditor.Create(fd => picked = fd);
+    Engine.Tick();
+    string[] options = fe.functionSelectFrame.options.Select(o => o.text).ToArray();
+    Assert.Contains("[游戏资源] - 添加资源", options);
+    Assert.DoesNotContain("[游戏] - 玩家跳跃", options);
+
+    Pick(fe, "移动所有玩家单位到指定关卡");
+    Assert.Equal("MovePlayerUnitToLevel", fe.CurrentFunctionData.name);
+    Click(fe, "Yes");
+    Assert.Null(picked);
+    Assert.NotNull(Shown<UI_FunctionEditor>());
+
+    Pick(fe, "添加资源");
+    Enter(fe, 0, "Diamond");
+    Enter(fe, 1, "3");
+    Assert.Contains("Diamond", fe.valueText.text);
+    Click(fe, "Yes");
+    Assert.Equal("AddResource", picked.name);
+    Assert.Equal(new object[] { "Diamond", 3f }, picked.varDataArray.Select(vd => vd.Get()));
+    Assert.Null(Shown<UI_FunctionEditor>());
+  }
+
+  /// <summary>J48: an action-list value opens the function-list editor; functions added, moved and deleted come back as the value, in order.</summary>
+  [Fact]
+  public void AnActionListIsEditedByAddingMovingAndDeletingFunctions()
+  {
+    OpenEditor();
+    VarData action = new VarData();
+    action.SetType(typeof(ActionDataArray));
+    action.Set();
+    UI_FunctionArrayEditor fae = Shown<UI_FunctionArrayEditor>();
+    foreach (string function in new[] { "暂停", "失败", "胜利" })
+    {
+      Click(fae, "Add");
+      UI_FunctionEditor fe = Shown<UI_FunctionEditor>();
+      Pick(fe, "] - " + function);
+      Click(fe, "Yes");
+    }
+    UI_FunctionFrame[] frames = fae.grid.GetComponentsInChildren<UI_FunctionFrame>();
+    Assert.Equal(new[] { "Pause", "Over", "Win" }, frames.Select(f => f.fd.name));
+
+    Click(frames[2]);
+    Click(fae, "Up");
+    Click(frames[0]);
+    Click(fae, "Delete");
+    Click(fae, "Yes");
+    ActionDataArray ada = Assert.IsType<ActionDataArray>(action.Get());
+    Assert.Equal(new[] { "Win", "Over" }, ada.fdArray.Select(fd => fd.name));
+    Assert.Null(Shown<UI_FunctionArrayEditor>());
+  }
+
+  /// <summary>A script function of a class with its parameter values (a FunctionData value is a function giving it).</summary>
+  static FunctionData F(string type, string name, params object[] values)
+  {
+    FunctionData fd = new FunctionData(FunctionManager.GetFunctionInfos(null).First(f => f.DeclaringType.Name == type && f.Name == name));
+    for (int i = 0; i < values.Length; i++) fd.varDataArray[i].SetEnd(values[i]);
+    return fd;
+  }
+
+  static T List<T>(params FunctionData[] fds) where T : FunctionDataArray, new()
+  {
+    T fda = new T();
+    fda.Set();
+    fda.fdArray = fds;
+    return fda;
+  }
+
+  /// <summary>J51: Timer.Create calls back after its time; script actions make a timer with its window under UI_TimerManager (gone when it runs out) and a task whose reward comes once its condition holds.</summary>
+  [Fact]
+  public void ScriptActionsMakeATimerInItsWindowAndATaskRewardedWhenItsConditionHolds()
+  {
+    PlayTests.StartPackage();
+    int fired = 0;
+    Timer.Create(() => fired++, 0.5f);
+    List<ActionDataArray>(
+      F("Timer", "TCreate", 1f, false),
+      F("UI_TimerWindow", "Create", F("Timer", "lastCreatedTimer")),
+      F("Task", "Create"),
+      F("Task", "SetAction", F("Task", "lastCreatedTask"), List<ActionDataArray>(F("GameResourceManager", "AddResource", "Diamond", 1f))),
+      F("Task", "SetCondition", F("Task", "lastCreatedTask"),
+        List<ConditionDataArray>(F("ConditionFunction", "BooleanComparison", F("Game", "isAllPlayerDeath"), new ComparisonOperator2(), true)))
+    ).Run();
+    UI_TimerWindow window = Shown<UI_TimerWindow>();
+    Assert.Equal("UI_TimerManager", window.transform.parent.name);
+
+    Engine.Frames(24);
+    Assert.Equal(0, fired);
+    Engine.Frames(2);
+    Assert.Equal(1, fired);
+    Assert.Equal("0", window.time.text);
+    Engine.Frames(30);
+    Assert.True(window == null);
+    Assert.Equal(1, fired);
+
+    Input.SetKey(KeyCode.D, true);
+    for (int i = 0; i < 100 && !PlayTests.PlayerUnit().IsDeath(); i++) Engine.Tick();
+    Input.SetKey(KeyCode.D, false);
+    Assert.Equal(0, GameResourceManager.GetResourceData("Diamond").value);
+    Engine.Frames(50);
+    Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
+  }
+}

@@ -1,0 +1,476 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Gameplay on the package of PlayTests (ground, spike right of the spawn point, coin left of it),
+/// with the units each job adds, played with the default key sets.
+/// </summary>
+public class SkillTests
+{
+  static Unit U(string id)
+  {
+    return UnitManager.GetInstance().GetUnit(id);
+  }
+
+  /// <summary>A skill of a unit type with attribute values set as the editor sets them.</summary>
+  static SkillAssociationData Skill(string id, params (string name, object value)[] values)
+  {
+    SkillAssociationData sad = SkillAssociationData.Create(id);
+    foreach (var v in values) sad.Oada.Add(typeof(Skill).Assembly.GetType(id), v.name, v.value);
+    return sad;
+  }
+
+  static UnitData Type(string id, params SkillAssociationData[] sads)
+  {
+    return new UnitData { id = id, name = id, sads = sads };
+  }
+
+  static UnitData Type(string id, ColliderData.CollisionMode mode, params SkillAssociationData[] sads)
+  {
+    UnitData ud = Type(id, sads);
+    ud.colliderData.collisionMode = mode;
+    return ud;
+  }
+
+  static void Put(string level, params PlaceUnitData[] puds)
+  {
+    PlaceUnitManager.Place(puds, level == null ? LevelManager.GetAllLevel()[0] : LevelManager.GetLevel(level));
+  }
+
+  /// <summary>Holds the key until the player touches the unit (or 100 frames), then releases it.</summary>
+  static void WalkTo(KeyCode key, Unit target)
+  {
+    Unit player = PlayTests.PlayerUnit();
+    Input.SetKey(key, true);
+    for (int i = 0; i < 100 && !player.uc.GetAllCollisionUnit().Contains(target); i++) Engine.Tick();
+    Input.SetKey(key, false);
+    Engine.Tick();
+  }
+
+  /// <summary>Frames until the player stops rising; its height then.</summary>
+  static float Apex()
+  {
+    Unit player = PlayTests.PlayerUnit();
+    float y;
+    do
+    {
+      y = player.Pos2D.y;
+      Engine.Tick();
+    } while (player.Pos2D.y > y);
+    return y;
+  }
+
+  /// <summary>The program quit and started again on the same data, with the package started again.</summary>
+  static void Restart(string dir)
+  {
+    Engine.Quit();
+    TestGame.Fresh(dir);
+    TestGame.RegisterScenes();
+    PlayTests.Start(dir, "AG_Play");
+  }
+
+  static float Gold
+  {
+    get { return GameResourceManager.GetResourceData("Gold").value; }
+  }
+
+  /// <summary>The player unit falls from the point (x, y) at the start.</summary>
+  static void SpawnAt(GameData gd, float x, float y)
+  {
+    gd.od.originPos = VectorData.Create(new Vector2(x, y));
+  }
+
+  /// <summary>An action list adding 1 to a resource.</summary>
+  static ActionDataArray Add(string resource)
+  {
+    return Action("AddResource", resource, 1f);
+  }
+
+  /// <summary>An action list of one script action with its parameter values.</summary>
+  static ActionDataArray Action(string name, params object[] values)
+  {
+    FunctionData fd = new FunctionData(FunctionManager.GetFunctionInfos("A").First(f => f.Name == name));
+    for (int i = 0; i < values.Length; i++) fd.varDataArray[i].Set(values[i]);
+    ActionDataArray ada = new ActionDataArray();
+    ada.Set();
+    ada.fdArray = new[] { fd };
+    return ada;
+  }
+
+  static void Click(Component c)
+  {
+    c.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+    Engine.Tick();
+  }
+
+  /// <summary>J16: with joining allowed, F2 adds player 2 (arrow keys) and removes it again.</summary>
+  [Fact]
+  public void F2LetsASecondPlayerJoinWithTheArrowKeysAndF2AgainLetsItLeave()
+  {
+    PlayTests.StartPackage(gd => gd.Gatd.canAddPlayersInTheGame = true);
+    Unit first = PlayTests.PlayerUnit();
+
+    PlayTests.Hold(KeyCode.F2, 1);
+    Assert.Equal(2, PlayerManager.GetPlayerCount());
+    Unit second = PlayerManager.GetPlayer_ID(1).uc.GetUnit(0);
+    Engine.Frames(30);
+    float x = second.Pos2D.x, x1 = first.Pos2D.x;
+    PlayTests.Hold(KeyCode.LeftArrow, 10);
+    Assert.True(second.Pos2D.x < x - 0.3f);
+    Assert.Equal(x1, first.Pos2D.x, 2);
+
+    PlayTests.Hold(KeyCode.F2, 1);
+    Engine.Tick();
+    Assert.Equal(1, PlayerManager.GetPlayerCount());
+    Assert.True(second == null);
+  }
+
+  /// <summary>J17: the game camera follows the player unit.</summary>
+  [Fact]
+  public void TheCameraFollowsThePlayer()
+  {
+    PlayTests.StartPackage();
+    Unit player = PlayTests.PlayerUnit();
+
+    PlayTests.Hold(KeyCode.A, 40);
+    Engine.Frames(100);
+    Vector3 camera = Camera.main.transform.position;
+    Assert.True(player.Pos2D.x < PlayTests.Spawn.x - 1);
+    Assert.Equal(player.Pos2D.x, camera.x, 1);
+  }
+
+  /// <summary>J18: the time counts up each second, each death adds one, and the most deaths allowed end the game.</summary>
+  [Fact]
+  public void TheHudCountsTimeAndDeathsAndTheMaximumDeathsEndTheGame()
+  {
+    PlayTests.StartPackage(gd => gd.Gatd.maxDeath = 2);
+    Engine.Frames(100);
+    Assert.Equal(2, GameResourceManager.GetResourceData("Time").value);
+
+    for (int death = 1; death <= 2; death++)
+    {
+      Unit player = PlayTests.PlayerUnit();
+      Input.SetKey(KeyCode.D, true);
+      for (int i = 0; i < 100 && !player.IsDeath(); i++) Engine.Tick();
+      Input.SetKey(KeyCode.D, false);
+      Engine.Tick();
+      Assert.Equal(death, GameResourceManager.GetResourceData("Death").value);
+      Assert.Equal(death == 2, Object.FindObjectOfType<UI_Over>() != null);
+      PlayTests.Hold(KeyCode.R, 1);
+    }
+  }
+
+  /// <summary>J22: a unit landing on a portal glides out on top of the portal's target unit.</summary>
+  [Fact]
+  public void APortalSendsAUnitLandingOnItOntoItsTarget()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Portal", Skill("SK_Portal")));
+      PlaceUnitData portal = PlayTests.Place("p", "Portal", 5, 1.64f);
+      portal.pointer = new VarData { type = typeof(Unit).ToString(), Value = "t" };
+      Put(null, portal, PlayTests.Place("t", "Ground", 11, 1.64f));
+      SpawnAt(gd, 5, 3);
+    });
+    Unit player = PlayTests.PlayerUnit();
+
+    Engine.Frames(100);
+    Assert.Equal(11, player.Pos2D.x, 1);
+    Assert.Equal(U("t").GetRect().yMax, player.GetRect().yMin, 2);
+  }
+
+  /// <summary>J22: the interaction key at a level portal fades over to its level and position.</summary>
+  [Fact]
+  public void ALevelPortalTakesThePlayerToItsLevelBehindAFade()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("LevelPortal", ColliderData.CollisionMode.Trigger, Skill("SK_LevelPortal", ("level", "L2"), ("pos", new Vector2(3, 2)))));
+      Put(null, PlayTests.Place("lp", "LevelPortal", 5, 1.96f));
+      LevelData l2 = new LevelData { id = "L2", name = "第二关" };
+      gd.lda.AddData(l2);
+      LevelManager.CreateLevel(l2);
+      Put("L2", PlayTests.Place("g2", "Ground", 3, 1, 640));
+    });
+    Unit player = PlayTests.PlayerUnit();
+
+    PlayTests.Hold(KeyCode.O, 1);
+    Assert.NotNull(Object.FindObjectOfType<UI_FilterPanel>());
+    Engine.Frames(100);
+    Assert.Equal("L2", LevelManager.CurrentLevel.ld.id);
+    Assert.Equal(LevelManager.CurrentLevel, player.Level);
+    Assert.Equal(3, player.Pos2D.x, 2);
+    Assert.Equal(U("g2").GetRect().yMax, player.GetRect().yMin, 2);
+  }
+
+  /// <summary>J24: a checkpoint taken with the interaction key is where the player comes back after a death.</summary>
+  [Fact]
+  public void ACheckpointTakenWithTheInteractionKeyIsWhereThePlayerRevives()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Savepoint", Skill("SK_SaveSpawnPoint")));
+      Put(null, PlayTests.Place("sp", "Savepoint", 6.5f, 1.96f));
+    });
+    Unit player = PlayTests.PlayerUnit();
+
+    WalkTo(KeyCode.D, U("sp"));
+    PlayTests.Hold(KeyCode.O, 1);
+    Input.SetKey(KeyCode.D, true);
+    for (int i = 0; i < 100 && !player.IsDeath(); i++) Engine.Tick();
+    Input.SetKey(KeyCode.D, false);
+    Assert.True(player.IsDeath());
+    PlayTests.Hold(KeyCode.R, 1);
+    Engine.Frames(20);
+    Assert.Equal(6.5f, player.Pos2D.x, 2);
+    Assert.True(PlayTests.OnGround(player));
+  }
+
+  /// <summary>J30: a monster stomped from above dies and bounces the player; touched from the side it kills.</summary>
+  [Fact]
+  public void StompingAMonsterKillsItAndBouncesButRunningIntoItKillsThePlayer()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      // The skill has no target type of its own: the package's skill data gives it the player
+      gd.sda.AddData(new SkillData { id = "MonsterDamage", type = "SK_CollisionDamage_Monster", affectTargetType = "Player" });
+      UnitData monster = Type("Monster", Skill("MonsterDamage"));
+      monster.unitType = "CU";
+      gd.uda.AddData(monster);
+      Put(null, PlayTests.Place("m1", "Monster", 6.5f, 1.64f), PlayTests.Place("m2", "Monster", 4.2f, 1.64f));
+      SpawnAt(gd, 6.5f, 4);
+    });
+    Unit player = PlayTests.PlayerUnit();
+    Assert.True(U("m1").IsDeath());
+    Assert.False(player.IsDeath());
+    Assert.True(Apex() > 1.96f + 0.64f);
+
+    Engine.Frames(50);
+    Input.SetKey(KeyCode.A, true);
+    for (int i = 0; i < 100 && !player.IsDeath(); i++) Engine.Tick();
+    Input.SetKey(KeyCode.A, false);
+    Assert.True(player.IsDeath());
+    Assert.False(U("m2").IsDeath());
+    Assert.False(U("g").IsDeath());
+  }
+
+  /// <summary>J31: a one-way platform is passed from below, stood on, and jumped from again.</summary>
+  [Fact]
+  public void APlayerJumpsUpThroughAPlatformAndStandsOnIt()
+  {
+    PlayTests.StartPackage(gd => Put(null, PlayTests.Place("p", "GrasslandPlatform", 5, 2.4f, 192)));
+    Unit player = PlayTests.PlayerUnit();
+
+    PlayTests.Hold(KeyCode.J, 1);
+    Engine.Frames(10);
+    PlayTests.Hold(KeyCode.J, 1);
+    Engine.Frames(80);
+    float top = player.Pos2D.y;
+    Assert.Equal(U("p").GetRect().yMax, player.GetRect().yMin, 2);
+    PlayTests.Hold(KeyCode.J, 1);
+    Assert.True(Apex() > top + 1);
+  }
+
+  /// <summary>J32: a line mover keeps its direction; a path mover runs node to node and back.</summary>
+  [Fact]
+  public void MoversGoAlongTheirLineAndBackAndForthAlongTheirPath()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Line", ColliderData.CollisionMode.None, Skill("SK_LineMove", ("speed", 2f), ("angle", -90f))));
+      gd.uda.AddData(Type("Node", ColliderData.CollisionMode.None, Skill("SK_PathNode")));
+      gd.uda.AddData(Type("Mover", ColliderData.CollisionMode.None, Skill("SK_PathMove")));
+      PlaceUnitData n1 = PlayTests.Place("n1", "Node", 2, 6), mover = PlayTests.Place("m", "Mover", 2, 6);
+      n1.pointer = new VarData { type = typeof(Unit).ToString(), Value = "n2" };
+      mover.pointer = new VarData { type = typeof(Unit).ToString(), Value = "n1" };
+      Put(null, PlayTests.Place("l", "Line", 2, 5), n1, PlayTests.Place("n2", "Node", 5, 6), mover);
+    });
+    Vector2 line = U("l").Pos2D, path = U("m").Pos2D;
+
+    Engine.Frames(50);
+    Assert.True(Vector2.Distance(line + new Vector2(2, 0), U("l").Pos2D) < 0.01f);
+    Assert.True(Vector2.Distance(path + new Vector2(1.5f, 0), U("m").Pos2D) < 0.01f);
+    float far = 0;
+    for (int i = 0; i < 150; i++, Engine.Tick()) far = Mathf.Max(far, U("m").Pos2D.x);
+    Assert.Equal(5, far, 3);
+    Assert.True(U("m").Pos2D.x < 4 && U("m").Pos2D.y == 6);
+  }
+
+  /// <summary>J33: a launcher's bullets fly at the player and kill it.</summary>
+  [Fact]
+  public void ALauncherFiresBulletsThatKillThePlayer()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Launcher", ColliderData.CollisionMode.None, Skill("SK_LaunchUnit")));
+      Put(null, PlayTests.Place("l", "Launcher", 7, 1.96f));
+    });
+    Unit player = PlayTests.PlayerUnit();
+
+    for (int i = 0; i < 200 && !player.IsDeath(); i++) Engine.Tick();
+    Assert.True(player.IsDeath());
+    Assert.Contains(UnitManager.GetInstance().UnitList, u => u.UD.id == "Bullet");
+  }
+
+  /// <summary>J34: no jump inside a no-jumping region; a jump from a spring gives the air jumps back.</summary>
+  [Fact]
+  public void NoJumpingInsideItsRegionAndASpringGivesBackTheJumps()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("NoJump", ColliderData.CollisionMode.Trigger, Skill("SK_NoJumping")));
+      Put(null, PlayTests.Place("n", "NoJump", 5, 1.96f), PlayTests.Place("sp", "Spring", 6.6f, 1.64f));
+    });
+    Unit player = PlayTests.PlayerUnit();
+    float ground = player.Pos2D.y;
+
+    PlayTests.Hold(KeyCode.J, 1);
+    Engine.Frames(20);
+    Assert.Equal(ground, player.Pos2D.y, 2);
+
+    WalkTo(KeyCode.D, U("sp"));
+    PlayTests.Hold(KeyCode.J, 1);
+    float apex = Apex();
+    PlayTests.Hold(KeyCode.J, 1);
+    apex = Apex();
+    PlayTests.Hold(KeyCode.J, 1);
+    Assert.True(Apex() > apex + 1);
+  }
+
+  /// <summary>J35: touching runs SK_RunAction's actions up to its count and SK_RunTrigger's every time.</summary>
+  [Fact]
+  public void TouchingRunsTheActionOfRunActionUpToItsCountAndOfRunTriggerEveryTime()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Plate", ColliderData.CollisionMode.Trigger,
+        Skill("SK_RunAction", ("action", Add("Diamond"))), Skill("SK_RunTrigger", ("ada", Add("Star")))));
+      Put(null, PlayTests.Place("p", "Plate", 4.3f, 1.96f, 32));
+    });
+
+    PlayTests.Hold(KeyCode.A, 30);
+    PlayTests.Hold(KeyCode.D, 30);
+    PlayTests.Hold(KeyCode.A, 30);
+    Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
+    Assert.Equal(3, GameResourceManager.GetResourceData("Star").value);
+  }
+
+  /// <summary>
+  /// J23, J57: the official world holds a map with two stage entrances, the second led by the first, and the
+  /// two stage packages beside it. Entered from the main menu, the first stage is won at its goal;
+  /// back on the map its clearance opens the second entrance, and in the game hall the first stage.
+  /// </summary>
+  [Fact]
+  public void AClearedWorldStageOpensTheNextEntranceAndItsPackageInTheHall()
+  {
+    TestGame.Fresh();
+    TestGame.RegisterScenes();
+    string world = Data.GameFilePath + "/官方/世界关卡";
+    PlayTests.Build(world, "S1", gd =>
+    {
+      gd.uda.AddData(Type("Goal", ColliderData.CollisionMode.Trigger, Skill("SK_RunAction", ("action", Action("Win")))));
+      Put(null, PlayTests.Place("goal", "Goal", 6.5f, 1.96f));
+    });
+    PlayTests.Build(world, "S2");
+    PlayTests.Build(world, "World", gd =>
+    {
+      gd.Gatd.isWorldMode = true;
+      gd.uda.AddData(Type("Stage1", ColliderData.CollisionMode.Trigger, Skill("SK_LoadGame", ("gameName", "S1"))));
+      gd.uda.AddData(Type("Stage2", ColliderData.CollisionMode.Trigger, Skill("SK_LoadGame", ("gameName", "S2"))));
+      PlaceUnitData e2 = PlayTests.Place("e2", "Stage2", 5, 1.96f);
+      e2.pointer = new VarData { type = typeof(Unit).ToString(), Value = "e1" };
+      Put(null, e2, PlayTests.Place("e1", "Stage1", 6.5f, 1.96f));
+    });
+    UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+    Engine.Frames(3);
+    Click(Object.FindObjectOfType<UI_MainMenu>().transform.Find("GameWorldButton"));
+    Engine.Frames(60);
+    Assert.Equal("AG_World", GameData.GetInstance().gid.GetFileName());
+    Assert.Contains(U("e2"), PlayTests.PlayerUnit().uc.GetAllCollisionUnit());
+
+    PlayTests.Hold(KeyCode.O, 1);
+    Engine.Frames(60);
+    Assert.Equal("AG_World", GameData.GetInstance().gid.GetFileName());
+    WalkTo(KeyCode.D, U("e1"));
+    PlayTests.Hold(KeyCode.O, 1);
+    Engine.Frames(60);
+    Assert.Equal("AG_S1", GameData.GetInstance().gid.GetFileName());
+
+    WalkTo(KeyCode.D, U("goal"));
+    Click(Object.FindObjectOfType<UI_WinPanel>().returnButton);
+    Engine.Frames(60);
+    Assert.Equal("AG_World", GameData.GetInstance().gid.GetFileName());
+    GameData s1 = GameEditor.GameFileToGameData(world, "AG_S1");
+    Assert.NotNull(GameArchive.Load(GameWorld.gameWorldData).GetClearanceData(s1.egid.id));
+    WalkTo(KeyCode.A, U("e2"));
+    PlayTests.Hold(KeyCode.O, 1);
+    Engine.Frames(60);
+    Assert.Equal("AG_S2", GameData.GetInstance().gid.GetFileName());
+
+    UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+    Engine.Frames(3);
+    Click(Object.FindObjectOfType<UI_MainMenu>().transform.Find("StartButton"));
+    Click(Object.FindObjectOfType<UI_GameHall>().transform.Find("Panel/SelectGameFileButton"));
+    foreach (string folder in new[] { "官方", "世界关卡" })
+      Click(Object.FindObjectsOfType<UI_SelectFrame>().First(f => f.text && f.text.text == folder).button);
+    var frames = Object.FindObjectsOfType<UI_GameFileSelectFrame>().ToDictionary(f => f.fileNameText.text);
+    Assert.Equal("未解锁", frames["AG_S2"].gameNameText.text);
+    Assert.NotEqual("未解锁", frames["AG_S1"].gameNameText.text);
+    Click(frames["AG_S2"].button);
+    Assert.False(Object.FindObjectOfType<UI_GameFielSelectPanel>().confirmButton.gameObject.activeSelf);
+    Click(frames["AG_S1"].button);
+    Assert.True(Object.FindObjectOfType<UI_GameFielSelectPanel>().confirmButton.gameObject.activeSelf);
+  }
+
+  /// <summary>J25: with too little gold a shop sells nothing; with a coin picked up it takes the gold, gives the item and lowers its stock, which a restart keeps (world mode saves the archive).</summary>
+  [Fact]
+  public void BuyingTakesTheGoldAndTheShopsStockIsKeptAcrossARestart()
+  {
+    string dir = PlayTests.StartPackage(gd =>
+    {
+      gd.Gatd.isWorldMode = true;
+      gd.ida.AddData(new ItemData { id = "Key", name = "钥匙" });
+      gd.uda.AddData(Type("Shop", Skill("SK_Item", ("itemID", "Key"), ("needBuy", true), ("stock", 2))));
+      Put(null, PlayTests.Place("shop", "Shop", 5, 1.96f));
+    });
+    SK_Item shop = (SK_Item)U("shop").GetSkill(typeof(SK_Item));
+
+    PlayTests.Hold(KeyCode.O, 1);
+    Assert.Equal(2, shop.stock);
+    PlayTests.Hold(KeyCode.A, 25);
+    PlayTests.Hold(KeyCode.O, 1);
+    Assert.Equal(1, Gold);
+    WalkTo(KeyCode.D, U("shop"));
+    PlayTests.Hold(KeyCode.O, 1);
+    Assert.Equal(0, Gold);
+    Assert.Equal(1, shop.stock);
+    Assert.NotNull(((SK_ItemControl)PlayTests.PlayerUnit().GetSkill(typeof(SK_ItemControl))).GetItem_ID("Key"));
+
+    Restart(dir);
+    Assert.Equal(1, ((SK_Item)U("shop").GetSkill(typeof(SK_Item))).stock);
+    Assert.Null(U("c"));
+  }
+
+  /// <summary>J55: a world-mode game's progress is saved on quit and back after a restart; Ctrl+F12 clears it.</summary>
+  [Fact]
+  public void AWorldGamesArchiveIsSavedOnQuitAndCtrlF12ClearsIt()
+  {
+    string dir = PlayTests.StartPackage(gd => gd.Gatd.isWorldMode = true);
+    PlayTests.Hold(KeyCode.A, 25);
+    PlayTests.Hold(KeyCode.O, 1);
+
+    Restart(dir);
+    Assert.Equal(1, Gold);
+    Assert.Null(U("c"));
+
+    Input.SetKey(KeyCode.LeftControl, true);
+    PlayTests.Hold(KeyCode.F12, 1);
+    Input.SetKey(KeyCode.LeftControl, false);
+    Restart(dir);
+    Assert.Equal(0, Gold);
+    Assert.NotNull(U("c"));
+  }
+}
