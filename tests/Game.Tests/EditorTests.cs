@@ -10,7 +10,7 @@ using Xunit;
 public class EditorTests
 {
   /// <summary>A fresh start of the program, then the main menu's editor button.</summary>
-  static void OpenEditor()
+  internal static void OpenEditor()
   {
     TestGame.Fresh();
     TestGame.Forget(typeof(GameData), "instance");
@@ -41,20 +41,6 @@ public class EditorTests
     Engine.Tick();
   }
 
-  static void Type(InputField field, string text)
-  {
-    field.text = text;
-    field.onEndEdit.Invoke(text);
-  }
-
-  static void Key(KeyCode key)
-  {
-    Input.SetKey(key, true);
-    Engine.Tick();
-    Input.SetKey(key, false);
-    Engine.Tick();
-  }
-
   /// <summary>The left button pressed at a world point of the level, moved to another and released, keys held.</summary>
   static void Drag(Vector2 from, Vector2 to, params KeyCode[] hold)
   {
@@ -78,8 +64,8 @@ public class EditorTests
   /// <summary>A category key, then an object key of UI_PlaceObjectPanel; the unit type picked.</summary>
   static UnitData Pick(KeyCode classify, KeyCode obj)
   {
-    Key(classify);
-    Key(obj);
+    TestGame.Press(classify);
+    TestGame.Press(obj);
     return (UnitData)Editor.pop.placeObject.GetCurrentSelectFrame().obj;
   }
 
@@ -107,7 +93,7 @@ public class EditorTests
     Vector2 start = PlaceUnitManager.GetPlaceUnit_Type("Origin_Test").transform.position;
 
     Click(Control("UI_Tool/SaveButton"));
-    Type(Editor.sgp.gameFileNameIF, "Mine");
+    TestGame.Type(Editor.sgp.gameFileNameIF, "Mine");
     Click(Control("UI_SaveGamePanel/SaveButton"));
     Assert.False(Editor.sgp.gameObject.activeSelf);
     GameData saved = GameEditor.GameFileToGameData(Data.GameFileSavePath, "AG_Mine");
@@ -134,7 +120,7 @@ public class EditorTests
     Assert.Equal("Game", Scene.SceneName);
     Assert.True(Vector2.Distance(start, PlayerManager.GetPlayer(0).uc.GetUnit(0).Pos2D) < 0.1f);
 
-    Key(KeyCode.Escape);
+    TestGame.Press(KeyCode.Escape);
     Click(UI_Menu.Instance.returnToEditorButton);
     Engine.Frames(60);
     Assert.Equal("GameEditor_", Scene.SceneName);
@@ -177,11 +163,11 @@ public class EditorTests
     OpenEditor();
     Pick(KeyCode.Q, KeyCode.Alpha1);
     Vector2 a = Camera.main.transform.position, row = new Vector2(2 * Cell.x, 0), up = new Vector2(0, 2 * Cell.y);
-    Key(KeyCode.F);
+    TestGame.Press(KeyCode.F);
     Drag(a, a + row);
-    Key(KeyCode.S);
+    TestGame.Press(KeyCode.S);
     Drag(a + up, a + up + row);
-    Key(KeyCode.D);
+    TestGame.Press(KeyCode.D);
     Drag(a + 2 * up, a + 2 * up + row);
 
     Assert.Equal(new[] { "64 Simple", "64 Simple", "64 Simple", "192 Simple", "192 Tiled" },
@@ -200,7 +186,7 @@ public class EditorTests
     Vector2 a = Camera.main.transform.position, b = a + new Vector2(Cell.x, 0);
     ClickAt(a);
     ClickAt(b);
-    Key(KeyCode.Space);
+    TestGame.Press(KeyCode.Space);
     Drag(a, b);
     UI_PlaceUnitAttributePanel puap = Editor.ap.puap;
     Assert.True(puap.gameObject.activeSelf);
@@ -256,7 +242,7 @@ public class EditorTests
     Click(Control("UI_Tool/LevelEditorButton"));
     Click(Control("UI_LevelEditor/UI_LevelPanel/CreateLevelButton"));
     Assert.True(Editor.lap.gameObject.activeSelf);
-    Type(Editor.lap.nameInputField, "第二关");
+    TestGame.Type(Editor.lap.nameInputField, "第二关");
     Assert.Equal("第二关", LevelManager.CurrentLevel.ld.name);
 
     Click(Editor.lp.sp.List[0].deleteButton);

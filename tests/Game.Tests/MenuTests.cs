@@ -27,28 +27,6 @@ public class MenuTests
   }
 
   /// <summary>Clicks the button of a view's child (or of the view itself), then runs a frame.</summary>
-  static void Click(Component view, string button = null)
-  {
-    Transform t = button == null ? view.transform : view.transform.Find(button);
-    t.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
-    Engine.Tick();
-  }
-
-  static void Press(KeyCode key)
-  {
-    Input.SetKey(key, true);
-    Engine.Tick();
-    Input.SetKey(key, false);
-    Engine.Tick();
-  }
-
-  /// <summary>Types into an input field and ends the edit, as the player's "type" command does.</summary>
-  static void Type(InputField field, string text)
-  {
-    field.text = text;
-    field.onEndEdit.Invoke(text);
-  }
-
   static string[] WinLines()
   {
     return Shown<UI_WinPanel>().grid.GetComponentsInChildren<UI_WinInfoFrame>().Select(f => f.contentText.text).ToArray();
@@ -60,7 +38,7 @@ public class MenuTests
   public void AMainMenuButtonStartsAShippedGameInWorldModeThatIsWonAtItsGoal(string button, string game)
   {
     StartMainMenu();
-    Click(Shown<UI_MainMenu>(), button);
+    TestGame.Click(Shown<UI_MainMenu>(), button);
     Engine.Frames(60);
     Assert.Equal("Game", Scene.SceneName);
     Assert.Equal(game, GameData.GetInstance().gid.id);
@@ -77,27 +55,27 @@ public class MenuTests
   {
     PlayTests.StartPackage();
     float start = PlayTests.PlayerUnit().Pos2D.x;
-    Press(KeyCode.Escape);
+    TestGame.Press(KeyCode.Escape);
     Assert.True(UI_Menu.Instance.gameObject.activeSelf);
     Assert.Equal(0, Time.timeScale);
 
-    Click(UI_Menu.Instance, "Continue");
+    TestGame.Click(UI_Menu.Instance, "Continue");
     Engine.Tick();
     Assert.False(UI_Menu.Instance.gameObject.activeSelf);
     Assert.Equal(1, Time.timeScale);
 
     PlayTests.Hold(KeyCode.A, 10);
     Assert.True(PlayTests.PlayerUnit().Pos2D.x < start - 0.3f);
-    Press(KeyCode.Escape);
-    Click(UI_Menu.Instance, "Restart");
-    Click(Shown<UI_Confirmed>(), "Yes");
+    TestGame.Press(KeyCode.Escape);
+    TestGame.Click(UI_Menu.Instance, "Restart");
+    TestGame.Click(Shown<UI_Confirmed>(), "Yes");
     Engine.Frames(60);
     Assert.Equal("Game", Scene.SceneName);
     Assert.Equal(start, PlayTests.PlayerUnit().Pos2D.x, 2);
     Assert.Equal(1, Time.timeScale);
 
-    Press(KeyCode.Escape);
-    Click(UI_Menu.Instance, "Return");
+    TestGame.Press(KeyCode.Escape);
+    TestGame.Click(UI_Menu.Instance, "Return");
     Engine.Frames(60);
     Assert.Equal("MainMenu", Scene.SceneName);
     Assert.NotNull(Shown<UI_MainMenu>());
@@ -108,16 +86,16 @@ public class MenuTests
   public void TheMovementKeysAndTheInteractionKeyOperateThePauseMenu()
   {
     PlayTests.StartPackage();
-    Press(KeyCode.Escape);
+    TestGame.Press(KeyCode.Escape);
     // The buttons' nodes find their neighbours a frame after they start
     Engine.Tick();
-    Press(KeyCode.S);
-    Press(KeyCode.O);
+    TestGame.Press(KeyCode.S);
+    TestGame.Press(KeyCode.O);
     Assert.NotNull(Shown<UI_SetMenu>());
 
     UI_SetMenu.Instance.Close();
-    Press(KeyCode.W);
-    Press(KeyCode.O);
+    TestGame.Press(KeyCode.W);
+    TestGame.Press(KeyCode.O);
     Assert.False(UI_Menu.Instance.gameObject.activeSelf);
   }
 
@@ -132,20 +110,20 @@ public class MenuTests
     SceneManager.LoadScene("MainMenu");
     Engine.Frames(3);
 
-    Click(Shown<UI_MainMenu>(), "StartButton");
+    TestGame.Click(Shown<UI_MainMenu>(), "StartButton");
     UI_PlayerInfoPanel players = Shown<UI_PlayerInfoPanel>();
-    Click(players, "AddButton");
-    Type(players.grid.GetChild(1).GetComponent<UI_PlayerInfoFrame>().nameInputField, "Bob");
-    Click(players, "DeleteButton");
-    Click(players, "AddButton");
+    TestGame.Click(players, "AddButton");
+    TestGame.Type(players.grid.GetChild(1).GetComponent<UI_PlayerInfoFrame>().nameInputField, "Bob");
+    TestGame.Click(players, "DeleteButton");
+    TestGame.Click(players, "AddButton");
     Assert.Equal("Bob", players.grid.GetChild(1).GetComponent<UI_PlayerInfoFrame>().nameInputField.text);
 
     UI_GameHall hall = Shown<UI_GameHall>();
-    Click(hall, "Panel/SelectGameFileButton");
-    Click(Shown<UI_GameFileSelectFrame>());
-    Click(Shown<UI_GameFielSelectPanel>(), "Right/Confirm");
+    TestGame.Click(hall, "Panel/SelectGameFileButton");
+    TestGame.Click(Shown<UI_GameFileSelectFrame>());
+    TestGame.Click(Shown<UI_GameFielSelectPanel>(), "Right/Confirm");
     hall.gameModeDD.value = 1;
-    Click(hall, "Panel/StartGameButton");
+    TestGame.Click(hall, "Panel/StartGameButton");
     Engine.Frames(60);
 
     Assert.Equal("Game", Scene.SceneName);
@@ -165,8 +143,8 @@ public class MenuTests
     Assert.Equal("最终评分：SS", WinLines().Last());
     Assert.Equal(0, Time.timeScale);
 
-    Click(Shown<UI_WinPanel>(), "Re");
-    Click(Shown<UI_Confirmed>(), "Yes");
+    TestGame.Click(Shown<UI_WinPanel>(), "Re");
+    TestGame.Click(Shown<UI_Confirmed>(), "Yes");
     Engine.Frames(60);
     Assert.Equal("Game", Scene.SceneName);
     Assert.Null(Shown<UI_WinPanel>());
@@ -174,7 +152,7 @@ public class MenuTests
 
     Game.Win();
     Engine.Tick();
-    Click(Shown<UI_WinPanel>(), "Return");
+    TestGame.Click(Shown<UI_WinPanel>(), "Return");
     Engine.Frames(60);
     Assert.Equal("MainMenu", Scene.SceneName);
   }
@@ -188,7 +166,7 @@ public class MenuTests
     Assert.NotNull(Shown<UI_Over>());
     Assert.Equal(0, Time.timeScale);
 
-    Click(Shown<UI_Over>(), "Re");
+    TestGame.Click(Shown<UI_Over>(), "Re");
     Engine.Frames(60);
     Assert.Equal("Game", Scene.SceneName);
     Assert.Null(Shown<UI_Over>());
@@ -196,7 +174,7 @@ public class MenuTests
 
     Game.Over();
     Engine.Tick();
-    Click(Shown<UI_Over>(), "Quit");
+    TestGame.Click(Shown<UI_Over>(), "Quit");
     Engine.Frames(60);
     Assert.Equal("MainMenu", Scene.SceneName);
   }
@@ -206,16 +184,16 @@ public class MenuTests
   {
     PlayTests.StartPackage();
     InputField chat = Shown<UI_InfoInputBox>().inputField;
-    Press(KeyCode.Return);
+    TestGame.Press(KeyCode.Return);
     Assert.True(chat.gameObject.activeSelf);
-    Type(chat, "gei Gold 5");
-    Press(KeyCode.Return);
+    TestGame.Type(chat, "gei Gold 5");
+    TestGame.Press(KeyCode.Return);
     Assert.False(chat.gameObject.activeSelf);
     Assert.Equal(5, GameResourceManager.GetResourceData("Gold").value);
 
-    Press(KeyCode.Return);
-    Type(chat, "zeinan");
-    Press(KeyCode.Return);
+    TestGame.Press(KeyCode.Return);
+    TestGame.Type(chat, "zeinan");
+    TestGame.Press(KeyCode.Return);
     Assert.Equal("作弊！", WinLines()[0]);
   }
 
@@ -223,13 +201,13 @@ public class MenuTests
   public void SettingsAreSavedOnCloseAndShownAgainAfterARestart()
   {
     StartMainMenu();
-    Click(Shown<UI_MainMenu>(), "SetButton");
+    TestGame.Click(Shown<UI_MainMenu>(), "SetButton");
     UI_SetMenu set = UI_SetMenu.Instance;
     set.musicSlider.value = 0.25f;
     set.soundSlider.value = 0.5f;
     set.fullScreenDisplayToggle.isOn = true;
     Assert.Equal(0.25f, MusicManager.GetCurrentBGMusic().volume);
-    Click(set, "Close");
+    TestGame.Click(set, "Close");
     Assert.Equal(0.25f, PlayerPrefs.GetFloat(UI_SetMenu.MUSIC_SIZE_KEY));
     Assert.Equal(0.5f, PlayerPrefs.GetFloat(UI_SetMenu.SOUND_SIZE_KEY));
     Assert.Equal("True", PlayerPrefs.GetString(UI_SetMenu.FULL_SCREEN_DISPLAY));
@@ -239,7 +217,7 @@ public class MenuTests
     TestGame.Forget(typeof(MusicManager), "isDestroy");
     SceneManager.LoadScene("MainMenu");
     Engine.Frames(3);
-    Click(Shown<UI_MainMenu>(), "SetButton");
+    TestGame.Click(Shown<UI_MainMenu>(), "SetButton");
     Assert.Equal(0.25f, UI_SetMenu.Instance.musicSlider.value);
     Assert.Equal(0.5f, UI_SetMenu.Instance.soundSlider.value);
   }
@@ -248,14 +226,14 @@ public class MenuTests
   public void TheKeySetPanelRenamesAndRebindsAKeySetAndSavesIt()
   {
     StartMainMenu();
-    Click(Shown<UI_MainMenu>(), "SetButton");
-    Click(UI_SetMenu.Instance, "KeySet");
+    TestGame.Click(Shown<UI_MainMenu>(), "SetButton");
+    TestGame.Click(UI_SetMenu.Instance, "KeySet");
     Engine.Tick();
     UI_KeySetPanel panel = Shown<UI_KeySetPanel>();
-    Type(panel.nameInputField, "左手");
-    Click(panel.keyCodeSp.List[(int)ControlKey.Jump]);
-    Press(KeyCode.K);
-    Click(panel, "Save");
+    TestGame.Type(panel.nameInputField, "左手");
+    TestGame.Click(panel.keyCodeSp.List[(int)ControlKey.Jump]);
+    TestGame.Press(KeyCode.K);
+    TestGame.Click(panel, "Save");
 
     TestGame.Forget(typeof(KeyManager), "instance");
     Key key = KeyManager.GetInstance().list[0];
@@ -274,7 +252,7 @@ public class MenuTests
     Engine.Frames(3);
     Assert.Equal("MainMenu", MusicManager.GetCurrentBGMusic().clip.name);
 
-    Click(Shown<UI_MainMenu>(), "EditorTutorialButton");
+    TestGame.Click(Shown<UI_MainMenu>(), "EditorTutorialButton");
     Engine.Frames(60);
     AudioSource bgm = MusicManager.GetCurrentBGMusic();
     Assert.Equal("GameWorld", bgm.clip.name);

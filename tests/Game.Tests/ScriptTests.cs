@@ -9,25 +9,9 @@ using Xunit;
 /// </summary>
 public class ScriptTests
 {
-  static void OpenEditor()
-  {
-    TestGame.Fresh();
-    TestGame.Forget(typeof(GameData), "instance");
-    TestGame.RegisterScenes();
-    Scene.LoadScene("GameEditor_", 0.5f);
-    Engine.Frames(60);
-  }
-
   static T Shown<T>() where T : Object
   {
     return Object.FindObjectOfType<T>();
-  }
-
-  static void Click(Component c, string child = null)
-  {
-    Transform t = child == null ? c.transform : c.transform.Find(child);
-    t.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData(EventSystem.current));
-    Engine.Tick();
   }
 
   /// <summary>The function editor's search picks the first function whose entry holds the text.</summary>
@@ -42,18 +26,18 @@ public class ScriptTests
   static void Enter(UI_FunctionEditor fe, int parameter, string value)
   {
     fe.valueText.selectedHref = parameter;
-    Click(fe.valueText);
-    Click(Object.FindObjectsOfType<UI_SelectFrame>().First(f => f.value == "输入...").button);
+    TestGame.Click(fe.valueText);
+    TestGame.Click(Object.FindObjectsOfType<UI_SelectFrame>().First(f => f.value == "输入...").button);
     UI_TextInputBox box = Shown<UI_TextInputBox>();
     box.inputField.text = value;
-    Click(box, "Confirm");
+    TestGame.Click(box, "Confirm");
   }
 
   /// <summary>J47: the function editor lists the actions (no events), refuses a function with an unset parameter, and hands back the chosen one with the parameters typed through its links.</summary>
   [Fact]
   public void TheFunctionEditorListsActionsAndBuildsTheChosenOneWithItsParametersSet()
   {
-    OpenEditor();
+    EditorTests.OpenEditor();
     FunctionData picked = null;
     UI_FunctionEditor fe = UI_FunctionEditor.Create(fd => picked = fd);
     Engine.Tick();
@@ -63,7 +47,7 @@ public class ScriptTests
 
     Pick(fe, "移动所有玩家单位到指定关卡");
     Assert.Equal("MovePlayerUnitToLevel", fe.CurrentFunctionData.name);
-    Click(fe, "Yes");
+    TestGame.Click(fe, "Yes");
     Assert.Null(picked);
     Assert.NotNull(Shown<UI_FunctionEditor>());
 
@@ -71,7 +55,7 @@ public class ScriptTests
     Enter(fe, 0, "Diamond");
     Enter(fe, 1, "3");
     Assert.Contains("Diamond", fe.valueText.text);
-    Click(fe, "Yes");
+    TestGame.Click(fe, "Yes");
     Assert.Equal("AddResource", picked.name);
     Assert.Equal(new object[] { "Diamond", 3f }, picked.varDataArray.Select(vd => vd.Get()));
     Assert.Null(Shown<UI_FunctionEditor>());
@@ -81,26 +65,26 @@ public class ScriptTests
   [Fact]
   public void AnActionListIsEditedByAddingMovingAndDeletingFunctions()
   {
-    OpenEditor();
+    EditorTests.OpenEditor();
     VarData action = new VarData();
     action.SetType(typeof(ActionDataArray));
     action.Set();
     UI_FunctionArrayEditor fae = Shown<UI_FunctionArrayEditor>();
     foreach (string function in new[] { "暂停", "失败", "胜利" })
     {
-      Click(fae, "Add");
+      TestGame.Click(fae, "Add");
       UI_FunctionEditor fe = Shown<UI_FunctionEditor>();
       Pick(fe, "] - " + function);
-      Click(fe, "Yes");
+      TestGame.Click(fe, "Yes");
     }
     UI_FunctionFrame[] frames = fae.grid.GetComponentsInChildren<UI_FunctionFrame>();
     Assert.Equal(new[] { "Pause", "Over", "Win" }, frames.Select(f => f.fd.name));
 
-    Click(frames[2]);
-    Click(fae, "Up");
-    Click(frames[0]);
-    Click(fae, "Delete");
-    Click(fae, "Yes");
+    TestGame.Click(frames[2]);
+    TestGame.Click(fae, "Up");
+    TestGame.Click(frames[0]);
+    TestGame.Click(fae, "Delete");
+    TestGame.Click(fae, "Yes");
     ActionDataArray ada = Assert.IsType<ActionDataArray>(action.Get());
     Assert.Equal(new[] { "Win", "Over" }, ada.fdArray.Select(fd => fd.name));
     Assert.Null(Shown<UI_FunctionArrayEditor>());

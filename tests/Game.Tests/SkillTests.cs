@@ -100,12 +100,6 @@ public class SkillTests
     return ada;
   }
 
-  static void Click(Component c)
-  {
-    c.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
-    Engine.Tick();
-  }
-
   /// <summary>J16: with joining allowed, F2 adds player 2 (arrow keys) and removes it again.</summary>
   [Fact]
   public void F2LetsASecondPlayerJoinWithTheArrowKeysAndF2AgainLetsItLeave()
@@ -386,7 +380,7 @@ public class SkillTests
     });
     UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
     Engine.Frames(3);
-    Click(Object.FindObjectOfType<UI_MainMenu>().transform.Find("GameWorldButton"));
+    TestGame.Click(Object.FindObjectOfType<UI_MainMenu>().transform.Find("GameWorldButton"));
     Engine.Frames(60);
     Assert.Equal("AG_World", GameData.GetInstance().gid.GetFileName());
     Assert.Contains(U("e2"), PlayTests.PlayerUnit().uc.GetAllCollisionUnit());
@@ -400,7 +394,7 @@ public class SkillTests
     Assert.Equal("AG_S1", GameData.GetInstance().gid.GetFileName());
 
     WalkTo(KeyCode.D, U("goal"));
-    Click(Object.FindObjectOfType<UI_WinPanel>().returnButton);
+    TestGame.Click(Object.FindObjectOfType<UI_WinPanel>().returnButton);
     Engine.Frames(60);
     Assert.Equal("AG_World", GameData.GetInstance().gid.GetFileName());
     GameData s1 = GameEditor.GameFileToGameData(world, "AG_S1");
@@ -412,16 +406,16 @@ public class SkillTests
 
     UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
     Engine.Frames(3);
-    Click(Object.FindObjectOfType<UI_MainMenu>().transform.Find("StartButton"));
-    Click(Object.FindObjectOfType<UI_GameHall>().transform.Find("Panel/SelectGameFileButton"));
+    TestGame.Click(Object.FindObjectOfType<UI_MainMenu>().transform.Find("StartButton"));
+    TestGame.Click(Object.FindObjectOfType<UI_GameHall>().transform.Find("Panel/SelectGameFileButton"));
     foreach (string folder in new[] { "官方", "世界关卡" })
-      Click(Object.FindObjectsOfType<UI_SelectFrame>().First(f => f.text && f.text.text == folder).button);
+      TestGame.Click(Object.FindObjectsOfType<UI_SelectFrame>().First(f => f.text && f.text.text == folder).button);
     var frames = Object.FindObjectsOfType<UI_GameFileSelectFrame>().ToDictionary(f => f.fileNameText.text);
     Assert.Equal("未解锁", frames["AG_S2"].gameNameText.text);
     Assert.NotEqual("未解锁", frames["AG_S1"].gameNameText.text);
-    Click(frames["AG_S2"].button);
+    TestGame.Click(frames["AG_S2"].button);
     Assert.False(Object.FindObjectOfType<UI_GameFielSelectPanel>().confirmButton.gameObject.activeSelf);
-    Click(frames["AG_S1"].button);
+    TestGame.Click(frames["AG_S1"].button);
     Assert.True(Object.FindObjectOfType<UI_GameFielSelectPanel>().confirmButton.gameObject.activeSelf);
   }
 

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -81,5 +83,29 @@ static class TestGame
     foreach (var a in typeof(TestGame).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>())
       if (a.Key == "RepoRoot") return System.IO.Path.GetFullPath(a.Value);
     throw new DirectoryNotFoundException("RepoRoot");
+  }
+
+  /// <summary>A click on the pointer handler of the object (or of its child at a path), as the player's "click" does, then a frame.</summary>
+  public static void Click(Component c, string child = null)
+  {
+    Transform t = child == null ? c.transform : c.transform.Find(child);
+    t.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData(EventSystem.current));
+    Engine.Tick();
+  }
+
+  /// <summary>A key pressed for one frame, then released.</summary>
+  public static void Press(KeyCode key)
+  {
+    Input.SetKey(key, true);
+    Engine.Tick();
+    Input.SetKey(key, false);
+    Engine.Tick();
+  }
+
+  /// <summary>Text typed into an input field and the edit ended, as the player's "type" does.</summary>
+  public static void Type(InputField field, string text)
+  {
+    field.text = text;
+    field.onEndEdit.Invoke(text);
   }
 }
