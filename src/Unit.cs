@@ -701,8 +701,8 @@ public class Unit : MonoBehaviour {
         if (us) {
             r.center = Vector2.zero;
             r.size = Vector2.zero;
-            r.center = GetPos();
             r.size = GetSize();
+            r.center = GetPos();
             return r;
         }
 

@@ -140,4 +140,16 @@ public class ScriptTests
     Engine.Frames(50);
     Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
   }
+
+  /// <summary>The script condition "向量在单位内" holds over the unit's whole box, which is centred on it.</summary>
+  [Fact]
+  public void APointIsInAUnitAcrossItsBoxCentredOnIt()
+  {
+    PlayTests.StartPackage();
+    Unit spike = UnitManager.GetInstance().GetUnit("s");
+    Vector2 at = spike.Pos2D;
+
+    Assert.True(spike.ContainsVector(at + new Vector2(-0.3f, -0.3f)));
+    Assert.False(spike.ContainsVector(at + new Vector2(0.5f, 0.5f)));
+  }
 }
