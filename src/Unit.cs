@@ -1069,7 +1069,7 @@ public class Unit : MonoBehaviour {
             var v = GetSize();
             SetSize(size);
             v = GetSize() - v;
-            UpdatePos(pivot, v);
+            UpdatePos(-pivot, v);
         }
     }
 

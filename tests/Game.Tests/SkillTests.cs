@@ -251,6 +251,24 @@ public class SkillTests
     Assert.False(U("g").IsDeath());
   }
 
+  /// <summary>J30: an unrotated laser emitter right of the player shoots its beam to the left, harmless while it charges, then deadly.</summary>
+  [Fact]
+  public void ALaserFiringLeftKillsThePlayerOnceCharged()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Emitter", Skill("SK_Laser")));
+      Put(null, PlayTests.Place("e", "Emitter", 7, 1.64f));
+    });
+    Unit player = PlayTests.PlayerUnit();
+
+    for (int i = 0; i < 300 && !UnitManager.GetInstance().UnitList.Any(u => u.UD.id == "Laser_"); i++) Engine.Tick();
+    Engine.Frames(60);
+    Assert.False(player.IsDeath());
+    Engine.Frames(30);
+    Assert.True(player.IsDeath());
+  }
+
   /// <summary>J31: a one-way platform is passed from below, stood on, and jumped from again.</summary>
   [Fact]
   public void APlayerJumpsUpThroughAPlatformAndStandsOnIt()
