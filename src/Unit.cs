@@ -1019,7 +1019,7 @@ public class Unit : MonoBehaviour {
 
     [FunctionInfo(Name = "设置坐标(指定中心点)", Text = "设置·的坐标为·，使用中心点·,使用模式·", Explain = "模式：0为世界坐标，1为局部坐标")]
     public void SetPos_Pivot(Vector2 pos, Vector2 pivot, int mode = 0) {
-        pivot *= -0.5f;
+        pivot *= -1f;
         SetPos(pos, mode);
         UpdatePos(pivot);
     }

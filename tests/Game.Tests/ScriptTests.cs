@@ -141,9 +141,12 @@ public class ScriptTests
     Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
   }
 
-  /// <summary>The script condition "向量在单位内" holds over the unit's whole box, which is centred on it.</summary>
+  /// <summary>
+  /// A unit's box in the script functions: "向量在单位内" holds over the whole box, centred on the
+  /// unit, and "设置坐标(指定中心点)" puts the given edge of the box at the point.
+  /// </summary>
   [Fact]
-  public void APointIsInAUnitAcrossItsBoxCentredOnIt()
+  public void AUnitsBoxIsCentredOnItAndPlacedByItsEdges()
   {
     PlayTests.StartPackage();
     Unit spike = UnitManager.GetInstance().GetUnit("s");
@@ -151,5 +154,9 @@ public class ScriptTests
 
     Assert.True(spike.ContainsVector(at + new Vector2(-0.3f, -0.3f)));
     Assert.False(spike.ContainsVector(at + new Vector2(0.5f, 0.5f)));
+
+    spike.SetPos_Pivot(new Vector2(10, 3), new Vector2(1, 0));
+    Assert.Equal(10f, spike.GetRect().xMax, 3);
+    Assert.Equal(3f, spike.Pos2D.y, 3);
   }
 }
