@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// 放置单位组
-/// 被选中的放置单位(可以多个)和对它们的操作:旋转、翻转、移动、删除、大小、深度
+/// 被选中的放置单位(可以多个)和对它们的操作:旋转、翻转、移动、删除、大小、深度、指向(指针)
 /// 操作只作用于允许该操作的单位(PlaceUnitData的cannotMove等);操作后与其他单位重叠的单位恢复原样
 /// </summary>
 public class PlaceUnitArray : MonoBehaviour
@@ -23,6 +23,15 @@ public class PlaceUnitArray : MonoBehaviour
   public Button flipYButton;
   public Button moveButton;
   public Button deleteButton;
+  /// <summary>
+  /// 指向:按下后在关卡中点击另一个单位,选中的单位的指针指向它(点击空处时清除指针)
+  /// </summary>
+  public Button pointButton;
+  /// <summary>
+  /// 等待点击指向的单位
+  /// </summary>
+  [HideInInspector]
+  public bool isPoint;
   /// <summary>
   /// 框选工具,移动时关闭(移动结束的点击不作为框选)
   /// </summary>
@@ -46,6 +55,10 @@ public class PlaceUnitArray : MonoBehaviour
   /// 移动时上一帧鼠标所在的网格点
   /// </summary>
   private Vector2 movePos;
+  /// <summary>
+  /// 从选中的单位指向其指针的箭头
+  /// </summary>
+  private List<UI_Pointing> pointingList = new List<UI_Pointing>();
 
   void Awake()
   {
@@ -55,6 +68,7 @@ public class PlaceUnitArray : MonoBehaviour
     flipYButton.onClick.AddListener(FlipPlaceUnitY);
     moveButton.onClick.AddListener(MovePlaceUnitStart);
     deleteButton.onClick.AddListener(DeletePlaceUnit);
+    pointButton.onClick.AddListener(() => isPoint = true);
     PlaceUnitManager.E_OnDeletePlaceUnit += OnDeletePlaceUnit;
   }
 
@@ -77,6 +91,7 @@ public class PlaceUnitArray : MonoBehaviour
     for (int i = 0; i < puList.Count; i++)
     {
       puList[i].SetColor(Color.white);
+      puList[i].pud.E_OnSetPointer -= ShowPointing;
     }
     puList = list;
     bool canRotate = true;
@@ -85,6 +100,7 @@ public class PlaceUnitArray : MonoBehaviour
     for (int i = 0; i < puList.Count; i++)
     {
       puList[i].SetColor(SelectColor);
+      puList[i].pud.E_OnSetPointer += ShowPointing;
       canRotate &= puList[i].pud.canRotate;
       canMove &= puList[i].pud.canMove;
       canDelete &= puList[i].pud.canDelete;
@@ -96,6 +112,48 @@ public class PlaceUnitArray : MonoBehaviour
     flipYButton.interactable = any;
     moveButton.interactable = any && canMove;
     deleteButton.interactable = any && canDelete;
+    pointButton.interactable = any;
+    isPoint = false;
+    ShowPointing(null);
+  }
+
+  /// <summary>
+  /// 选中的单位指向pu(为空时清除指针),单位不指向自己
+  /// </summary>
+  public void SetPointer(PlaceUnit pu)
+  {
+    isPoint = false;
+    for (int i = 0; i < puList.Count; i++)
+    {
+      if (puList[i] != pu)
+      {
+        puList[i].pud.SetPointer(pu);
+      }
+    }
+    if (pu == null)
+    {
+      ShowPointing(null);
+    }
+  }
+
+  /// <summary>
+  /// 显示从选中的单位到它们指向的单位的箭头
+  /// </summary>
+  void ShowPointing(object obj)
+  {
+    for (int i = 0; i < pointingList.Count; i++)
+    {
+      Destroy(pointingList[i].gameObject);
+    }
+    pointingList.Clear();
+    for (int i = 0; i < puList.Count; i++)
+    {
+      PlaceUnit target = puList[i].pud.GetPointer() as PlaceUnit;
+      if (target)
+      {
+        pointingList.Add(UI_Pointing.Create(puList[i].transform.position, target.transform.position));
+      }
+    }
   }
 
   /// <summary>
@@ -268,6 +326,7 @@ public class PlaceUnitArray : MonoBehaviour
         pu.initPos = pu.transform.position;
       }
     }
+    ShowPointing(null);
   }
 
   /// <summary>

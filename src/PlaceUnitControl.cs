@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// 放置单位控制
 /// 编辑器场景中的放置:在放置对象面板(UI_PlaceObjectPanel)中选中一个单位后,预览精灵(pus)跟随鼠标,
 /// 框选工具(RectangularMarqueeTool)松开时按放置模式放置;按住[Shift]松开时删除框中的单位;
-/// 没有选中单位时选中框中的单位(PlaceUnitArray)
+/// 没有选中单位时选中框中的单位(PlaceUnitArray);按下指向后点击的单位为选中的单位的指针
 /// 放置模式:普通 = 在点击的格子放置一个;拉升 = 放置一个与框同样大小的;平铺 = 同拉升,精灵平铺显示;
 /// 矩形 = 用单位的大小铺满整个框,每个都是独立的放置单位
 /// </summary>
@@ -118,6 +118,7 @@ public class PlaceUnitControl : MonoBehaviour
       return;
     }
     List<PlaceUnit> list = new List<PlaceUnit>();
+    PlaceUnitArray pua = UI_GameEditor.GetInstance().ap.puap.pua;
     for (int i = 0; i < hitArray.Length; i++)
     {
       PlaceUnit pu = hitArray[i].collider.GetComponentInParent<PlaceUnit>();
@@ -135,6 +136,10 @@ public class PlaceUnitControl : MonoBehaviour
           PlaceUnitManager.DeletePlaceUnit(list[i]);
         }
       }
+    }
+    else if (ud == null && pua.isPoint)
+    {
+      pua.SetPointer(list.Find(pu => !pua.puList.Contains(pu)));
     }
     else if (ud == null)
     {

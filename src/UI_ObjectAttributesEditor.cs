@@ -54,15 +54,15 @@ public class UI_ObjectAttributesEditor : MonoBehaviour
   /// <summary>
   /// 设置初始对象(属性的初始值取自它)
   /// </summary>
-  public void SetInit(UnitData original)
+  public void SetInit(object original)
   {
     init = original;
   }
 
   /// <summary>
-  /// 编辑单位数据,修改记入oada
+  /// 编辑单位数据(或技能等带[Info]字段的对象),修改记入oada
   /// </summary>
-  public void Set(UnitData ud, ObjectAttributesDataArray oada)
+  public void Set(object ud, ObjectAttributesDataArray oada)
   {
     this.oada = oada;
     Root.Delete(true);
@@ -77,9 +77,11 @@ public class UI_ObjectAttributesEditor : MonoBehaviour
       {
         continue;
       }
-      if (fi.FieldType.IsClass && fi.FieldType != typeof(string) && !fi.FieldType.IsArray)
+      if (fi.FieldType.IsClass && fi.FieldType != typeof(string) && !fi.FieldType.IsArray &&
+        !typeof(UnityEngine.Object).IsAssignableFrom(fi.FieldType) && !typeof(FunctionDataArray).IsAssignableFrom(fi.FieldType))
       {
         // A class field is a group; its own public fields are the rows, saved under its type name.
+        // Units, levels and function lists are values that VarData edits, so they are rows.
         object sub = fi.GetValue(ud);
         if (sub == null)
         {
@@ -107,13 +109,13 @@ public class UI_ObjectAttributesEditor : MonoBehaviour
   }
 
   /// <summary>
-  /// 编辑单位数据并先把oada的值赋给它(修改单位类型的属性);修改记入oada
+  /// 编辑单位数据(或技能)并先把oada的值赋给它(修改单位类型、放置单位的技能的属性);修改记入oada
   /// </summary>
-  public void SetAndAssignment(UnitData ud, ObjectAttributesDataArray oada)
+  public void SetAndAssignment(object ud, ObjectAttributesDataArray oada)
   {
     gameObject.SetActive(true);
     transform.localScale = Vector3.one;
-    SetInit((UnitData)Tool.CopyOjbect(ud));
+    SetInit(Tool.CopyOjbect(ud));
     oada.SetObjectAttributes(ud);
     valueSave = true;
     Set(ud, oada);

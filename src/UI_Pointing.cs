@@ -5,7 +5,7 @@ public class UI_Pointing : MonoBehaviour
     /// <summary>
     /// 创造
     /// </summary>
-    public static void Create(Vector2 pos, Vector2 targetPos)
+    public static UI_Pointing Create(Vector2 pos, Vector2 targetPos)
     {
         UI_Pointing t = OBJ.CreateUI("UI/UI_Pointing").GetComponent<UI_Pointing>();
         t.transform.position = pos;
@@ -14,6 +14,7 @@ public class UI_Pointing : MonoBehaviour
         t.transform.eulerAngles = new Vector3(0, 0, Tool.VectorToAngle(pos, targetPos));
         t.canvas = t.transform.root.GetComponent<Canvas>();
         t.Set(pos, targetPos);
+        return t;
     } 
     /// <summary>
     /// 设置

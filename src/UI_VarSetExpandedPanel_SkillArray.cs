@@ -5,6 +5,7 @@ using UnityEngine;
 /// <summary>
 /// 变量设置展开面板(技能数组)
 /// 编辑技能关联数据数组(SkillAssociationData[],如单位数据的sads):列出技能,可删除、添加;每次修改后调用Callback
+/// 点击一个技能在对象属性编辑器中编辑它的属性(记入该技能关联数据的oada),关闭编辑器后调用Callback
 /// </summary>
 public class UI_VarSetExpandedPanel_SkillArray : MonoBehaviour
 {
@@ -79,10 +80,26 @@ public class UI_VarSetExpandedPanel_SkillArray : MonoBehaviour
     for (int i = 0; i < list.Count; i++)
     {
       SkillData sd = list[i].SD;
-      UI_SelectFrame sf = sp.Add(sd == null ? list[i].id : sd.name);
-      sf.obj = list[i];
+      SkillAssociationData sad = list[i];
+      UI_SelectFrame sf = sp.Add(sd == null ? sad.id : sd.name, () => EditSkill(sad));
+      sf.obj = sad;
       sf.E_DeleteCallback += OnDelete;
     }
+  }
+
+  /// <summary>
+  /// 在对象属性编辑器中编辑技能的属性,关闭时保存
+  /// </summary>
+  private void EditSkill(SkillAssociationData sad)
+  {
+    Skill skill = SkillManager.CreateSkill(null, sad.id);
+    UI_ObjectAttributesEditor oae = UI_GameEditor.GetInstance().oae;
+    oae.SetAndAssignment(skill, sad.Oada);
+    oae.E_OnAttributesEditEnd += () =>
+    {
+      Destroy(skill.gameObject);
+      OnRevise();
+    };
   }
 
   private void OnDelete(UI_SelectFrame sf)

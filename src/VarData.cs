@@ -541,7 +541,8 @@ public class VarData
     {
       return LevelManager.GetLevel(text);
     }
-    if (typeof(Unit).IsAssignableFrom(t))
+    // 放置单位在游戏中是同ID的单位(如放置单位数据的指针)
+    if (typeof(Unit).IsAssignableFrom(t) || (t == typeof(PlaceUnit) && Scene.IsGameScene))
     {
       return UnitManager.GetInstance().GetUnit(text);
     }

@@ -24,18 +24,18 @@ public class EditorTests
     get { return UI_GameEditor.GetInstance(); }
   }
 
-  static Vector2 Cell
+  internal static Vector2 Cell
   {
     get { return GridData.InitGridSize; }
   }
 
   /// <summary>A button or toggle of the editor's UI, by its path under UI_GameEditor.</summary>
-  static Selectable Control(string path)
+  internal static Selectable Control(string path)
   {
     return Editor.transform.Find(path).GetComponent<Selectable>();
   }
 
-  static void Click(Selectable s)
+  internal static void Click(Selectable s)
   {
     ((UnityEngine.EventSystems.IPointerClickHandler)s).OnPointerClick(null);
     Engine.Tick();
@@ -56,13 +56,13 @@ public class EditorTests
     Engine.Tick();
   }
 
-  static void ClickAt(Vector2 at, params KeyCode[] hold)
+  internal static void ClickAt(Vector2 at, params KeyCode[] hold)
   {
     Drag(at, at, hold);
   }
 
   /// <summary>A category key, then an object key of UI_PlaceObjectPanel; the unit type picked.</summary>
-  static UnitData Pick(KeyCode classify, KeyCode obj)
+  internal static UnitData Pick(KeyCode classify, KeyCode obj)
   {
     TestGame.Press(classify);
     TestGame.Press(obj);

@@ -15,7 +15,7 @@ public class ScriptTests
   }
 
   /// <summary>The function editor's search picks the first function whose entry holds the text.</summary>
-  static void Pick(UI_FunctionEditor fe, string text)
+  internal static void Pick(UI_FunctionEditor fe, string text)
   {
     fe.searchInputField.text = text;
     fe.searchInputField.onValueChanged.Invoke(text);
@@ -23,7 +23,7 @@ public class ScriptTests
   }
 
   /// <summary>A parameter link of the function's text clicked, "输入..." chosen and the value typed.</summary>
-  static void Enter(UI_FunctionEditor fe, int parameter, string value)
+  internal static void Enter(UI_FunctionEditor fe, int parameter, string value)
   {
     fe.valueText.selectedHref = parameter;
     TestGame.Click(fe.valueText);
