@@ -76,32 +76,31 @@ public class CameraLockRect : MonoBehaviour
             // side.
             float x = boundarys[i].localScale.x * boundarys[i].GetComponent<SpriteRenderer>().size.x * 0.5f;
             float y = boundarys[i].localScale.y * boundarys[i].GetComponent<SpriteRenderer>().size.y * 0.5f;
-            // Bars 0 and 1 sit right and left, bars 2 and 3 above and below; rect.position is
-            // taken as the rect centre.
+            // Bars 0 and 1 sit right and left, bars 2 and 3 above and below the rect centre.
             if ( i == 0 )
             {
                 y = 0;
-                x += rect.position.x;
+                x += rect.center.x;
                 x += rect.width * 0.5f;
             }
             else if ( i == 1 )
             {
                 x *= -1;
                 y = 0;
-                x += rect.position.x;
+                x += rect.center.x;
                 x -= rect.width * 0.5f;
             }
             else if ( i == 2 )
             {
                 x = 0;
-                y += rect.position.y;
+                y += rect.center.y;
                 y += rect.height * 0.5f;
             }
             else if ( i == 3 )
             {
                 x = 0;
                 y *= -1;
-                y += rect.position.y;
+                y += rect.center.y;
                 y -= rect.height * 0.5f;
             }
             boundarys[i].position = new Vector3( x, y, boundarys[i].position.z );
@@ -128,7 +127,7 @@ public class CameraLockRect : MonoBehaviour
     public void SetRect( Rect rect )
     {
 
-        Vector2 p = rect.position;
+        Vector2 p = rect.center;
         Vector2 s = rect.size;
         // 100 pixels per world unit, so 1280x720 gives 12.8 x 9.6.
         Vector2 full = new Vector2( rd.width * 0.01f, rd.height * 0.01f );

@@ -549,8 +549,10 @@ public class SK_ItemControl : Skill
             if (item.useAction != null)
             {
                 Unit.triggerUnit = unit;
+                Player.triggerPlayer = unit.GetPlayer();
                 item.useAction.Run();
                 Unit.triggerUnit = null;
+                Player.triggerPlayer = null;
             }
             else if(isRun == false)
             {

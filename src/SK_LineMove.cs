@@ -20,9 +20,8 @@ public class SK_LineMove : Skill
     {
         if (r2d)
         {
-            // With a Rigidbody2D only the world y velocity is set and x is kept, so the angle does
-            // not steer it.
-            r2d.velocity = new Vector2(r2d.velocity.x, speed);
+            // With a Rigidbody2D the velocity is set along the local up axis, as Translate moves.
+            r2d.velocity = unit.transform.TransformDirection(new Vector3(0, speed));
         }
         else unit.transform.Translate(new Vector3(0, speed) * Time.fixedDeltaTime);
     }

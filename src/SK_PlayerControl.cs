@@ -164,6 +164,13 @@ public class SK_PlayerControl : Skill
     }
     Vector2 v = r2d.velocity;
     v.x = axis.x * moveSpeed;
+    // 站在冰上时滑行
+    UnitCollider.CollisionInfo down = uc ? uc.GetCollisionInfo(new Vector2(0, -1)) : null;
+    SK_Ice ice = down != null && down.unit ? (SK_Ice)down.unit.GetSkill(typeof(SK_Ice)) : null;
+    if (ice)
+    {
+      v.x = ice.Slide(r2d.velocity.x, v.x, moveSpeed);
+    }
     if (isClimbing)
     {
       v.y = axis.y * climbSpeed;

@@ -116,6 +116,7 @@ public class SK_PlayerRevive : Skill
             Player.triggerPlayer = player;
             Unit.triggerUnit = unit;
             Game.Re();
+            Player.triggerPlayer = null;
         }
     }
 }

@@ -35,13 +35,15 @@ public class SK_RunAction : Skill
         }
         currentRunNumber++;
 
-        // Static context that the actions read: the entering unit and this owner.
+        // Static context that the actions read: the entering unit, its player (scores) and this owner.
         Unit.triggerUnit = unit;
         Unit.thisUnit = this.unit;
+        Player.triggerPlayer = unit.GetPlayer();
 
         if (action != null)
         {
             action.Run();
         }
+        Player.triggerPlayer = null;
     }
 }

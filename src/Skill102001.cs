@@ -587,11 +587,18 @@ public class SK_Hide : Skill
 }
 /// <summary>
 /// 冰
+/// 站在上面的玩家单位(SK_PlayerControl)水平速度逐渐改变,松开方向键后继续滑行
 /// </summary>
 [SkillInfo(Name = "冰")]
 public class SK_Ice : Skill
 {
-
+    /// <summary>
+    /// 从当前水平速度v向目标速度target改变,每秒最多改变rate
+    /// </summary>
+    public float Slide(float v, float target, float rate)
+    {
+        return Mathf.MoveTowards(v, target, rate * Time.fixedDeltaTime);
+    }
 }
 /// <summary>
 /// 下落
@@ -1234,7 +1241,23 @@ public class SK_Flash : Skill
     )]
 public class SK_FollowMove : Skill
 {
+    [Info(Name = "移动速度")]
+    public float moveSpeed = 2;
+    [Info(Name = "跟随距离")]
+    public float distance = 1;
 
+    /// <summary>
+    /// 距玩家单位超过跟随距离时朝它移动:有刚体时只设置水平速度(同玩家控制),否则直接移动
+    /// </summary>
+    public override void OnFixedUpdate()
+    {
+        base.OnFixedUpdate();
+        Unit target = Unit.GetPlayerUnit();
+        if (!target) return;
+        Vector2 p = target.GetPos(0), d = p - unit.GetPos(0);
+        if (r2d) r2d.velocity = new Vector2(Mathf.Abs(d.x) > distance ? Mathf.Sign(d.x) * moveSpeed : 0, r2d.velocity.y);
+        else if (Vector2.Distance(p, unit.GetPos(0)) > distance) unit.SetPos(Vector2.MoveTowards(unit.GetPos(0), p, moveSpeed * Time.fixedDeltaTime), 0);
+    }
 }
 /// <summary>
 /// 感应下落

@@ -1,8 +1,23 @@
 using UnityEngine;
 
+/// <summary>
+/// 可攀爬的地形:玩家单位从侧面贴住时进入攀爬状态(方向键上下移动),离开时结束
+/// </summary>
 [SkillInfo(Name = "可攀爬")]
 public class SK_CanClimb : TerrainSkill {
-
+    public override bool ContactCondition(UnitCollider.CollisionInfo ci) {
+        return ci.cd == UnitCollider.CollisionInfo.CollisionDirection.Left || ci.cd == UnitCollider.CollisionInfo.CollisionDirection.Right;
+    }
+    public override void OnAdd(UnitCollider.CollisionInfo ci) {
+        base.OnAdd(ci);
+        SK_PlayerControl pc = ci.unit ? (SK_PlayerControl)ci.unit.GetSkill(typeof(SK_PlayerControl)) : null;
+        if (pc) pc.SetClimbingState(true);
+    }
+    public override void OnRemove(UnitCollider.CollisionInfo ci) {
+        base.OnRemove(ci);
+        SK_PlayerControl pc = ci.unit ? (SK_PlayerControl)ci.unit.GetSkill(typeof(SK_PlayerControl)) : null;
+        if (pc && pc.GetClimbingState()) pc.SetClimbingState(false);
+    }
 }
 public class SK_CanClimb2 : InteractiveSkill {
     SK_PlayerControl pc;

@@ -503,9 +503,9 @@ public class UI_GameFielSelectPanel : MonoBehaviour
     }
     public void OnClickOpenFolderButton()
     {
-        if(currentGameInfo != null)
+        // gid stays null until a package has been selected.
+        if(currentGameInfo.gid != null)
         {
-            // currentGameInfo is never null, but gid stays null until a package has been selected.
             Tool.OpenFolder(currentGameInfo.gid.GetFileFullPath());
         }
     }

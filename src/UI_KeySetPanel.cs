@@ -153,11 +153,11 @@ public class UI_KeySetPanel : MonoBehaviour
   }
 
   /// <summary>
-  /// 删除当前按键组
+  /// 删除当前按键组（至少保留一个）
   /// </summary>
   public void DeleteKey()
   {
-    if (currentKey == null) return;
+    if (currentKey == null || KeyManager.GetInstance().list.Count <= 1) return;
     int index = KeyManager.GetInstance().list.IndexOf(currentKey);
     KeyManager.DeleteKey(index);
     LoadKeys(index - 1);

@@ -10,38 +10,38 @@ using Xunit;
 /// </summary>
 public class SkillTests
 {
-  static Unit U(string id)
+  internal static Unit U(string id)
   {
     return UnitManager.GetInstance().GetUnit(id);
   }
 
   /// <summary>A skill of a unit type with attribute values set as the editor sets them.</summary>
-  static SkillAssociationData Skill(string id, params (string name, object value)[] values)
+  internal static SkillAssociationData Skill(string id, params (string name, object value)[] values)
   {
     SkillAssociationData sad = SkillAssociationData.Create(id);
     foreach (var v in values) sad.Oada.Add(typeof(Skill).Assembly.GetType(id), v.name, v.value);
     return sad;
   }
 
-  static UnitData Type(string id, params SkillAssociationData[] sads)
+  internal static UnitData Type(string id, params SkillAssociationData[] sads)
   {
     return new UnitData { id = id, name = id, sads = sads };
   }
 
-  static UnitData Type(string id, ColliderData.CollisionMode mode, params SkillAssociationData[] sads)
+  internal static UnitData Type(string id, ColliderData.CollisionMode mode, params SkillAssociationData[] sads)
   {
     UnitData ud = Type(id, sads);
     ud.colliderData.collisionMode = mode;
     return ud;
   }
 
-  static void Put(string level, params PlaceUnitData[] puds)
+  internal static void Put(string level, params PlaceUnitData[] puds)
   {
     PlaceUnitManager.Place(puds, level == null ? LevelManager.GetAllLevel()[0] : LevelManager.GetLevel(level));
   }
 
   /// <summary>Holds the key until the player touches the unit (or 100 frames), then releases it.</summary>
-  static void WalkTo(KeyCode key, Unit target)
+  internal static void WalkTo(KeyCode key, Unit target)
   {
     Unit player = PlayTests.PlayerUnit();
     Input.SetKey(key, true);
@@ -90,7 +90,7 @@ public class SkillTests
   }
 
   /// <summary>An action list of one script action with its parameter values.</summary>
-  static ActionDataArray Action(string name, params object[] values)
+  internal static ActionDataArray Action(string name, params object[] values)
   {
     FunctionData fd = new FunctionData(FunctionManager.GetFunctionInfos("A").First(f => f.Name == name));
     for (int i = 0; i < values.Length; i++) fd.varDataArray[i].Set(values[i]);
