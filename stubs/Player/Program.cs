@@ -1,14 +1,18 @@
 // Stands in for the Unity player, written for this project: it sets the data paths, registers what each
 // scene holds, loads "MainMenu" and runs frames, reading typed commands from standard input, one a line:
 //   frames N | key K | hold K | release K | click PATH | type PATH TEXT | choose PATH N | screen | quit
+//   mouse X Y | scroll N | axis NAME V | enter PATH | exit PATH | link PATH N | file PATH
 // PATH is the path of an active object from a scene root, e.g. Canvas/UI_MainMenu/StartButton, where "name#N" is
 // the N-th active child of that name (click and
 // choose take names with spaces, type's TEXT runs to the end of the line); K is a KeyCode name, e.g. Escape.
-// Usage: dotnet run --project stubs/Player -- [DATA], DATA being Application.dataPath (default: the program's
-// folder, which holds StreamingAssets/GameFile.zip).
+// Usage: dotnet run --project stubs/Player -- [android] [DATA], DATA being Application.dataPath (default: the
+// program's folder, which holds StreamingAssets/GameFile.zip). Started as android, the platform is Android,
+// Application.dataPath is an app package DATA/app.apk that the host makes (a zip holding assets/GameFile.zip) and
+// persistentDataPath is DATA/persistent.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -22,12 +26,14 @@ static class Program
 
   static void Main(string[] args)
   {
+    bool android = args.Length > 0 && args[0] == "android";
+    if (android) args = args[1..];
     string data = System.IO.Path.GetFullPath(args.Length > 0 ? args[0] : AppContext.BaseDirectory);
     Directory.CreateDirectory(data);
-    Application.dataPath = data;
+    Application.dataPath = android ? Package(data) : data;
     Application.persistentDataPath = System.IO.Path.Combine(data, "persistent");
     Directory.CreateDirectory(Application.persistentDataPath);
-    Application.platform = RuntimePlatform.LinuxPlayer;
+    Application.platform = android ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
     Application.isEditor = false;
     UnityEngine.Resources.folder = FindResources();
     // 载入游戏脚本的程序集（如同播放器所做），视图才能按名字找到组件类型
@@ -58,6 +64,18 @@ static class Program
       }
     }
     Engine.Quit();
+  }
+
+  /// <summary>
+  /// 手机的安装包：data 下的 app.apk，一个压缩包，条目 assets/GameFile.zip 取自构建的 StreamingAssets
+  /// </summary>
+  static string Package(string data)
+  {
+    string apk = System.IO.Path.Combine(data, "app.apk");
+    File.Delete(apk);
+    using (var zip = ZipFile.Open(apk, ZipArchiveMode.Create))
+      zip.CreateEntryFromFile(System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "GameFile.zip"), "assets/GameFile.zip");
+    return apk;
   }
 
   /// <summary>
@@ -134,7 +152,8 @@ static class Program
       case "choose":
         cut = rest.LastIndexOf(' ');
         var dd = cut < 0 ? null : Find(rest.Substring(0, cut))?.GetComponent<Dropdown>();
-        if (dd == null || !int.TryParse(rest.Substring(cut + 1), out int n))
+        int n;
+        if (dd == null || !int.TryParse(rest.Substring(cut + 1), out n))
         {
           Error("choose PATH N (PATH a dropdown)");
           return;
@@ -142,12 +161,65 @@ static class Program
         dd.value = n;
         dd.Select();
         break;
+      case "mouse":
+        string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (xy.Length != 2 || !float.TryParse(xy[0], out float x) || !float.TryParse(xy[1], out float y))
+        {
+          Error("mouse X Y (screen pixels, (0,0) bottom-left)");
+          return;
+        }
+        Input.mousePosition = new Vector3(x, y, 0);
+        break;
+      case "scroll":
+        if (!float.TryParse(rest, out float wheel))
+        {
+          Error("scroll N");
+          return;
+        }
+        Input.SetAxis("Mouse ScrollWheel", wheel);
+        Engine.Tick();
+        Input.SetAxis("Mouse ScrollWheel", 0);
+        frames = 0;
+        break;
+      case "axis":
+        cut = rest.LastIndexOf(' ');
+        if (cut < 0 || !float.TryParse(rest.Substring(cut + 1), out float v))
+        {
+          Error("axis NAME V");
+          return;
+        }
+        Input.SetAxis(rest.Substring(0, cut), v);
+        break;
+      case "enter":
+      case "exit":
+        go = Find(rest);
+        if (go == null) return;
+        var hover = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+        if (cmd == "enter") foreach (var h in On<IPointerEnterHandler>(go)) h.OnPointerEnter(hover);
+        else foreach (var h in On<IPointerExitHandler>(go)) h.OnPointerExit(hover);
+        break;
+      case "link":
+        cut = rest.LastIndexOf(' ');
+        var link = cut < 0 ? null : Find(rest.Substring(0, cut))?.GetComponent<LinkImageText>();
+        if (link == null || !int.TryParse(rest.Substring(cut + 1), out n))
+        {
+          Error("link PATH N (PATH a text with links, N from 1)");
+          return;
+        }
+        link.selectedHref = n - 1;
+        Click(link.gameObject);
+        break;
+      case "file":
+        Dialogs.FileDialog.nextFile = System.IO.Path.GetFullPath(rest);
+        frames = 0;
+        break;
       case "screen":
         foreach (var root in Roots()) Print(root, 0);
         frames = 0;
         break;
       default:
-        Error("frames N | key K | hold K | release K | click PATH | type PATH TEXT | choose PATH N | screen | quit");
+        Error("frames N | key K | hold K | release K | click PATH | type PATH TEXT | choose PATH N | screen | quit"
+          + " | mouse X Y | scroll N | axis NAME V | enter PATH | exit PATH | link PATH N | file PATH");
         return;
     }
     for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Tick();
@@ -214,7 +286,7 @@ static class Program
   }
 
   /// <summary>
-  /// 每个激活物体一行，按深度缩进：名字，然后是它的文本、控件的值和按钮
+  /// 每个激活物体一行，按深度缩进：名字，然后是它的文本、控件的值和按钮，有图像的物体与主相机还有世界位置
   /// </summary>
   static void Print(Transform t, int depth)
   {
@@ -229,6 +301,11 @@ static class Program
       else if (c is Dropdown dd) s.Append(" [dropdown ").Append(dd.value).Append(": ").Append(string.Join(" | ", dd.options.ConvertAll(o => o.text))).Append(']');
       else if (c is Button button) s.Append(button.interactable ? " [button]" : " [button, off]");
     }
+    // 单位、放置的单位、路径节点（有 SpriteRenderer 的物体）与主相机：世界位置，相机另有正交大小
+    var cam = t.GetComponent<Camera>();
+    if (t.GetComponent<SpriteRenderer>() != null || cam != null && cam == Camera.main)
+      s.Append(" (").Append(t.position.x.ToString("0.##")).Append(", ").Append(t.position.y.ToString("0.##")).Append(')');
+    if (cam != null && cam == Camera.main) s.Append(" [size ").Append(cam.orthographicSize).Append(']');
     Console.WriteLine(s);
     for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
   }

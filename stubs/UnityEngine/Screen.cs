@@ -3,13 +3,21 @@
 namespace UnityEngine
 {
   /// <summary>
-  /// 窗口大小，默认 1920x1080 窗口模式；显示器为 1920x1080
+  /// 窗口大小，第一次运行为 1920x1080 窗口模式；显示器为 1920x1080。
+  /// 如同 Unity 由它自己恢复窗口，宽高与全屏保存在 PlayerPrefs 中，下次运行时沿用
   /// </summary>
   public static class Screen
   {
-    public static int width { get; private set; } = 1920;
-    public static int height { get; private set; } = 1080;
-    public static bool fullScreen { get; set; }
+    const string Width = "[Screen]width", Height = "[Screen]height", Full = "[Screen]fullScreen";
+
+    public static int width => (int)PlayerPrefs.GetFloat(Width, 1920);
+    public static int height => (int)PlayerPrefs.GetFloat(Height, 1080);
+
+    public static bool fullScreen
+    {
+      get { return PlayerPrefs.GetFloat(Full) != 0; }
+      set { PlayerPrefs.SetFloat(Full, value ? 1 : 0); }
+    }
 
     /// <summary>
     /// 显示器的分辨率
@@ -18,8 +26,8 @@ namespace UnityEngine
 
     public static void SetResolution(int width, int height, bool fullscreen)
     {
-      Screen.width = width;
-      Screen.height = height;
+      PlayerPrefs.SetFloat(Width, width);
+      PlayerPrefs.SetFloat(Height, height);
       fullScreen = fullscreen;
     }
   }

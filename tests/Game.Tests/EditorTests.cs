@@ -175,7 +175,8 @@ public class EditorTests
   }
 
   /// <summary>
-  /// J38: two bricks side by side; with "空" (Space) picked a drag over both selects them; the
+  /// J38: two bricks side by side (two cells right of the centre, where their edges meet with float rounding);
+  /// with "空" (Space) picked a drag over both selects them; the
   /// rotate and flip buttons and the 属性 tab's 游戏中显示 = false change both; 删除 removes both.
   /// </summary>
   [Fact]
@@ -183,7 +184,7 @@ public class EditorTests
   {
     OpenEditor();
     UnitData brick = Pick(KeyCode.Q, KeyCode.Alpha1);
-    Vector2 a = Camera.main.transform.position, b = a + new Vector2(Cell.x, 0);
+    Vector2 a = (Vector2)Camera.main.transform.position + new Vector2(Cell.x * 2, 0), b = a + new Vector2(Cell.x, 0);
     ClickAt(a);
     ClickAt(b);
     TestGame.Press(KeyCode.Space);

@@ -437,6 +437,33 @@ public class SkillTests
     Assert.True(Object.FindObjectOfType<UI_GameFielSelectPanel>().confirmButton.gameObject.activeSelf);
   }
 
+  /// <summary>
+  /// J25, J23: a stage entrance locked for sale (关卡解锁) is bought where the player stands, and the
+  /// interaction key then enters the stage without stepping out and back in.
+  /// </summary>
+  [Fact]
+  public void ABoughtStageEntranceIsEnteredAtOnce()
+  {
+    TestGame.Fresh();
+    TestGame.RegisterScenes();
+    string world = Data.GameFilePath + "/官方/世界关卡";
+    PlayTests.Build(world, "S1");
+    PlayTests.Build(world, "World", gd =>
+    {
+      gd.Gatd.isWorldMode = true;
+      gd.uda.AddData(Type("Stage1", ColliderData.CollisionMode.Trigger, Skill("SK_LoadGame", ("gameName", "S1")),
+        Skill("SK_LevelUnlock", ("needResourceCount", 0))));
+      Put(null, PlayTests.Place("e1", "Stage1", 5, 1.96f));
+    });
+    GameWorld.ToGameWorld();
+    Engine.Frames(60);
+    PlayTests.Hold(KeyCode.O, 1);
+    Assert.Null(U("e1").GetSkill(typeof(SK_LevelUnlock)));
+    PlayTests.Hold(KeyCode.O, 1);
+    Engine.Frames(60);
+    Assert.Equal("AG_S1", GameData.GetInstance().gid.GetFileName());
+  }
+
   /// <summary>J25: with too little gold a shop sells nothing; with a coin picked up it takes the gold, gives the item and lowers its stock, which a restart keeps (world mode saves the archive).</summary>
   [Fact]
   public void BuyingTakesTheGoldAndTheShopsStockIsKeptAcrossARestart()

@@ -68,10 +68,18 @@ namespace UnityEngine
         if (n == results.Length) break;
         if (ReferenceEquals(c, this) || !contactFilter.Pass(c)) continue;
         Physics2D.Box o = c.WorldBox();
-        if (b.OverlapX(o) <= 0 || b.OverlapY(o) <= 0) continue;
+        if (b.OverlapX(o) <= Physics2D.Rounding || b.OverlapY(o) <= Physics2D.Rounding) continue;
         results[n++] = c;
       }
       return n;
+    }
+
+    /// <summary>
+    /// 禁用或销毁时结束它的接触：双方收到 Exit，重新启用后的物理步再 Enter
+    /// </summary>
+    void OnDisable()
+    {
+      Physics2D.EndContacts(this);
     }
 
     /// <summary>

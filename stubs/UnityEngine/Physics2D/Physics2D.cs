@@ -19,6 +19,11 @@ namespace UnityEngine
     const float Skin = 0.01f;
 
     /// <summary>
+    /// 浮点舍入：重叠不超过它的两个盒子只是相接
+    /// </summary>
+    internal const float Rounding = 0.0001f;
+
+    /// <summary>
     /// 轴对齐包围盒（中心与半宽高）
     /// </summary>
     internal struct Box
@@ -250,6 +255,16 @@ namespace UnityEngine
       {
         Send(p, Find(old, p) == null ? "Enter" : "Stay", true);
       }
+    }
+
+    /// <summary>
+    /// 碰撞体被禁用或销毁：它所在的对不再接触，双方（仍激活的）收到 Exit
+    /// </summary>
+    internal static void EndContacts(Collider2D c)
+    {
+      List<Pair> ended = pairs.FindAll(p => ReferenceEquals(p.a, c) || ReferenceEquals(p.b, c));
+      pairs.RemoveAll(p => ended.Contains(p));
+      foreach (Pair p in ended) Send(p, "Exit", false);
     }
 
     static bool FullKinematic(Rigidbody2D r)
