@@ -13,7 +13,7 @@ using Xunit;
 public class MenuTests
 {
   /// <summary>The program started at its main menu, the shipped games bundled beside it.</summary>
-  static void StartMainMenu()
+  internal static void StartMainMenu()
   {
     TestGame.ShipGames(TestGame.Fresh());
     TestGame.RegisterScenes();

@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The menus driven by key set 1 alone (W/S/A/D move, O confirms), through the nodes and links of their views.
+/// </summary>
+public class MenuKeyTests
+{
+  static void Press(params KeyCode[] keys)
+  {
+    foreach (KeyCode k in keys) TestGame.Press(k);
+  }
+
+  /// <summary>The main menu's 设置 reached by keys: four down from 开始游戏, then O.</summary>
+  static UI_SetMenu OpenSettings()
+  {
+    MenuTests.StartMainMenu();
+    Press(KeyCode.S, KeyCode.S, KeyCode.S, KeyCode.S, KeyCode.O);
+    return UI_SetMenu.Instance;
+  }
+
+  [Fact]
+  public void KeysAloneStartAGameFromTheMainMenuThroughTheHall()
+  {
+    MenuTests.StartMainMenu();
+    // 开始游戏, 选择游戏, the folder 官方, down to 编辑器教程 and into it, down to its game and confirm
+    Press(KeyCode.O, KeyCode.O, KeyCode.O, KeyCode.S, KeyCode.O, KeyCode.S, KeyCode.O);
+    // down past the mode dropdown to 开始游戏
+    Press(KeyCode.S, KeyCode.S, KeyCode.O);
+    Engine.Frames(60);
+    Assert.Equal("Game", Scene.SceneName);
+  }
+
+  [Fact]
+  public void AVolumeIsLoweredByHoldingLeftOnItsSlider()
+  {
+    OpenSettings();
+    Input.SetKey(KeyCode.A, true);
+    Engine.Frames(20);
+    Input.SetKey(KeyCode.A, false);
+    Engine.Tick();
+    Assert.InRange(MusicManager.GetInstance().MusicVolume, 0.3f, 0.9f);
+  }
+
+  [Fact]
+  public void AResolutionIsChosenFromTheOpenedListOfItsDropdown()
+  {
+    UI_SetMenu set = OpenSettings();
+    // down to the resolution, open its list (on its first item), down one, choose
+    Press(KeyCode.S, KeyCode.S, KeyCode.O, KeyCode.S, KeyCode.O);
+    Assert.Equal("1280x720", set.resolutionDropdown.captionText.text);
+    Assert.Equal(1280, Screen.width);
+    Assert.Null(set.resolutionDropdown.transform.Find("Dropdown List"));
+  }
+
+  [Fact]
+  public void TheKeySetPanelTakesTheKeysFromTheSettingsBehindIt()
+  {
+    OpenSettings();
+    Press(KeyCode.S, KeyCode.S, KeyCode.S, KeyCode.S, KeyCode.O);
+    // O on the panel's 新建, not on 按键控制 behind it
+    Press(KeyCode.O);
+    Assert.Single(Object.FindObjectsOfType<UI_KeySetPanel>());
+    Assert.Equal(3, KeyManager.GetInstance().list.Count);
+  }
+}
