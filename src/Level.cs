@@ -72,17 +72,17 @@ public class Level : MonoBehaviour {
     {
         return ld.leftOffset;
     }
-    [FunctionInfo(Name = "关卡大小(右)", Text = "·的左大小", Type = "R")]
+    [FunctionInfo(Name = "关卡大小(右)", Text = "·的右大小", Type = "R")]
     public int GetLevelRightSize()
     {
         return ld.rightOffset;
     }
-    [FunctionInfo(Name = "关卡大小(上)", Text = "·的左大小", Type = "R")]
+    [FunctionInfo(Name = "关卡大小(上)", Text = "·的上大小", Type = "R")]
     public int GetLevelUpSize()
     {
         return ld.upOffset;
     }
-    [FunctionInfo(Name = "关卡大小(下)", Text = "·的左大小", Type = "R")]
+    [FunctionInfo(Name = "关卡大小(下)", Text = "·的下大小", Type = "R")]
     public int GetLevelDownSize()
     {
         return ld.downOffset;

@@ -101,6 +101,9 @@ public class UI_FunctionArrayEditor : MonoBehaviour {
         }
     }
     private void OnClickDeleteFunctionFrame(UI_FunctionFrame ff) {
+        CancelSelectFunctionFrame(ff);
+        this.functionFrameList.Remove(ff);
+        Destroy(ff.gameObject);
     }
     public void DeleteFunctionFrame() {
         for (int i = 0; i < this.selectFunctionFrameList.Count; i++) {

@@ -206,7 +206,8 @@ public class UI_FunctionEditor : MonoBehaviour
 
     /// <summary>
     /// Static, so it is set by the editor that picked BooleanComparison and read by the nested
-    /// editor opened for its parameters, keeping condition functions out of a comparison.
+    /// editor opened for its parameters, keeping condition functions out of a comparison; Close
+    /// clears it.
     /// </summary>
     private static bool isForbiddenExpressionCondition;
 
@@ -543,6 +544,14 @@ public class UI_FunctionEditor : MonoBehaviour
             Destroy(varFrameList[i].gameObject);
         }
         varFrameList.Clear();
+        //函数数据集变量用变量框编辑
+        for (int i = 0; i < fd.varDataArray.Length; i++)
+        {
+            if (typeof(FunctionDataArray).IsAssignableFrom(fd.varDataArray[i].GetType()))
+            {
+                varFrameList.Add(UI_VarFrame.Create(fd.varDataArray[i], grid));
+            }
+        }
 
         if (fd.GetFunctionInfoAttribute() != null && fd.GetFunctionInfoAttribute().Text != null)
         {
@@ -608,7 +617,7 @@ public class UI_FunctionEditor : MonoBehaviour
             else
             {
                 string varText = fd.varDataArray[i].GetText(false).Replace(" ", string.Empty);
-                // Function-array parameters get no link, so they cannot be opened from the text.
+                // Function-array parameters get no link; their rows in grid open them.
                 if (fd.varDataArray[i].GetType() != typeof(FunctionDataArray) && fd.varDataArray[i].GetType().BaseType != typeof(FunctionDataArray))
                 {
                     str += strArray[i] + " <a href=" + i + ">" + varText + "</a> ";
@@ -626,6 +635,8 @@ public class UI_FunctionEditor : MonoBehaviour
     //当点击变量框时执行
     public void OnClickVarFrame(UI_VarFrame vf)
     {
+        vf.vd.SetCallback(() => vf.Set(vf.vd));
+        vf.vd.Set();
         if (De_OnClickVarFrame != null)
         {
             De_OnClickVarFrame(vf);
@@ -665,6 +676,7 @@ public class UI_FunctionEditor : MonoBehaviour
 
     private void Close()
     {
+        isForbiddenExpressionCondition = false;
         if (isSetLevel)
         {
             UI_FunctionEditor.lastSetLevel = null;

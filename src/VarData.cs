@@ -326,7 +326,7 @@ public class VarData
   }
 
   /// <summary>
-  /// 值的显示文本(数据、关卡显示名字,枚举显示Info名字,空值显示Null)
+  /// 值的显示文本(数据、关卡、技能关联显示名字,枚举显示Info名字,数组列出每个元素,函数数据集列出每个函数,空值显示Null)
   /// </summary>
   public string GetValueText()
   {
@@ -396,6 +396,28 @@ public class VarData
       {
         return l.GetLevelName();
       }
+    }
+    else if (t != null && t.IsArray)
+    {
+      string[] texts = XJson.ToObject<string[]>(text);
+      for (int i = 0; i < texts.Length; i++)
+      {
+        texts[i] = GetDisplayText(texts[i], t.GetElementType());
+      }
+      return string.Join("，", texts);
+    }
+    else if (t == typeof(SkillAssociationData))
+    {
+      SkillData sd = ((SkillAssociationData)FromText(text, t)).SD;
+      if (sd != null)
+      {
+        return sd.name;
+      }
+    }
+    else if (typeof(FunctionDataArray).IsAssignableFrom(t))
+    {
+      FunctionData[] fdArray = ((FunctionDataArray)FromText(text, t)).fdArray ?? new FunctionData[0];
+      return string.Join("；", fdArray.Select(fd => fd.GetValueText()));
     }
     return text;
   }

@@ -9,13 +9,13 @@ using Xunit;
 /// </summary>
 public class ScriptTests
 {
-  static T Shown<T>() where T : Object
+  internal static T Shown<T>() where T : Object
   {
     return Object.FindObjectOfType<T>();
   }
 
   /// <summary>The function editor's search picks the first function whose entry holds the text.</summary>
-  static void Pick(UI_FunctionEditor fe, string text)
+  internal static void Pick(UI_FunctionEditor fe, string text)
   {
     fe.searchInputField.text = text;
     fe.searchInputField.onValueChanged.Invoke(text);
