@@ -65,11 +65,25 @@ public class EditorManager
 			availableDataDic_.Clear ();
 		}
 
+		/// <summary>
+		/// 关卡允许使用的(ead)加上已解锁的
+		/// </summary>
 		public AvailableData[] GetAvailableDataArray (string type)
 		{
+			AvailableData[] ads = GetCanUseDataArray (type);
 			if (availableDataDic.ContainsKey (type)) {
-				return availableDataDic [type];
+				List<AvailableData> list = new List<AvailableData> (ads);
+				list.AddRange (availableDataDic [type]);
+				return list.ToArray ();
 			}
+			return ads;
+		}
+
+		/// <summary>
+		/// 关卡允许使用的(GameData.Gatd.ead)
+		/// </summary>
+		AvailableData[] GetCanUseDataArray (string type)
+		{
 			if (availableDataDic_.ContainsKey (type)) {
 				return availableDataDic_ [type];
 			} else {
@@ -195,7 +209,11 @@ public class EditorManager
 
 	static void AddAvailableData (Type type, AvailableData[] ads)
 	{
-		AvailableData[] adsExisit = ED.GetAvailableDataArray (type.ToString ());
+		// Only the unlocked list is saved; the level's own data is added when read.
+		AvailableData[] adsExisit;
+		if (!ED.availableDataDic.TryGetValue (type.ToString (), out adsExisit)) {
+			adsExisit = new AvailableData[0];
+		}
 		// New entries are appended after the existing ones, keeping their order.
 		AvailableData[] adsNew = new AvailableData[adsExisit.Length + ads.Length];
 		adsExisit.CopyTo (adsNew, 0);

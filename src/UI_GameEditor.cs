@@ -86,8 +86,8 @@ public class UI_GameEditor : MonoBehaviour
 
     public void SaveGame(bool saveEndRun = false)
     {
-        //是否是艾克斯 => 且 不是编辑器
-        if (GameData.GetInstance().gid.IsBelvanexPath && !Application.isEditor)
+        //是否是艾克斯 => 且 不是编辑器 (编辑器关卡保存到编辑器教程相关)
+        if (!GameData.GetInstance().Gatd.IsEditorLevel() && GameData.GetInstance().gid.IsBelvanexPath && !Application.isEditor)
         {
             UI_Belvanex.Instance.AddHelpTextContent("你不能修改官方关卡！", 2);
             return;
@@ -131,7 +131,8 @@ public class UI_GameEditor : MonoBehaviour
 
     public void TestGame()
     {
-        if (GameData.GetInstance().gid.IsBelvanexPath && !Application.isEditor)
+        // 编辑器关卡可以测试(保存到编辑器教程相关)
+        if (!GameData.GetInstance().Gatd.IsEditorLevel() && GameData.GetInstance().gid.IsBelvanexPath && !Application.isEditor)
         {
             UI_Belvanex.Instance.AddHelpTextContent("你不能使用官方关卡进行测试！", 2);
             return;

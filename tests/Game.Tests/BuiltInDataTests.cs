@@ -48,7 +48,7 @@ public class BuiltInDataTests
     Vector2 origin = gd.od.originPos.ToVector2();
     Assert.Equal(ground.p.y + 0.64f, origin.y, 3);
     Assert.InRange(origin.x, ground.p.x - ground.wh.x / 200, ground.p.x + ground.wh.x / 200);
-    UnitData goal = gd.uda.GetUnitData(puds.Single(pud => pud.t != "Brick").t);
+    UnitData goal = gd.uda.GetUnitData(puds.Single(pud => pud.t == "Goal").t);
     ActionDataArray win = (ActionDataArray)goal.GetSkill(typeof(SK_RunAction)).oada.oadArray.Single().Get();
     Assert.Equal("Game.Win", win.fdArray.Single().declaringType + "." + win.fdArray.Single().name);
   }

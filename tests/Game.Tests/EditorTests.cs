@@ -56,7 +56,7 @@ public class EditorTests
     Engine.Tick();
   }
 
-  static void ClickAt(Vector2 at, params KeyCode[] hold)
+  internal static void ClickAt(Vector2 at, params KeyCode[] hold)
   {
     Drag(at, at, hold);
   }
