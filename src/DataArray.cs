@@ -100,6 +100,8 @@ public class DataArray
 
   public void AddData(ObjectData od)
   {
+    // 保存的数据不是内部数据(如内部数据的副本)
+    od.IsInternalData = false;
     List<ObjectData> list = new List<ObjectData>(da);
     list.Add(od);
     da = list.ToArray();

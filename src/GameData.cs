@@ -353,6 +353,13 @@ public class GameData
 		this.spda.LoadData();
 		this.sda.LoadData();
 		this.uda.LoadData();
+		// 单位类型修改过的属性(对象属性 aada,随游戏保存)赋给单位数据
+		foreach (UnitData ud in this.uda.GetAllUnitDataArray())
+		{
+			ObjectAttributesDataArray oada = this.aada.GetObjectAttributeDataArray(ud);
+			if (oada != null)
+				oada.SetObjectAttributes(ud);
+		}
 		this.tda.LoadData();
 		this.lda.LoadData();
 		this.ida.LoadData();

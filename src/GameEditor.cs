@@ -230,6 +230,8 @@ public class GameEditor : MonoBehaviour
     gd.egid.id = Guid.NewGuid().ToString("N");
     gd.gid.id = gd.egid.id;
     gd.od.originPos = new VectorData();
+    // 三个星级评比,在游戏信息编辑器中设置
+    gd.egid.sdArray = new StarData[] { new StarData(), new StarData(), new StarData() };
     GameData.SetInstance(gd);
 
     LevelData ld = new LevelData();

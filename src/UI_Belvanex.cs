@@ -159,11 +159,11 @@ public class UI_Belvanex : MonoBehaviour
     // ——Help Events——
     private void HelpEventRegister()
     {
-
+        UI_GameEditor.GetInstance().pop.E_OnSelectUnitData += OnSelectPlaceUnitFrame;
     }
-    void OnSelectPlaceUnitFrame(UI_PlaceUnitSelectFrame psf)
+    void OnSelectPlaceUnitFrame(UnitData ud)
     {
-        if (psf == null) return;
+        if (ud == null) return;
         SetTextContent(new TextContent("\n<color=red>————关于放置单位————</color>\n" +
             "\n" +
             " - 在场景中点击进行放置，按住 [shift] 点击进行删除。\n" +
@@ -173,7 +173,7 @@ public class UI_Belvanex : MonoBehaviour
             " - 按下 [空格键] 取消当前选择", 0));
 
         // The subscription is removed after the first call, so this help is shown once.
-        UI_GameEditor.GetInstance().pu.E_SelectPlaceUnitFrame -= OnSelectPlaceUnitFrame;
+        UI_GameEditor.GetInstance().pop.E_OnSelectUnitData -= OnSelectPlaceUnitFrame;
     }
 
     void Update()

@@ -112,7 +112,7 @@ public class UI_ExtendedAttributesFrame : MonoBehaviour {
             }
         } else if (info != null && info.FieldType == typeof(string)||obj.GetType() == typeof(Dictionary<string, string>)) {
             infoType = InfoType.String;
-            string currentValue = info != null ? info.GetValue(obj).ToString() : ((Dictionary<string, string>) obj)[key];
+            string currentValue = info != null ? (string) info.GetValue(obj) : ((Dictionary<string, string>) obj)[key];
             if (this.dropdownArray != null) {
                 this.dropdown.ClearOptions();
                 // If the current value matches no entry, sel stays 0 and the first entry is shown,
@@ -145,7 +145,7 @@ public class UI_ExtendedAttributesFrame : MonoBehaviour {
             // The input field is filled for every string row, including dropdown and image rows,
             // because OnInputEnd always reads the value back from inputField.text.
             if (info != null) {
-                inputField.text = info.GetValue(obj).ToString();
+                inputField.text = currentValue;
             } else {
                 inputField.text = ((Dictionary<string, string>) obj)[key];
             }

@@ -25,6 +25,11 @@ public class UI_PathPanel : MonoBehaviour {
 	}
 
 	void OnDelete (UI_SelectFrame sf) {
+		// 删除的是选中的路径时关闭它的属性面板,之后不能再向它添加节点
+		if ((Path) sf.obj == currentSelectPath) {
+			currentSelectPath = null;
+			UI_GameEditor.GetInstance ().ap.ClosePanel (UI_GameEditor.GetInstance ().ap.pap.gameObject);
+		}
 		((Path) sf.obj).Delete ();
 		UpdatePath ();
 	}

@@ -75,10 +75,14 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 
 	void OnEnable () {
 		GameEditor.E_OnLoadGameEnd += OnLoadGame;
+		EventManager.E_AddData += OnUpdateData;
+		EventManager.E_RemoveData += OnUpdateData;
 	}
 
 	void OnDisable () {
 		GameEditor.E_OnLoadGameEnd -= OnLoadGame;
+		EventManager.E_AddData -= OnUpdateData;
+		EventManager.E_RemoveData -= OnUpdateData;
 	}
 
 	public void Start () {
@@ -110,6 +114,15 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 		lastSelectObjectIndexDic.Clear ();
 		isLoad = true;
 		SetUnitDataPlaceNumber ();
+	}
+
+	/// <summary>
+	/// 单位数据添加、删除或修改后重新列出分类和放置对象
+	/// </summary>
+	void OnUpdateData (object obj) {
+		if (obj is UnitData) {
+			UpdatePlaceClassify (currentDataArray);
+		}
 	}
 
 	/// <summary>
@@ -336,6 +349,10 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 		}
 
 		UI_UnitDataSelectFrame sf = UI_UnitDataSelectFrame.Create (ud, placeObject.grid.transform);
+		// 右键菜单(修改属性、复制并粘贴、删除)与可放置数量由同一物体上的 UI_PlaceUnitSelectFrame 提供
+		UI_PlaceUnitSelectFrame pusf = sf.GetComponent <UI_PlaceUnitSelectFrame> ();
+		pusf.SetUnitData (ud);
+		pusf.E_OnReviseAttributeEnd += p => OnUpdateData (p.ud);
 		placeObject.Add (sf);
 		sf.SetObject (ud.GetSprite (), ud.name);
 		sf.iconImage.color = ud.colorData.ToColor ();
@@ -392,11 +409,10 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// -1 means no limit, 0 means none can be placed, and a positive number is how many are left. A
-	/// missing dictionary or entry counts as -1.
+	/// 可放置数量为0(UI_PlaceUnitSelectFrame.CanPlaceNumber,-1为不限制)时不能选中
 	/// </summary>
 	bool UnitDataPlaceNumberDetection (UI_SelectFrame sf) {
-		return true;
+		return sf.GetComponent <UI_PlaceUnitSelectFrame> ().CanPlaceNumber != 0;
 	}
 
 	public bool UnitDataCanPlace (UnitData ud) {

@@ -1,0 +1,130 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The editor's unit types, star goals, path list and attribute rows, as the main menu opens the
+/// editor (EditorTests.OpenEditor).
+/// </summary>
+public class UnitTypeTests
+{
+  static UI_GameEditor Editor
+  {
+    get { return UI_GameEditor.GetInstance(); }
+  }
+
+  static void Press(Component c, string child = null)
+  {
+    (child == null ? c.transform : c.transform.Find(child)).GetComponent<Button>().onClick.Invoke();
+    Engine.Frames(2);
+  }
+
+  /// <summary>A right click on the palette's frame of the unit type, then the menu's item.</summary>
+  static void Menu(UnitData ud, string item)
+  {
+    Input.SetMouseButton(1, true);
+    Engine.Tick();
+    Input.SetMouseButton(1, false);
+    Engine.Tick();
+    Editor.pop.placeObject.List.Single(sf => sf.obj == ud).GetComponent<UI_PlaceUnitSelectFrame>().OnPointerUp(null);
+    Object.FindObjectOfType<UI_MiniSelectPanel>().sp.List.Single(sf => sf.value == item).OnClick();
+    Engine.Tick();
+  }
+
+  /// <summary>
+  /// The first pick shows the placement help; in the palette 复制并粘贴 adds a copy that 删除 removes;
+  /// 修改属性 hides bricks (游戏中显示), which the saved game keeps in a new start.
+  /// </summary>
+  [Fact]
+  public void AUnitTypeIsCopiedDeletedAndEditedInThePaletteAndTheSavedGameKeepsTheEdit()
+  {
+    EditorTests.OpenEditor();
+    string dir = Application.dataPath;
+    TestGame.Press(KeyCode.Q);
+    TestGame.Press(KeyCode.Alpha1);
+    Assert.Contains("关于放置单位", UI_Belvanex.Instance.CurrentTextContent.content);
+
+    UnitData brick = GameData.GetInstance().uda.GetUnitData("Brick");
+    Menu(brick, "复制并粘贴");
+    UnitData copy = GameData.GetInstance().uda.GetDataArray<UnitData>().Single();
+    Assert.Equal("砖块", copy.name);
+    Menu(copy, "删除");
+    TestGame.Click(Object.FindObjectOfType<UI_Confirmed>(), "Yes");
+    Assert.Empty(GameData.GetInstance().uda.GetDataArray<UnitData>());
+    Assert.DoesNotContain(Editor.pop.placeObject.List, sf => sf.obj == copy);
+
+    Menu(brick, "修改属性");
+    UI_ButtonNode row = Editor.oae.GetComponentsInChildren<UI_ButtonNode>().Single(n => n.text && n.text.text.StartsWith("游戏中显示"));
+    row.rowRt.GetComponent<Button>().onClick.Invoke();
+    Object.FindObjectsOfType<UI_SelectFrame>().Single(sf => sf.value == "false").OnClick();
+    Press(Editor.oae, "CloseButton");
+    PlaceUnitManager.Place(new[] { PlayTests.Place("b", "Brick", 5, 1) }, LevelManager.CurrentLevel);
+    GameEditor.SaveGame("Types", dir);
+
+    TestGame.Fresh(dir);
+    TestGame.RegisterScenes();
+    PlayTests.Start(dir, "AG_Types");
+    Assert.False(GameData.GetInstance().uda.GetUnitData("Brick").active);
+    Assert.DoesNotContain(Object.FindObjectsOfType<Unit>(), u => u.UD.id == "Brick");
+  }
+
+  /// <summary>
+  /// A new game has three star goals; one set in the game-info editor, with a condition list from
+  /// the list editor, is saved and shown in the win panel of the game.
+  /// </summary>
+  [Fact]
+  public void ANewGamesStarGoalsAreSetSavedAndShownWhenItIsWon()
+  {
+    EditorTests.OpenEditor();
+    string dir = Application.dataPath;
+    Press(Editor, "UI_Tool/ObjectEditorButton");
+    Assert.Equal(3, Editor.gi.sdList.Count);
+    UI_StarFrame star = Editor.gi.sdList[0];
+    TestGame.Type(star.timeIF, "30");
+    Press(star, "Condition");
+    Press(Object.FindObjectOfType<UI_FunctionArrayEditor>(), "Yes");
+    GameEditor.SaveGame("Stars", dir);
+
+    StarData saved = GameEditor.GameFileToData<ExtendedGameInfoData>(dir, "AG_Stars").sdArray[0];
+    Assert.Equal(30, saved.time);
+    Assert.NotNull(saved.condition);
+
+    TestGame.Fresh(dir);
+    TestGame.RegisterScenes();
+    PlayTests.Start(dir, "AG_Stars");
+    Game.Win();
+    Engine.Tick();
+    UI_StarInfoFrame[] shown = Object.FindObjectOfType<UI_WinPanel>().GetComponentsInChildren<UI_StarInfoFrame>();
+    Assert.Equal(3, shown.Length);
+    Assert.StartsWith("时间 ≤ 30", shown[0].text.text);
+  }
+
+  /// <summary>Deleting the selected path closes its attribute panel.</summary>
+  [Fact]
+  public void DeletingTheSelectedPathClosesItsPanel()
+  {
+    EditorTests.OpenEditor();
+    Press(Editor, "UI_PlacePanel/Tabs/PathTab");
+    Press(Editor, "UI_PlacePanel/UI_PathPanel/CreatePathButton");
+    Assert.True(Editor.ap.pap.gameObject.activeSelf);
+
+    Press(Editor.pp.sp.List.Single().deleteButton);
+    Assert.False(Editor.ap.pap.gameObject.activeSelf);
+    Assert.Empty(LevelManager.CurrentLevel.pathList);
+  }
+
+  /// <summary>A unit type with unset strings (layer, animation) opens in the object editor with every row built.</summary>
+  [Fact]
+  public void AUnitTypesRowsAreBuiltWithUnsetStrings()
+  {
+    EditorTests.OpenEditor();
+    Press(Editor, "UI_Tool/ObjectEditorButton");
+    UnitData brick = GameData.GetInstance().uda.GetUnitData("Brick");
+    Press(Object.FindObjectsOfType<UI_ObjectSelectFrame>().Single(osf => osf.obj == brick));
+
+    UI_ExtendedAttributesFrame[] rows = Editor.oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesFrame>();
+    Assert.Contains(rows, eaf => eaf.nameText.text == Language.GetEditorValue("layer"));
+    Assert.All(rows, eaf => Assert.NotEqual("", eaf.typeText.text));
+  }
+}
