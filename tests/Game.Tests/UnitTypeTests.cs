@@ -98,6 +98,7 @@ public class UnitTypeTests
     UI_StarInfoFrame[] shown = Object.FindObjectOfType<UI_WinPanel>().GetComponentsInChildren<UI_StarInfoFrame>();
     Assert.Equal(3, shown.Length);
     Assert.StartsWith("时间 ≤ 30", shown[0].text.text);
+    Assert.Equal(new[] { true, false, false }, shown.Select(sif => sif.completionStatus));
   }
 
   /// <summary>Deleting the selected path closes its attribute panel.</summary>
