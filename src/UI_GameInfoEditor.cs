@@ -28,7 +28,8 @@ public class UI_GameInfoEditor : MonoBehaviour
     {
         // Reloads when another level is loaded while this panel is open.
         GameEditor.E_OnLoadGameEnd += Load;
-
+        // 打开时显示当前游戏(关闭期间新建或载入的游戏)的信息与星级评比
+        Load();
 
     }
 

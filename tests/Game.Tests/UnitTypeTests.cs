@@ -70,14 +70,17 @@ public class UnitTypeTests
   }
 
   /// <summary>
-  /// A new game has three star goals; one set in the game-info editor, with a condition list from
-  /// the list editor, is saved and shown in the win panel of the game.
+  /// A new game (made after the game-info editor was last open) has three star goals; one set in the
+  /// game-info editor, with a condition list from the list editor, is saved and shown in the win panel.
   /// </summary>
   [Fact]
   public void ANewGamesStarGoalsAreSetSavedAndShownWhenItIsWon()
   {
     EditorTests.OpenEditor();
     string dir = Application.dataPath;
+    Press(Editor, "UI_Tool/ObjectEditorButton");
+    Press(Editor.oe, "CloseButton");
+    Press(Editor, "UI_Tool/CreateButton");
     Press(Editor, "UI_Tool/ObjectEditorButton");
     Assert.Equal(3, Editor.gi.sdList.Count);
     UI_StarFrame star = Editor.gi.sdList[0];
