@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class ScriptTests
 {
-  static T Shown<T>() where T : Object
+  internal static T Shown<T>() where T : Object
   {
     return Object.FindObjectOfType<T>();
   }

@@ -10,38 +10,38 @@ using Xunit;
 /// </summary>
 public class SkillTests
 {
-  static Unit U(string id)
+  internal static Unit U(string id)
   {
     return UnitManager.GetInstance().GetUnit(id);
   }
 
   /// <summary>A skill of a unit type with attribute values set as the editor sets them.</summary>
-  static SkillAssociationData Skill(string id, params (string name, object value)[] values)
+  internal static SkillAssociationData Skill(string id, params (string name, object value)[] values)
   {
     SkillAssociationData sad = SkillAssociationData.Create(id);
     foreach (var v in values) sad.Oada.Add(typeof(Skill).Assembly.GetType(id), v.name, v.value);
     return sad;
   }
 
-  static UnitData Type(string id, params SkillAssociationData[] sads)
+  internal static UnitData Type(string id, params SkillAssociationData[] sads)
   {
     return new UnitData { id = id, name = id, sads = sads };
   }
 
-  static UnitData Type(string id, ColliderData.CollisionMode mode, params SkillAssociationData[] sads)
+  internal static UnitData Type(string id, ColliderData.CollisionMode mode, params SkillAssociationData[] sads)
   {
     UnitData ud = Type(id, sads);
     ud.colliderData.collisionMode = mode;
     return ud;
   }
 
-  static void Put(string level, params PlaceUnitData[] puds)
+  internal static void Put(string level, params PlaceUnitData[] puds)
   {
     PlaceUnitManager.Place(puds, level == null ? LevelManager.GetAllLevel()[0] : LevelManager.GetLevel(level));
   }
 
   /// <summary>Holds the key until the player touches the unit (or 100 frames), then releases it.</summary>
-  static void WalkTo(KeyCode key, Unit target)
+  internal static void WalkTo(KeyCode key, Unit target)
   {
     Unit player = PlayTests.PlayerUnit();
     Input.SetKey(key, true);
@@ -90,7 +90,7 @@ public class SkillTests
   }
 
   /// <summary>An action list of one script action with its parameter values.</summary>
-  static ActionDataArray Action(string name, params object[] values)
+  internal static ActionDataArray Action(string name, params object[] values)
   {
     FunctionData fd = new FunctionData(FunctionManager.GetFunctionInfos("A").First(f => f.Name == name));
     for (int i = 0; i < values.Length; i++) fd.varDataArray[i].Set(values[i]);
@@ -435,6 +435,33 @@ public class SkillTests
     Assert.False(Object.FindObjectOfType<UI_GameFielSelectPanel>().confirmButton.gameObject.activeSelf);
     TestGame.Click(frames["AG_S1"].button);
     Assert.True(Object.FindObjectOfType<UI_GameFielSelectPanel>().confirmButton.gameObject.activeSelf);
+  }
+
+  /// <summary>
+  /// J25, J23: a stage entrance locked for sale (关卡解锁) is bought where the player stands, and the
+  /// interaction key then enters the stage without stepping out and back in.
+  /// </summary>
+  [Fact]
+  public void ABoughtStageEntranceIsEnteredAtOnce()
+  {
+    TestGame.Fresh();
+    TestGame.RegisterScenes();
+    string world = Data.GameFilePath + "/官方/世界关卡";
+    PlayTests.Build(world, "S1");
+    PlayTests.Build(world, "World", gd =>
+    {
+      gd.Gatd.isWorldMode = true;
+      gd.uda.AddData(Type("Stage1", ColliderData.CollisionMode.Trigger, Skill("SK_LoadGame", ("gameName", "S1")),
+        Skill("SK_LevelUnlock", ("needResourceCount", 0))));
+      Put(null, PlayTests.Place("e1", "Stage1", 5, 1.96f));
+    });
+    GameWorld.ToGameWorld();
+    Engine.Frames(60);
+    PlayTests.Hold(KeyCode.O, 1);
+    Assert.Null(U("e1").GetSkill(typeof(SK_LevelUnlock)));
+    PlayTests.Hold(KeyCode.O, 1);
+    Engine.Frames(60);
+    Assert.Equal("AG_S1", GameData.GetInstance().gid.GetFileName());
   }
 
   /// <summary>J25: with too little gold a shop sells nothing; with a coin picked up it takes the gold, gives the item and lowers its stock, which a restart keeps (world mode saves the archive).</summary>
