@@ -28,7 +28,6 @@ public class UnitDataArray : DataArray
     // 测试起点:每个游戏只有一个,放置新的时删除已放置的
     UnitData ud = GetUnitData("Origin_Test");
     ud.De_PlaceDetection = ud.PlaceOrigin_Test;
-    ud.SetMaxPlaceNumber(1);
   }
 
   public UnitData GetUnitData(string id)

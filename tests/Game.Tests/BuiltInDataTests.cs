@@ -21,7 +21,6 @@ public class BuiltInDataTests
       .SelectMany(cd => uda.GetAllDataArray<UnitData>().Where(ud => ud.classify == cd.id))
       .Select(ud => ud.id).ToArray();
     Assert.Equal(new[] { "Brick", "Brick_Danger", "Brick_Hide", "GrasslandPlatform", "Spikes", "Spring", "Slime", "Origin_Test" }, palette);
-    Assert.Equal(1, uda.GetUnitData("Origin_Test").GetMaxPlaceNumber());
 
     UnitData player = uda.GetUnitData("Player");
     Assert.True(player.IsInternalData);

@@ -86,10 +86,14 @@ public class EditorTests
   {
     OpenEditor();
     Vector2 origin = Camera.main.transform.position;
+    Assert.Equal("Origin_Test", Pick(KeyCode.R, KeyCode.Alpha1).id);
+    ClickAt(origin + new Vector2(Cell.x * 3, 0));
     Pick(KeyCode.Q, KeyCode.Alpha1);
     ClickAt(origin - new Vector2(0, Cell.y));
+    // A new test start point replaces the placed one
     Assert.Equal("Origin_Test", Pick(KeyCode.R, KeyCode.Alpha1).id);
     ClickAt(origin);
+    Assert.Single(LevelManager.CurrentLevel.puList, pu => pu.UD.id == "Origin_Test");
     Vector2 start = PlaceUnitManager.GetPlaceUnit_Type("Origin_Test").transform.position;
 
     Click(Control("UI_Tool/SaveButton"));
