@@ -214,6 +214,7 @@ static class Program
         frames = 0;
         break;
       case "screen":
+        Console.WriteLine("Screen " + Screen.width + "x" + Screen.height);
         foreach (var root in Roots()) Print(root, 0);
         frames = 0;
         break;
