@@ -146,8 +146,7 @@ static class Program
           Error("type PATH TEXT (PATH an input field)");
           return;
         }
-        field.text = cut < 0 ? string.Empty : rest.Substring(cut + 1);
-        field.onEndEdit.Invoke(field.text);
+        field.Type(cut < 0 ? string.Empty : rest.Substring(cut + 1));
         break;
       case "choose":
         cut = rest.LastIndexOf(' ');

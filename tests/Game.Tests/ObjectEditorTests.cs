@@ -72,7 +72,10 @@ public class ObjectEditorTests
     Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(System.IO.Path.Combine(dir, "AG_Sounds", "Audio", ad.id + ".wav")));
   }
 
-  /// <summary>Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it.</summary>
+  /// <summary>
+  /// Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it.
+  /// A number row keeps only the digits typed into it, and its value when none is.
+  /// </summary>
   [Fact]
   public void AUnitTypeIsEditedFieldByField()
   {
@@ -80,12 +83,16 @@ public class ObjectEditorTests
     UI_ObjectEditor oe = OpenObjectEditor();
     UnitData ud = GameData.GetInstance().uda.GetData<UnitData>("Player");
     Click(Entry(ud));
+    UI_ExtendedAttributesFrame[] rows = oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesFrame>();
 
-    InputField classify = oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesFrame>()
-      .Single(eaf => eaf.nameText.text == Language.GetEditorValue("classify")).inputField;
-    classify.text = "角色";
-    classify.onEndEdit.Invoke(classify.text);
+    TestGame.Type(rows.Single(eaf => eaf.nameText.text == Language.GetEditorValue("classify")).inputField, "角色");
     Assert.Equal("角色", ud.classify);
+    InputField width = rows.Single(eaf => eaf.nameText.text == "初始宽度").inputField;
+    int before = ud.width;
+    TestGame.Type(width, "宽");
+    Assert.Equal(before, ud.width);
+    TestGame.Type(width, "1宽2");
+    Assert.Equal(12, ud.width);
   }
 
   /// <summary>An image picked in the add-resource panel's file dialog becomes a sprite of the game, listed under 图片.</summary>

@@ -187,9 +187,11 @@ public class SkillTests
       LevelData l2 = new LevelData { id = "L2", name = "第二关" };
       gd.lda.AddData(l2);
       LevelManager.CreateLevel(l2);
-      Put("L2", PlayTests.Place("g2", "Ground", 3, 1, 640));
+      gd.uda.AddData(Type("PortalBack", ColliderData.CollisionMode.Trigger, Skill("SK_LevelPortal", ("level", gd.lda.ldArray[0].id), ("pos", new Vector2(2, 2)))));
+      Put("L2", PlayTests.Place("g2", "Ground", 3, 1, 640), PlayTests.Place("back", "PortalBack", 3, 1.96f));
     });
     Unit player = PlayTests.PlayerUnit();
+    Level first = LevelManager.CurrentLevel;
 
     PlayTests.Hold(KeyCode.O, 1);
     Assert.NotNull(Object.FindObjectOfType<UI_FilterPanel>());
@@ -198,6 +200,12 @@ public class SkillTests
     Assert.Equal(LevelManager.CurrentLevel, player.Level);
     Assert.Equal(3, player.Pos2D.x, 2);
     Assert.Equal(U("g2").GetRect().yMax, player.GetRect().yMin, 2);
+
+    // The way back: the first portal's contact ended while the player moved (inactive) into L2.
+    PlayTests.Hold(KeyCode.O, 1);
+    Engine.Frames(100);
+    Assert.Equal(first, LevelManager.CurrentLevel);
+    Assert.Equal(2, player.Pos2D.x, 2);
   }
 
   /// <summary>J24: a checkpoint taken with the interaction key is where the player comes back after a death.</summary>
@@ -325,6 +333,22 @@ public class SkillTests
     for (int i = 0; i < 200 && !player.IsDeath(); i++) Engine.Tick();
     Assert.True(player.IsDeath());
     Assert.Contains(UnitManager.GetInstance().UnitList, u => u.UD.id == "Bullet");
+  }
+
+  /// <summary>Walking into a unit deleted on touch (a gem) deletes it, and the step's other contacts and the next frames run.</summary>
+  [Fact]
+  public void WalkingIntoAGemDeletesItAndPlayGoesOn()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Gem", ColliderData.CollisionMode.Trigger, Skill("SK_CollisionDelete")));
+      Put(null, PlayTests.Place("gem", "Gem", 6, 1.96f));
+    });
+    Unit player = PlayTests.PlayerUnit();
+
+    PlayTests.Hold(KeyCode.D, 30);
+    Assert.Null(U("gem"));
+    Assert.True(player.Pos2D.x > 6.5f);
   }
 
   /// <summary>J34: no jump inside a no-jumping region; a jump from a spring gives the air jumps back.</summary>

@@ -105,7 +105,6 @@ static class TestGame
   /// <summary>Text typed into an input field and the edit ended, as the player's "type" does.</summary>
   public static void Type(InputField field, string text)
   {
-    field.text = text;
-    field.onEndEdit.Invoke(text);
+    field.Type(text);
   }
 }

@@ -75,7 +75,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// 禁用或销毁时结束它的接触：双方收到 Exit，重新启用后的物理步再 Enter
+    /// 禁用或销毁时结束它的接触：下一物理步双方收到 Exit，重新启用后的物理步再 Enter
     /// </summary>
     void OnDisable()
     {

@@ -62,6 +62,11 @@ namespace UnityEngine
     /// </summary>
     static List<Pair> pairs = new List<Pair>();
 
+    /// <summary>
+    /// 因碰撞体被禁用或销毁而结束、尚未发出 Exit 的对
+    /// </summary>
+    static List<Pair> ended = new List<Pair>();
+
     // ---------- 查询 ----------
 
     /// <summary>
@@ -244,27 +249,30 @@ namespace UnityEngine
         }
       }
 
-      // 4. 消息：先 Exit（不再接触、被禁用或销毁的），再 Enter/Stay
-      List<Pair> old = pairs;
+      // 4. 消息：先 Exit（被禁用或销毁而结束的、不再接触的），再 Enter/Stay
+      List<Pair> old = pairs, gone = ended;
       pairs = now;
+      ended = new List<Pair>();
+      foreach (Pair p in gone) Send(p, "Exit", false);
       foreach (Pair p in old)
       {
         if (Find(now, p) == null) Send(p, "Exit", false);
       }
-      foreach (Pair p in now)
+      // 消息处理中被禁用的碰撞体（EndContacts）会从 now 中移除，故遍历副本
+      foreach (Pair p in now.ToArray())
       {
         Send(p, Find(old, p) == null ? "Enter" : "Stay", true);
       }
     }
 
     /// <summary>
-    /// 碰撞体被禁用或销毁：它所在的对不再接触，双方（仍激活的）收到 Exit
+    /// 碰撞体被禁用或销毁：它所在的对不再接触，下一物理步先向双方（那时激活的）发出 Exit，
+    /// 所以只在这一刻未激活的物体（如正被移入未激活关卡的玩家）也收到
     /// </summary>
     internal static void EndContacts(Collider2D c)
     {
-      List<Pair> ended = pairs.FindAll(p => ReferenceEquals(p.a, c) || ReferenceEquals(p.b, c));
+      ended.AddRange(pairs.FindAll(p => ReferenceEquals(p.a, c) || ReferenceEquals(p.b, c)));
       pairs.RemoveAll(p => ended.Contains(p));
-      foreach (Pair p in ended) Send(p, "Exit", false);
     }
 
     static bool FullKinematic(Rigidbody2D r)

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine, written for this project: own code from the game's callers, not Unity's source.
 using System;
+using System.Text;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -46,6 +47,23 @@ namespace UnityEngine.UI
         caret = v.Length;
         onValueChanged.Invoke(v);
       }
+    }
+
+    /// <summary>
+    /// 宿主打字：全选后键入 typed，只留输入方式允许的字符（整数：数字和开头的负号；小数：再加一个小数点），
+    /// 一个也不允许时原文本不变；然后结束输入
+    /// </summary>
+    public void Type(string typed)
+    {
+      var kept = new StringBuilder();
+      bool dec = contentType == ContentType.DecimalNumber, number = dec || contentType == ContentType.IntegerNumber;
+      foreach (char ch in typed)
+      {
+        if (!number || ch >= '0' && ch <= '9' || ch == '-' && kept.Length == 0 || ch == '.' && dec && kept.ToString().IndexOf('.') < 0)
+          kept.Append(ch);
+      }
+      if (kept.Length > 0 || typed.Length == 0) text = kept.ToString();
+      onEndEdit.Invoke(m_Text);
     }
 
     /// <summary>
