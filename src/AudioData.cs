@@ -8,6 +8,11 @@ using UnityEngine;
 public class AudioData : ObjectData
 {
   private AudioClip ac;
+  /// <summary>
+  /// 游戏还没有文件夹(未保存)时留下的声音文件与后缀,保存游戏时写出(SaveKept)
+  /// </summary>
+  private byte[] data;
+  private string suffix;
 
   public AudioData()
   {
@@ -25,18 +30,32 @@ public class AudioData : ObjectData
   }
 
   /// <summary>
-  /// 保存声音文件(替换该ID原有的文件)
+  /// 保存声音文件(替换该ID原有的文件);游戏还没有文件夹时先留着,保存游戏时写出
   /// </summary>
   /// <param name="suffix">后缀(含点,如 .ogg)</param>
   public void Save(byte[] data, string suffix)
   {
     string path = GameData.GetInstance().gid.GetAudioFilePath();
-    foreach (FileInfo fi in GameFile.GetAllFile(path, AudioDataArray.Suffixes))
+    this.data = path == null ? data : null;
+    this.suffix = suffix;
+    if (path != null)
     {
-      if (System.IO.Path.GetFileNameWithoutExtension(fi.Name) == id)
-        fi.Delete();
+      foreach (FileInfo fi in GameFile.GetAllFile(path, AudioDataArray.Suffixes))
+      {
+        if (System.IO.Path.GetFileNameWithoutExtension(fi.Name) == id)
+          fi.Delete();
+      }
+      File.WriteAllBytes(path + "/" + id + suffix, data);
     }
-    File.WriteAllBytes(path + "/" + id + suffix, data);
     EventManager.OnUpdateData(this);
+  }
+
+  /// <summary>
+  /// 写出游戏保存前留下的声音文件
+  /// </summary>
+  public void SaveKept()
+  {
+    if (data != null)
+      Save(data, suffix);
   }
 }

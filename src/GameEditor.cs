@@ -161,6 +161,8 @@ public class GameEditor : MonoBehaviour
       CopyDirectory(oldFolder + "/Sprite", folder + "/Sprite");
       CopyDirectory(oldFolder + "/Audio", folder + "/Audio");
     }
+    foreach (AudioData ad in gd.auda.GetDataArray<AudioData>())
+      ad.SaveKept();
 
     loadFileName = gd.gid.GetFileName();
     Debug.Log("保存游戏 - " + folder);
@@ -335,14 +337,7 @@ public class GameEditor : MonoBehaviour
     LevelData[] ldArray = gd.lda.ldArray;
     for (int i = 0; i < ldArray.Length; i++)
     {
-      Level level = LevelManager.CreateLevel(ldArray[i]);
-      if (ldArray[i].pda != null)
-      {
-        for (int j = 0; j < ldArray[i].pda.pdArray.Length; j++)
-        {
-          Path.Create(ldArray[i].pda.pdArray[j], level);
-        }
-      }
+      LevelManager.CreateLevel(ldArray[i]);
     }
 
     Level selectLevel = null;

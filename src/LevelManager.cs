@@ -354,7 +354,7 @@ public class LevelManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// New levels start hidden and are not selected here.
+    /// New levels start hidden and are not selected here. The level's paths are built with it.
     /// </summary>
     public static Level CreateLevel(LevelData ld)
     {
@@ -363,6 +363,13 @@ public class LevelManager : MonoBehaviour {
         Level level = go.AddComponent<Level>();
         go.transform.SetParent(GetInstance().transform);
         level.ld = ld;
+        if (ld.pda != null)
+        {
+            for (int i = 0; i < ld.pda.pdArray.Length; i++)
+            {
+                Path.Create(ld.pda.pdArray[i], level);
+            }
+        }
         GetInstance().levelList.Add(level);
         level.SetActive(false);
         return level;

@@ -495,6 +495,10 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 				}
 			}
 
+			// 有帮助信息的单位类型被选中时,帮助信息加入编辑器的帮助面板
+			if (!string.IsNullOrEmpty (ud.helpText)) {
+				UI_GameEditor.GetInstance ().hip.Add (ud.name, ud.helpText);
+			}
 			if (E_OnSelectUnitData != null) {
 				E_OnSelectUnitData ((UnitData) sf.obj);
 			}

@@ -48,15 +48,23 @@ public class ObjectEditorTests
       frames[0].grid.GetComponentsInChildren<Image>().Select(i => i.sprite.name));
   }
 
-  /// <summary>A new sound of a saved game gets its clip in the audio editor from a picked file, kept in the game's Audio folder.</summary>
-  [Fact]
-  public void ANewSoundGetsItsClipInTheAudioEditor()
+  /// <summary>
+  /// A new sound gets its clip in the audio editor from a picked file, kept in the game's Audio folder:
+  /// at once in a saved game, at the first save in a game not saved yet.
+  /// </summary>
+  [Theory]
+  [InlineData(true)]
+  [InlineData(false)]
+  public void ANewSoundGetsItsClipInTheAudioEditor(bool saved)
   {
     string dir = TestGame.Fresh();
     GameEditor.GetInstance().CreateGame();
     Engine.Frames(2);
-    GameEditor.SaveGame("Sounds", dir);
-    GameData.Create(dir, "AG_Sounds");
+    if (saved)
+    {
+      GameEditor.SaveGame("Sounds", dir);
+      GameData.Create(dir, "AG_Sounds");
+    }
     UI_ObjectEditor oe = OpenObjectEditor();
     Click(oe.transform.Find("AddAudioButton"));
     string file = System.IO.Path.Combine(dir, "boom.wav");
@@ -69,6 +77,8 @@ public class ObjectEditorTests
     AudioData ad = GameData.GetInstance().auda.GetDataArray<AudioData>().Single();
     Assert.Equal("声音", Entry(ad).ost.tag);
     Assert.Equal("2.50", oe.aue.ap.playMaxTimeText.text);
+    if (!saved)
+      GameEditor.SaveGame("Sounds", dir);
     Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(System.IO.Path.Combine(dir, "AG_Sounds", "Audio", ad.id + ".wav")));
   }
 

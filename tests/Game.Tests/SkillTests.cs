@@ -311,6 +311,24 @@ public class SkillTests
     Assert.True(U("m").Pos2D.x < 4 && U("m").Pos2D.y == 6);
   }
 
+  /// <summary>J32: a path mover with no node set, placed on the first node of a path drawn with its level, runs along it.</summary>
+  [Fact]
+  public void AMoverOnTheFirstNodeOfADrawnPathRunsAlongIt()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Mover", ColliderData.CollisionMode.None, Skill("SK_PathMove")));
+      Path path = Path.Create(LevelManager.GetAllLevel()[0]);
+      path.AddNode(new Vector2(2, 6));
+      path.AddNode(new Vector2(5, 6));
+      Put(null, PlayTests.Place("m", "Mover", 2, 6));
+    });
+
+    float far = 0;
+    for (int i = 0; i < 100; i++, Engine.Tick()) far = Mathf.Max(far, U("m").Pos2D.x);
+    Assert.Equal(5, far, 3);
+  }
+
   /// <summary>J33: a launcher's bullets fly at the player and kill it.</summary>
   [Fact]
   public void ALauncherFiresBulletsThatKillThePlayer()
