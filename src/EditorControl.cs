@@ -239,6 +239,10 @@ public class EditorControl : MonoBehaviour
                 CameraScale();
             }
         }
+        if (XInput.IsPressEscKey())
+        {
+            UI_Menu.OnEscKey();
+        }
     }
 
 	public void SetCameraPos (Vector3 pos)

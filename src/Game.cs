@@ -169,23 +169,9 @@ public class Game : MonoBehaviour
             GameArchive.Clear(gd);
         }
         AddPlayer();
-        // Esc closes the menu only when it is the single open node. Otherwise it opens the menu
-        // only when no node is open, so nested panels are not covered by it.
         if (XInput.IsPressEscKey() && Scene.IsGameScene)
         {
-            if (UI_Menu.Instance && UI_Menu.Instance.gameObject.activeSelf
-                && UI_NodeManager.NMCount <= 1
-                )
-            {
-                UI_Menu.Instance.Close();
-            }
-            else
-            {
-                if (UI_NodeManager.NMCount <= 0)
-                {
-                    UI_Menu.Create();
-                }
-            }
+            UI_Menu.OnEscKey();
         }
         
     }

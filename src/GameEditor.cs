@@ -72,7 +72,7 @@ public class GameEditor : MonoBehaviour
   public static string loadFileName;
 
   /// <summary>
-  /// 从游戏返回编辑器时所在的关卡ID与位置: 编辑器打开时选择该关卡并把镜头移到该位置,下次测试时玩家从这里开始(Game 使用后清除)
+  /// 从游戏返回编辑器时所在的关卡ID与位置: 编辑器打开时选择该关卡并把镜头移到该位置(使用后清除)
   /// </summary>
   public static string useLevelId;
   public static Vector2 usePos = Data.NullVector2;
@@ -141,6 +141,10 @@ public class GameEditor : MonoBehaviour
     string oldFolder = gd.gid.GetFileFullPath();
 
     gd.lda.Save();
+    // 放置的起始点即没有存档时玩家的出生位置
+    PlaceUnit origin = PlaceUnitManager.GetPlaceUnit_Type("Origin");
+    if (origin)
+      gd.od.originPos = VectorData.Create(origin.transform.position);
     Level[] la = LevelManager.GetAllLevel();
     for (int i = 0; i < la.Length; i++)
     {
@@ -355,6 +359,9 @@ public class GameEditor : MonoBehaviour
       Transform ct = Camera.main.transform;
       ct.position = new Vector3(usePos.x, usePos.y, ct.position.z);
     }
+    // 用过即清除,下次测试时玩家从测试起点或起始点开始
+    useLevelId = null;
+    usePos = Data.NullVector2;
     LevelManager.SelectLevel(selectLevel);
 
     if (E_OnLoadGameEnd != null)

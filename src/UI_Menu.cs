@@ -38,6 +38,22 @@ public class UI_Menu : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Esc (in a game and in the editor) closes the menu only when it is the single open node.
+	/// Otherwise it opens the menu only when no node is open, so nested panels are not covered by it.
+	/// </summary>
+	public static void OnEscKey()
+	{
+		if (instance && instance.gameObject.activeSelf && UI_NodeManager.NMCount <= 1)
+		{
+			instance.Close();
+		}
+		else if (UI_NodeManager.NMCount <= 0)
+		{
+			Create();
+		}
+	}
+
+	/// <summary>
 	/// Each time the menu opens it pauses the game, and OnDisable resumes it, so the two must
 	/// always come in pairs.
 	/// </summary>

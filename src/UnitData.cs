@@ -203,7 +203,8 @@ public class UnitData : ObjectData {
             UI_Belvanex.Instance.AddTextContent("起始点只能放置在初始关卡！", 6f, false);
             return false;
         }
-        PlaceUnit pu = PlaceUnitManager.GetPlaceUnit(this);
+        // 按类型查找:从测试返回编辑器后单位数据是重新加载的,已放置的单位可能还拿着旧的
+        PlaceUnit pu = PlaceUnitManager.GetPlaceUnit_Type(id);
         if (pu != null) {
             PlaceUnitManager.DeletePlaceUnit(pu);
         }
@@ -215,7 +216,7 @@ public class UnitData : ObjectData {
     /// check.
     /// </summary>
     public bool PlaceOrigin_Test() {
-        PlaceUnit pu = LevelManager.CurrentLevel.GetPlaceUnit(this);
+        PlaceUnit pu = LevelManager.CurrentLevel.puList.Find(p => p.pud.type == id);
         if (pu != null) {
             PlaceUnitManager.DeletePlaceUnit(pu);
         }

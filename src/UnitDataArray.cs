@@ -28,6 +28,10 @@ public class UnitDataArray : DataArray
     // 测试起点:每个游戏只有一个,放置新的时删除已放置的
     UnitData ud = GetUnitData("Origin_Test");
     ud.De_PlaceDetection = ud.PlaceOrigin_Test;
+
+    // 起始点:每个游戏只有一个,只能放置在初始关卡
+    ud = GetUnitData("Origin");
+    ud.De_PlaceDetection = ud.PlaceOrigin;
   }
 
   public UnitData GetUnitData(string id)

@@ -20,7 +20,7 @@ public class BuiltInDataTests
     string[] palette = uda.GetAllClassifyData()
       .SelectMany(cd => uda.GetAllDataArray<UnitData>().Where(ud => ud.classify == cd.id))
       .Select(ud => ud.id).ToArray();
-    Assert.Equal(new[] { "Brick", "Brick_Danger", "Brick_Hide", "GrasslandPlatform", "Spikes", "Spring", "Slime", "Origin_Test" }, palette);
+    Assert.Equal(new[] { "Brick", "Brick_Danger", "Brick_Hide", "GrasslandPlatform", "Spikes", "Spring", "Slime", "Origin_Test", "Origin" }, palette);
 
     UnitData player = uda.GetUnitData("Player");
     Assert.True(player.IsInternalData);

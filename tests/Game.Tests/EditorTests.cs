@@ -79,7 +79,8 @@ public class EditorTests
   /// <summary>
   /// J36: a test start point (其他 → 测试起点) above a brick; Save asks for a name and writes the
   /// package under 我的游戏; New gives an empty game; Load opens the package again; Test plays it
-  /// from the start point, and the pause menu's 返回编辑器 brings the editor back with the same game.
+  /// from the start point, and the pause menu's 返回编辑器 brings the editor back with the same game,
+  /// where a new start point starts the next test.
   /// </summary>
   [Fact]
   public void AGameIsSavedMadeNewLoadedTestedAndEditedAgain()
@@ -131,6 +132,56 @@ public class EditorTests
     Assert.Equal(id, GameData.GetInstance().egid.id);
     Assert.Equal("AG_Mine", GameData.GetInstance().gid.GetFileName());
     Assert.NotNull(PlaceUnitManager.GetPlaceUnit_Type("Origin_Test"));
+
+    // A new test start point, on a brick elsewhere, replaces the old one and starts the next test
+    Pick(KeyCode.Q, KeyCode.Alpha1);
+    ClickAt(origin + new Vector2(Cell.x * 3, -Cell.y));
+    Pick(KeyCode.R, KeyCode.Alpha1);
+    ClickAt(origin + new Vector2(Cell.x * 3, 0));
+    Assert.Single(LevelManager.CurrentLevel.puList, pu => pu.pud.type == "Origin_Test");
+    start = PlaceUnitManager.GetPlaceUnit_Type("Origin_Test").transform.position;
+    Click(Control("UI_Tool/TestButton"));
+    Engine.Frames(80);
+    Assert.True(Vector2.Distance(start, PlayerManager.GetPlayer(0).uc.GetUnit(0).Pos2D) < 0.1f);
+  }
+
+  /// <summary>
+  /// 起始点 (其他 → 2): saving writes where it stands as the game's start point; in a second level
+  /// it is refused.
+  /// </summary>
+  [Fact]
+  public void TheStartPointIsSavedAsTheGamesOriginAndOnlyInTheInitialLevel()
+  {
+    OpenEditor();
+    Vector2 at = (Vector2)Camera.main.transform.position + new Vector2(Cell.x * 2, Cell.y);
+    Assert.Equal("Origin", Pick(KeyCode.R, KeyCode.Alpha2).id);
+    ClickAt(at);
+    Vector2 placed = PlaceUnitManager.GetPlaceUnit_Type("Origin").transform.position;
+    Assert.True(Vector2.Distance(at, placed) < Cell.x);
+    GameEditor.SaveGame("Origin");
+    Assert.Equal(placed, GameEditor.GameFileToGameData(Data.GameFileSavePath, "AG_Origin").od.originPos.ToVector2());
+
+    Click(Control("UI_Tool/LevelEditorButton"));
+    Click(Control("UI_LevelEditor/UI_LevelPanel/CreateLevelButton"));
+    Pick(KeyCode.R, KeyCode.Alpha2);
+    ClickAt(at);
+    Assert.Empty(LevelManager.CurrentLevel.puList);
+  }
+
+  /// <summary>Esc in the editor opens the pause menu and closes it again; its 返回到主菜单 leaves the editor.</summary>
+  [Fact]
+  public void EscOpensTheMenuInTheEditorWhoseReturnLeavesForTheMainMenu()
+  {
+    OpenEditor();
+    TestGame.Press(KeyCode.Escape);
+    Assert.True(UI_Menu.Instance.gameObject.activeSelf);
+    TestGame.Press(KeyCode.Escape);
+    Assert.False(UI_Menu.Instance.gameObject.activeSelf);
+
+    TestGame.Press(KeyCode.Escape);
+    TestGame.Click(UI_Menu.Instance, "Return");
+    Engine.Frames(60);
+    Assert.Equal("MainMenu", Scene.SceneName);
   }
 
   /// <summary>
