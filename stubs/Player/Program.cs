@@ -128,9 +128,9 @@ static class Program
         Input.SetKey(key, cmd != "release");
         if (cmd == "key")
         {
+          // 按下一帧，松开再一帧，下一个命令再按同一键也是新的按下
           Engine.Tick();
           Input.SetKey(key, false);
-          frames = 0;
         }
         break;
       case "click":
