@@ -28,6 +28,11 @@ public class UI_ExtendedAttributesFrame : MonoBehaviour {
             return this.obj;
         }
     }
+    public FieldInfo Info {
+        get {
+            return this.info;
+        }
+    }
     private enum InfoType {
         Int,
         Double,

@@ -156,9 +156,9 @@ public class UI_ObjectAttributesEditor : MonoBehaviour
   }
 
   /// <summary>
-  /// 属性的值已修改:写入对象,valueSave时记入属性数据组并发出E_OnAttributesSaveEnd
+  /// 属性的值已修改:写入对象,valueSave时记入属性数据组(rowOada为该行所属的,默认为正在编辑的)并发出E_OnAttributesSaveEnd
   /// </summary>
-  public void OnSetObjectAttributesData(ObjectAttributesData oad)
+  public void OnSetObjectAttributesData(ObjectAttributesData oad, ObjectAttributesDataArray rowOada = null)
   {
     object obj = oad.GetObject();
     ObjectAttributesEditor.SetObjectAttributes(obj, oad);
@@ -171,7 +171,7 @@ public class UI_ObjectAttributesEditor : MonoBehaviour
     }
     if (valueSave)
     {
-      oada.Add(obj.GetType(), oad.vd.name, obj.GetType().GetField(oad.vd.name).GetValue(obj));
+      (rowOada ?? oada).Add(obj.GetType(), oad.vd.name, obj.GetType().GetField(oad.vd.name).GetValue(obj));
       if (E_OnAttributesSaveEnd != null)
       {
         E_OnAttributesSaveEnd(oad);
@@ -237,7 +237,9 @@ public class UI_ObjectAttributesEditor : MonoBehaviour
     {
       return;
     }
-    oad.vd.SetCallback(() => OnSetObjectAttributesData(oad));
+    // 编辑可能在编辑器改去编辑别的对象后才结束(如技能数组面板中编辑一个技能),仍记入该行所属的属性数据组
+    ObjectAttributesDataArray rowOada = oada;
+    oad.vd.SetCallback(() => OnSetObjectAttributesData(oad, rowOada));
     oad.vd.Set();
   }
 }

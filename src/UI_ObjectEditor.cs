@@ -22,12 +22,25 @@ public class UI_ObjectEditor : MonoBehaviour
   void OnEnable()
   {
     GameEditor.E_OnLoadGameEnd += UpdateObject;
+    ea.E_OnRevise += OnRevise;
     UpdateObject();
   }
 
   void OnDisable()
   {
     GameEditor.E_OnLoadGameEnd -= UpdateObject;
+    ea.E_OnRevise -= OnRevise;
+  }
+
+  /// <summary>
+  /// 单位类型的字段修改后,与修改属性一样记入对象属性(aada),随游戏保存(内置的单位类型只有这样才能保存)
+  /// </summary>
+  void OnRevise(UI_ExtendedAttributesFrame eaf)
+  {
+    if (eaf.Obj is UnitData)
+    {
+      GameData.GetInstance().aada.GetObjectAttributeDataArray(eaf.Obj, true).Add(typeof(UnitData), eaf.Info.Name, eaf.Info.GetValue(eaf.Obj));
+    }
   }
 
   /// <summary>

@@ -181,6 +181,11 @@ public class UI_PlaceUnitSelectFrame : MonoBehaviour, IPointerEnterHandler, IPoi
 
     void OnDeleteUnitData()
     {
+        // The type's placed units go with it, before the type that they look up is removed.
+        for (PlaceUnit pu = PlaceUnitManager.GetPlaceUnit(ud); pu != null; pu = PlaceUnitManager.GetPlaceUnit(ud))
+        {
+            PlaceUnitManager.DeletePlaceUnit(pu);
+        }
         GameData.GetInstance().uda.RemoveData(ud);
     }
 

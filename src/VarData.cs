@@ -142,6 +142,23 @@ public class VarData
       vd.Set();
       return;
     }
+    if (t == typeof(SkillAssociationData[]))
+    {
+      // 技能数组用放置单位技能页的技能数组面板编辑:复制一个到对象属性编辑器旁,每次修改即设置,关闭编辑器时删除
+      UI_ObjectAttributesEditor oae = UI_GameEditor.GetInstance().oae;
+      UI_VarSetExpandedPanel_SkillArray sa = oae.GetComponentInChildren<UI_VarSetExpandedPanel_SkillArray>();
+      if (sa == null)
+      {
+        sa = UnityEngine.Object.Instantiate(UI_GameEditor.GetInstance().ap.puap.sa, oae.transform);
+        sa.gameObject.SetActive(true);
+        sa.GetComponent<RectTransform>().anchoredPosition = new Vector2(380, 0);
+        oae.E_OnAttributesEditEnd += () => UnityEngine.Object.Destroy(sa.gameObject);
+      }
+      sa.SetVarType(t);
+      sa.SetVarInitValue(Get(false));
+      sa.Callback = (value, isEnd) => SetEnd(value);
+      return;
+    }
 
     List<string> items = new List<string>();
     List<Data.D_Void> actions = new List<Data.D_Void>();

@@ -72,11 +72,14 @@ public class ObjectEditorTests
     Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(System.IO.Path.Combine(dir, "AG_Sounds", "Audio", ad.id + ".wav")));
   }
 
-  /// <summary>Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it.</summary>
+  /// <summary>
+  /// Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it,
+  /// which the saved game keeps for the built-in type in a new start.
+  /// </summary>
   [Fact]
   public void AUnitTypeIsEditedFieldByField()
   {
-    TestGame.Fresh();
+    string dir = TestGame.Fresh();
     UI_ObjectEditor oe = OpenObjectEditor();
     UnitData ud = GameData.GetInstance().uda.GetData<UnitData>("Player");
     Click(Entry(ud));
@@ -86,6 +89,11 @@ public class ObjectEditorTests
     classify.text = "角色";
     classify.onEndEdit.Invoke(classify.text);
     Assert.Equal("角色", ud.classify);
+    GameEditor.SaveGame("Types", dir);
+
+    TestGame.Fresh(dir);
+    GameData.Create(dir, "AG_Types").LoadData();
+    Assert.Equal("角色", GameData.GetInstance().uda.GetData<UnitData>("Player").classify);
   }
 
   /// <summary>An image picked in the add-resource panel's file dialog becomes a sprite of the game, listed under 图片.</summary>

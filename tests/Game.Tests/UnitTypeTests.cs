@@ -32,15 +32,33 @@ public class UnitTypeTests
     Engine.Tick();
   }
 
+  /// <summary>A click on the row of 修改属性 whose text starts with name.</summary>
+  static UI_ButtonNode ClickRow(string name)
+  {
+    UI_ButtonNode row = Editor.oae.GetComponentsInChildren<UI_ButtonNode>().Single(n => n.text && n.text.text.StartsWith(name));
+    row.rowRt.GetComponent<Button>().onClick.Invoke();
+    return row;
+  }
+
+  /// <summary>Brick "b" placed, the game saved as AG_name, then started in a new run.</summary>
+  static void PlaceSaveAndStart(string name)
+  {
+    string dir = Application.dataPath;
+    PlaceUnitManager.Place(new[] { PlayTests.Place("b", "Brick", 5, 1) }, LevelManager.CurrentLevel);
+    GameEditor.SaveGame(name, dir);
+    TestGame.Fresh(dir);
+    TestGame.RegisterScenes();
+    PlayTests.Start(dir, "AG_" + name);
+  }
+
   /// <summary>
-  /// The first pick shows the placement help; in the palette 复制并粘贴 adds a copy that 删除 removes;
+  /// The first pick shows the placement help; in the palette 复制并粘贴 adds a copy that 删除 removes with its placed unit;
   /// 修改属性 hides bricks (游戏中显示), which the saved game keeps in a new start.
   /// </summary>
   [Fact]
   public void AUnitTypeIsCopiedDeletedAndEditedInThePaletteAndTheSavedGameKeepsTheEdit()
   {
     EditorTests.OpenEditor();
-    string dir = Application.dataPath;
     TestGame.Press(KeyCode.Q);
     TestGame.Press(KeyCode.Alpha1);
     Assert.Contains("关于放置单位", UI_Belvanex.Instance.CurrentTextContent.content);
@@ -49,24 +67,46 @@ public class UnitTypeTests
     Menu(brick, "复制并粘贴");
     UnitData copy = GameData.GetInstance().uda.GetDataArray<UnitData>().Single();
     Assert.Equal("砖块", copy.name);
+    PlaceUnitManager.Place(new[] { PlayTests.Place("c", copy.id, 3, 1) }, LevelManager.CurrentLevel);
     Menu(copy, "删除");
     TestGame.Click(Object.FindObjectOfType<UI_Confirmed>(), "Yes");
     Assert.Empty(GameData.GetInstance().uda.GetDataArray<UnitData>());
+    Assert.Null(PlaceUnitManager.GetPlaceUnit_Type(copy.id));
+    Assert.Empty(LevelManager.CurrentLevel.ld.puda.pudArray);
     Assert.DoesNotContain(Editor.pop.placeObject.List, sf => sf.obj == copy);
 
     Menu(brick, "修改属性");
-    UI_ButtonNode row = Editor.oae.GetComponentsInChildren<UI_ButtonNode>().Single(n => n.text && n.text.text.StartsWith("游戏中显示"));
-    row.rowRt.GetComponent<Button>().onClick.Invoke();
+    ClickRow("游戏中显示");
     Object.FindObjectsOfType<UI_SelectFrame>().Single(sf => sf.value == "false").OnClick();
     Press(Editor.oae, "CloseButton");
-    PlaceUnitManager.Place(new[] { PlayTests.Place("b", "Brick", 5, 1) }, LevelManager.CurrentLevel);
-    GameEditor.SaveGame("Types", dir);
-
-    TestGame.Fresh(dir);
-    TestGame.RegisterScenes();
-    PlayTests.Start(dir, "AG_Types");
+    PlaceSaveAndStart("Types");
     Assert.False(GameData.GetInstance().uda.GetUnitData("Brick").active);
     Assert.DoesNotContain(Object.FindObjectsOfType<Unit>(), u => u.UD.id == "Brick");
+  }
+
+  /// <summary>
+  /// 修改属性's 技能 row opens the skill-array panel; a skill added there, and set there, is saved with the type
+  /// and its placed unit has it in the game.
+  /// </summary>
+  [Fact]
+  public void AUnitTypesSkillIsSetInThePaletteAndItsPlacedUnitsHaveIt()
+  {
+    EditorTests.OpenEditor();
+    Menu(GameData.GetInstance().uda.GetUnitData("Brick"), "修改属性");
+    UI_ButtonNode row = ClickRow("技能");
+    UI_VarSetExpandedPanel_SkillArray sa = Editor.oae.GetComponentInChildren<UI_VarSetExpandedPanel_SkillArray>();
+    Press(sa, "AddSkillButton");
+    Object.FindObjectsOfType<UI_SelectFrame>().Single(sf => sf.value == "下落 (SK_Drop)").OnClick();
+    Assert.Equal("技能：下落", row.text.text);
+    Press(sa.sp.List.Single());
+    ClickRow("掉落开始时间");
+    Object.FindObjectsOfType<UI_SelectFrame>().Single(sf => sf.value == "输入...").OnClick();
+    UI_TextInputBox box = Object.FindObjectOfType<UI_TextInputBox>();
+    box.inputField.text = "5";
+    TestGame.Click(box, "Confirm");
+    Press(Editor.oae, "CloseButton");
+    PlaceSaveAndStart("Skills");
+    Assert.Equal(5, UnitManager.GetInstance().GetUnit("b").GetComponent<SK_Drop>().dropStartTime);
   }
 
   /// <summary>
