@@ -181,6 +181,12 @@ public class UI_PlaceUnitSelectFrame : MonoBehaviour, IPointerEnterHandler, IPoi
 
     void OnDeleteUnitData()
     {
+        // The type's placed units go with it. They are found by type id: after a test the data is reloaded while
+        // placed units keep the unit data they were made with.
+        for (PlaceUnit pu = PlaceUnitManager.GetPlaceUnit_Type(ud.id); pu != null; pu = PlaceUnitManager.GetPlaceUnit_Type(ud.id))
+        {
+            PlaceUnitManager.DeletePlaceUnit(pu);
+        }
         GameData.GetInstance().uda.RemoveData(ud);
     }
 

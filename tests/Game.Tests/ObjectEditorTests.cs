@@ -83,13 +83,14 @@ public class ObjectEditorTests
   }
 
   /// <summary>
-  /// Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it.
-  /// A number row keeps only the digits typed into it, and its value when none is.
+  /// Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it,
+  /// which the saved game keeps for the built-in type in a new start. A number row keeps only the digits typed
+  /// into it, and its value when none is.
   /// </summary>
   [Fact]
   public void AUnitTypeIsEditedFieldByField()
   {
-    TestGame.Fresh();
+    string dir = TestGame.Fresh();
     UI_ObjectEditor oe = OpenObjectEditor();
     UnitData ud = GameData.GetInstance().uda.GetData<UnitData>("Player");
     Click(Entry(ud));
@@ -103,6 +104,11 @@ public class ObjectEditorTests
     Assert.Equal(before, ud.width);
     TestGame.Type(width, "1宽2");
     Assert.Equal(12, ud.width);
+    GameEditor.SaveGame("Types", dir);
+
+    TestGame.Fresh(dir);
+    GameData.Create(dir, "AG_Types").LoadData();
+    Assert.Equal("角色", GameData.GetInstance().uda.GetData<UnitData>("Player").classify);
   }
 
   /// <summary>An image picked in the add-resource panel's file dialog becomes a sprite of the game, listed under 图片.</summary>
