@@ -44,9 +44,7 @@ public class MenuTests
     Assert.Equal(game, GameData.GetInstance().gid.id);
     Assert.Equal(GameMode.World, Game.GetInstance().gameMode);
 
-    Input.SetKey(KeyCode.D, true);
-    for (int i = 0; i < 1000 && !Shown<UI_WinPanel>(); i++) Engine.Tick();
-    Input.SetKey(KeyCode.D, false);
+    PlayTests.HoldUntil(KeyCode.D, () => Shown<UI_WinPanel>(), 1000);
     Assert.NotNull(Shown<UI_WinPanel>());
   }
 

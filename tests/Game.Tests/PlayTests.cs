@@ -90,6 +90,14 @@ public class PlayTests
     Engine.Tick();
   }
 
+  /// <summary>Holds a key until the condition holds (or the frames pass), then releases it.</summary>
+  internal static void HoldUntil(KeyCode key, System.Func<bool> done, int frames = 100)
+  {
+    Input.SetKey(key, true);
+    for (int i = 0; i < frames && !done(); i++) Engine.Tick();
+    Input.SetKey(key, false);
+  }
+
   /// <summary>Resting on the top of the ground.</summary>
   internal static bool OnGround(Unit u)
   {
@@ -143,9 +151,7 @@ public class PlayTests
     StartPackage();
     CharacterUnit player = PlayerUnit();
 
-    Input.SetKey(KeyCode.D, true);
-    for (int i = 0; i < 100 && !player.IsDeath(); i++) Engine.Tick();
-    Input.SetKey(KeyCode.D, false);
+    HoldUntil(KeyCode.D, () => player.IsDeath());
     Engine.Tick();
     Assert.True(player.IsDeath());
     Assert.Equal(1, Game.deathPlayerCount);

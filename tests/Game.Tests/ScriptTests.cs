@@ -133,9 +133,7 @@ public class ScriptTests
     Assert.True(window == null);
     Assert.Equal(1, fired);
 
-    Input.SetKey(KeyCode.D, true);
-    for (int i = 0; i < 100 && !PlayTests.PlayerUnit().IsDeath(); i++) Engine.Tick();
-    Input.SetKey(KeyCode.D, false);
+    PlayTests.HoldUntil(KeyCode.D, () => PlayTests.PlayerUnit().IsDeath());
     Assert.Equal(0, GameResourceManager.GetResourceData("Diamond").value);
     Engine.Frames(50);
     Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);

@@ -44,9 +44,7 @@ public class SkillTests
   internal static void WalkTo(KeyCode key, Unit target)
   {
     Unit player = PlayTests.PlayerUnit();
-    Input.SetKey(key, true);
-    for (int i = 0; i < 100 && !player.uc.GetAllCollisionUnit().Contains(target); i++) Engine.Tick();
-    Input.SetKey(key, false);
+    PlayTests.HoldUntil(key, () => player.uc.GetAllCollisionUnit().Contains(target));
     Engine.Tick();
   }
 
@@ -147,9 +145,7 @@ public class SkillTests
     for (int death = 1; death <= 2; death++)
     {
       Unit player = PlayTests.PlayerUnit();
-      Input.SetKey(KeyCode.D, true);
-      for (int i = 0; i < 100 && !player.IsDeath(); i++) Engine.Tick();
-      Input.SetKey(KeyCode.D, false);
+      PlayTests.HoldUntil(KeyCode.D, () => player.IsDeath());
       Engine.Tick();
       Assert.Equal(death, GameResourceManager.GetResourceData("Death").value);
       Assert.Equal(death == 2, Object.FindObjectOfType<UI_Over>() != null);
@@ -221,9 +217,7 @@ public class SkillTests
 
     WalkTo(KeyCode.D, U("sp"));
     PlayTests.Hold(KeyCode.O, 1);
-    Input.SetKey(KeyCode.D, true);
-    for (int i = 0; i < 100 && !player.IsDeath(); i++) Engine.Tick();
-    Input.SetKey(KeyCode.D, false);
+    PlayTests.HoldUntil(KeyCode.D, () => player.IsDeath());
     Assert.True(player.IsDeath());
     PlayTests.Hold(KeyCode.R, 1);
     Engine.Frames(20);
@@ -251,9 +245,7 @@ public class SkillTests
     Assert.True(Apex() > 1.96f + 0.64f);
 
     Engine.Frames(50);
-    Input.SetKey(KeyCode.A, true);
-    for (int i = 0; i < 100 && !player.IsDeath(); i++) Engine.Tick();
-    Input.SetKey(KeyCode.A, false);
+    PlayTests.HoldUntil(KeyCode.A, () => player.IsDeath());
     Assert.True(player.IsDeath());
     Assert.False(U("m2").IsDeath());
     Assert.False(U("g").IsDeath());

@@ -29,9 +29,7 @@ public class WorldStageTests
   static void Enter(string game)
   {
     Unit player = PlayTests.PlayerUnit(), e = Entrance(game).unit;
-    Input.SetKey(KeyCode.D, true);
-    for (int i = 0; i < 200 && !player.uc.GetAllCollisionUnit().Contains(e); i++) Engine.Tick();
-    Input.SetKey(KeyCode.D, false);
+    PlayTests.HoldUntil(KeyCode.D, () => player.uc.GetAllCollisionUnit().Contains(e), 200);
     PlayTests.Hold(KeyCode.O, 1);
     Engine.Frames(60);
   }
@@ -49,9 +47,7 @@ public class WorldStageTests
     Assert.Equal(TextData.GetText("@<LevelLock>"), Entrance("WL_2").GetPromptText());
     Enter("WL_1");
     Assert.Equal("WL_1", GameData.GetInstance().egid.id);
-    Input.SetKey(KeyCode.D, true);
-    for (int i = 0; i < 300 && !Object.FindObjectOfType<UI_WinPanel>(); i++) Engine.Tick();
-    Input.SetKey(KeyCode.D, false);
+    PlayTests.HoldUntil(KeyCode.D, () => Object.FindObjectOfType<UI_WinPanel>(), 300);
     Engine.Frames(30);
     TestGame.Click(Object.FindObjectOfType<UI_WinPanel>().returnButton);
     Engine.Frames(60);
