@@ -271,8 +271,9 @@ namespace UnityEngine
     /// </summary>
     internal static void EndContacts(Collider2D c)
     {
-      ended.AddRange(pairs.FindAll(p => ReferenceEquals(p.a, c) || ReferenceEquals(p.b, c)));
-      pairs.RemoveAll(p => ended.Contains(p));
+      List<Pair> mine = pairs.FindAll(p => ReferenceEquals(p.a, c) || ReferenceEquals(p.b, c));
+      pairs.RemoveAll(mine.Contains);
+      ended.AddRange(mine);
     }
 
     static bool FullKinematic(Rigidbody2D r)
