@@ -239,7 +239,8 @@ public class EditorControl : MonoBehaviour
                 CameraScale();
             }
         }
-        if (XInput.IsPressEscKey())
+        // An open function editor takes Esc itself (it closes), so the menu doesn't open in that press.
+        if (XInput.IsPressEscKey() && !(UIManager.CurrentUI && UIManager.CurrentUI.GetComponent<UI_FunctionEditor>()))
         {
             UI_Menu.OnEscKey();
         }

@@ -191,7 +191,7 @@ public class UI_ExtendedAttributesFrame : MonoBehaviour {
     }
     public void OnSelectSprite(SpriteData sd) {
         this.image.sprite = sd.GetSprite();
-        this.inputField.text = SpriteManager.GetPath(this.image.sprite);
+        this.inputField.text = sd.id;
         OnInputEnd();
     }
     public void OnDropdownEnd() {

@@ -50,6 +50,9 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 	/// </summary>
 	Dictionary <string, int> lastSelectObjectIndexDic = new Dictionary <string, int> ();
 
+	//帮助信息已加入帮助面板的单位类型id
+	HashSet <string> helpAddedIds = new HashSet <string> ();
+
 	//是否加载
 	bool isLoad;
 
@@ -495,8 +498,8 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 				}
 			}
 
-			// 有帮助信息的单位类型被选中时,帮助信息加入编辑器的帮助面板
-			if (!string.IsNullOrEmpty (ud.helpText)) {
+			// 有帮助信息的单位类型第一次被选中时,帮助信息加入编辑器的帮助面板
+			if (!string.IsNullOrEmpty (ud.helpText) && helpAddedIds.Add (ud.id)) {
 				UI_GameEditor.GetInstance ().hip.Add (ud.name, ud.helpText);
 			}
 			if (E_OnSelectUnitData != null) {

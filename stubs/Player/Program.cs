@@ -231,11 +231,13 @@ static class Program
   }
 
   /// <summary>
-  /// 点击物体：先对按下、松开的处理者发按下、松开，再对点击的处理者（按钮、开关等）发点击
+  /// 点击物体：先对按下、松开的处理者发按下、松开，再对点击的处理者（按钮、开关等）发点击；
+  /// 刚松开右键或中键时点击的是那个键，否则是左键
   /// </summary>
   static void Click(GameObject go)
   {
-    var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+    var button = Input.GetMouseButtonUp(1) ? 1 : Input.GetMouseButtonUp(2) ? 2 : 0;
+    var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, button = (PointerEventData.InputButton)button };
     foreach (var h in On<IPointerDownHandler>(go)) h.OnPointerDown(data);
     foreach (var h in On<IPointerUpHandler>(go)) h.OnPointerUp(data);
     foreach (var h in On<IPointerClickHandler>(go)) h.OnPointerClick(data);

@@ -37,7 +37,7 @@ public class EditorTests
 
   internal static void Click(Selectable s)
   {
-    ((UnityEngine.EventSystems.IPointerClickHandler)s).OnPointerClick(null);
+    ((UnityEngine.EventSystems.IPointerClickHandler)s).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
     Engine.Tick();
   }
 
@@ -168,11 +168,19 @@ public class EditorTests
     Assert.Empty(LevelManager.CurrentLevel.puList);
   }
 
-  /// <summary>Esc in the editor opens the pause menu and closes it again; its 返回到主菜单 leaves the editor.</summary>
+  /// <summary>
+  /// Esc in an open function editor closes it and opens no menu; Esc in the editor opens the pause menu and closes it
+  /// again; its 返回到主菜单 leaves the editor.
+  /// </summary>
   [Fact]
   public void EscOpensTheMenuInTheEditorWhoseReturnLeavesForTheMainMenu()
   {
     OpenEditor();
+    UI_FunctionEditor fe = UI_FunctionEditor.Create(fd => { });
+    TestGame.Press(KeyCode.Escape);
+    Assert.False(fe && fe.gameObject.activeSelf);
+    Assert.False(UI_Menu.Instance && UI_Menu.Instance.gameObject.activeSelf);
+
     TestGame.Press(KeyCode.Escape);
     Assert.True(UI_Menu.Instance.gameObject.activeSelf);
     TestGame.Press(KeyCode.Escape);

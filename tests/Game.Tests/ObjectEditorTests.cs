@@ -111,13 +111,14 @@ public class ObjectEditorTests
     Assert.Equal("角色", GameData.GetInstance().uda.GetData<UnitData>("Player").classify);
   }
 
-  /// <summary>An image picked in the add-resource panel's file dialog becomes a sprite of the game, listed under 图片.</summary>
+  /// <summary>An image picked in the add-resource panel's file dialog becomes a sprite of the game, listed under 图片;
+  /// picked as a unit type's 图标 it is still that type's icon when the saved game is loaded in a new start.</summary>
   [Fact]
-  public void AnImportedImageIsAddedToTheGamesSprites()
+  public void AnImportedImageIsAddedToTheGamesSpritesAndServesAsATypesIcon()
   {
-    TestGame.Fresh();
+    string dir = TestGame.Fresh();
     UI_ObjectEditor oe = OpenObjectEditor();
-    string file = System.IO.Path.Combine(Application.dataPath, "tree.png");
+    string file = System.IO.Path.Combine(dir, "tree.png");
     File.WriteAllBytes(file, Media.Png(48, 32));
     Dialogs.FileDialog.nextFile = file;
     Click(oe.transform.Find("AddSpriteButton"));
@@ -126,8 +127,14 @@ public class ObjectEditorTests
 
     SpriteData sd = GameData.GetInstance().spda.GetDataArray<SpriteData>().Single();
     Assert.Equal("图片", Entry(sd).ost.tag);
-    GameEditor.SaveGame("Sprites", Application.dataPath);
-    Sprite saved = GameEditor.GameFileToGameData(Application.dataPath, "AG_Sprites").spda.GetDataArray<SpriteData>().Single().GetSprite();
-    Assert.Equal(new[] { 48, 32 }, new[] { saved.texture.width, saved.texture.height });
+    Click(Entry(GameData.GetInstance().uda.GetData<UnitData>("Brick")));
+    oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesFrame>().Single(eaf => eaf.nameText.text == "图标").OnClickImage();
+    Object.FindObjectOfType<UI_SpritePanel>().sp.List.Single(sf => sf.obj == sd).OnClick();
+    GameEditor.SaveGame("Sprites", dir);
+
+    TestGame.Fresh(dir);
+    GameData.Create(dir, "AG_Sprites").LoadData();
+    Sprite icon = SpriteManager.GetSprite(GameData.GetInstance().uda.GetData<UnitData>("Brick").iconPath);
+    Assert.Equal(new[] { 48, 32 }, new[] { icon.texture.width, icon.texture.height });
   }
 }

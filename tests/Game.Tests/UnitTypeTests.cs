@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,14 +21,17 @@ public class UnitTypeTests
     Engine.Frames(2);
   }
 
-  /// <summary>A right click on the palette's frame of the unit type, then the menu's item.</summary>
+  /// <summary>A right click on the palette's frame of the unit type (released, then clicked with the right button), then the menu's item.</summary>
   static void Menu(UnitData ud, string item)
   {
     Input.SetMouseButton(1, true);
     Engine.Tick();
     Input.SetMouseButton(1, false);
     Engine.Tick();
-    Editor.pop.placeObject.List.Single(sf => sf.obj == ud).GetComponent<UI_PlaceUnitSelectFrame>().OnPointerUp(null);
+    UI_SelectFrame frame = Editor.pop.placeObject.List.Single(sf => sf.obj == ud);
+    var right = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right };
+    frame.GetComponent<UI_PlaceUnitSelectFrame>().OnPointerUp(right);
+    frame.GetComponent<Button>().OnPointerClick(right);
     Object.FindObjectOfType<UI_MiniSelectPanel>().sp.List.Single(sf => sf.value == item).OnClick();
     Engine.Tick();
   }
@@ -52,20 +56,28 @@ public class UnitTypeTests
   }
 
   /// <summary>
-  /// The first pick shows the placement help; in the palette 复制并粘贴 adds a copy that 删除 removes with its placed unit;
-  /// 修改属性 hides bricks (游戏中显示), which the saved game keeps in a new start.
+  /// A right click on a palette entry opens its menu and picks nothing; the first pick shows the placement help, and a type's
+  /// 帮助信息 is listed in the help panel once however often it is picked; in the palette 复制并粘贴 adds a copy that 删除
+  /// removes with its placed unit; 修改属性 hides bricks (游戏中显示), which the saved game keeps in a new start.
   /// </summary>
   [Fact]
   public void AUnitTypeIsCopiedDeletedAndEditedInThePaletteAndTheSavedGameKeepsTheEdit()
   {
     EditorTests.OpenEditor();
+    UnitData brick = GameData.GetInstance().uda.GetUnitData("Brick");
+    Menu(brick, "复制并粘贴");
+    Assert.NotSame(brick, Editor.pop.placeObject.GetCurrentSelectFrame()?.obj);
+    Assert.Null(UI_Belvanex.Instance.CurrentTextContent);
+    UnitData copy = GameData.GetInstance().uda.GetDataArray<UnitData>().Single();
+    brick.helpText = "会滑";
     TestGame.Press(KeyCode.Q);
     TestGame.Press(KeyCode.Alpha1);
     Assert.Contains("关于放置单位", UI_Belvanex.Instance.CurrentTextContent.content);
+    TestGame.Press(KeyCode.Alpha2);
+    TestGame.Press(KeyCode.Alpha1);
+    Assert.Same(brick, Editor.pop.placeObject.GetCurrentSelectFrame().obj);
+    Assert.Single(Editor.hip.grid.GetComponentsInChildren<UI_HelpInfoFrame>());
 
-    UnitData brick = GameData.GetInstance().uda.GetUnitData("Brick");
-    Menu(brick, "复制并粘贴");
-    UnitData copy = GameData.GetInstance().uda.GetDataArray<UnitData>().Single();
     Assert.Equal("砖块", copy.name);
     PlaceUnitManager.Place(new[] { PlayTests.Place("c", copy.id, 3, 1) }, LevelManager.CurrentLevel);
     Menu(copy, "删除");

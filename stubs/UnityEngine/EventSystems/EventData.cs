@@ -24,11 +24,14 @@ namespace UnityEngine.EventSystems
   }
 
   /// <summary>
-  /// 指针事件：屏幕位置和按下时的相机，由宿主填写
+  /// 指针事件：屏幕位置、按下时的相机和松开的鼠标键（默认左键），由宿主填写
   /// </summary>
   public class PointerEventData : BaseEventData
   {
+    public enum InputButton { Left, Right, Middle }
+
     public Vector2 position;
+    public InputButton button;
     public Camera pressEventCamera;
 
     public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }

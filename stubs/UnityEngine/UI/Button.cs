@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
   /// <summary>
-  /// 按钮：点击时（激活且可交互）调用 onClick
+  /// 按钮：左键点击时（激活且可交互）调用 onClick
   /// </summary>
   public class Button : Selectable, IPointerClickHandler
   {
@@ -15,7 +15,7 @@ namespace UnityEngine.UI
 
     public virtual void OnPointerClick(PointerEventData eventData)
     {
-      if (!IsActive() || !IsInteractable()) return;
+      if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
       onClick.Invoke();
     }
   }
