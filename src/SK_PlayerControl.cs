@@ -182,7 +182,7 @@ public class SK_PlayerControl : Skill
       return;
     }
     // 单向平台(被效应器使用的碰撞体)不计入IsCollisionDown,站在上面时由下方的碰撞信息得知
-    if (uc && (uc.IsCollisionDown || uc.GetCollisionInfo(new Vector2(0, -1)) != null) && v.y <= 0)
+    if (uc && (uc.IsCollisionDown || down != null) && v.y <= 0)
     {
       currentJumpCount = 0;
       if (unit.ua)
