@@ -37,8 +37,7 @@ public class EditorTests
 
   internal static void Click(Selectable s)
   {
-    ((UnityEngine.EventSystems.IPointerClickHandler)s).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
-    Engine.Tick();
+    TestGame.Click(s);
   }
 
   /// <summary>The left button pressed at a world point of the level, moved to another and released, keys held.</summary>
