@@ -89,7 +89,7 @@ public class ItemData : ObjectData
 	public void SetSprite(Sprite sp)
 	{
 		this.sprite = sp;
-		this.spritePath = SpriteManager.GetPath(sp);
+		this.spritePath = this.iconPath;
 	}
 
 	/// <summary>

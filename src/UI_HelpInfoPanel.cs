@@ -18,10 +18,11 @@ public class UI_HelpInfoPanel : MonoBehaviour
     /// <summary>
     /// Every call appends a new entry with no duplicate check, then shows the panel.
     /// </summary>
-    public void Add(string label,string content)
+    public UI_HelpInfoFrame Add(string label,string content)
     {
         Debug.Log(2222222222222222222);
-        UI_HelpInfoFrame.Create(grid.transform, label, content);
+        UI_HelpInfoFrame frame = UI_HelpInfoFrame.Create(grid.transform, label, content);
         gameObject.SetActive(true);
+        return frame;
     }
 }

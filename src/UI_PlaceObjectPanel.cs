@@ -50,8 +50,8 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 	/// </summary>
 	Dictionary <string, int> lastSelectObjectIndexDic = new Dictionary <string, int> ();
 
-	//帮助信息已加入帮助面板的单位类型id
-	HashSet <string> helpAddedIds = new HashSet <string> ();
+	//单位类型id对应的帮助面板条目
+	Dictionary <string, UI_HelpInfoFrame> helpFrames = new Dictionary <string, UI_HelpInfoFrame> ();
 
 	//是否加载
 	bool isLoad;
@@ -498,9 +498,14 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 				}
 			}
 
-			// 有帮助信息的单位类型第一次被选中时,帮助信息加入编辑器的帮助面板
-			if (!string.IsNullOrEmpty (ud.helpText) && helpAddedIds.Add (ud.id)) {
-				UI_GameEditor.GetInstance ().hip.Add (ud.name, ud.helpText);
+			// 有帮助信息的单位类型第一次被选中时,帮助信息加入编辑器的帮助面板,之后再选中时更新该条目
+			if (!string.IsNullOrEmpty (ud.helpText)) {
+				UI_HelpInfoFrame helpFrame;
+				if (helpFrames.TryGetValue (ud.id, out helpFrame)) {
+					helpFrame.Set (ud.name, ud.helpText);
+				} else {
+					helpFrames[ud.id] = UI_GameEditor.GetInstance ().hip.Add (ud.name, ud.helpText);
+				}
 			}
 			if (E_OnSelectUnitData != null) {
 				E_OnSelectUnitData ((UnitData) sf.obj);

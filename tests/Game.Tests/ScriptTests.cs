@@ -139,6 +139,32 @@ public class ScriptTests
     Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
   }
 
+  /// <summary>"设置图标" on an item: an item unit made after it and the picked-up item in the backpack show the picture, until the item's 图标 is edited.</summary>
+  [Fact]
+  public void AnItemsSetPictureIsShownByItsUnitAndInTheBackpackUntilItsIconIsEdited()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.ida.AddData(new ItemData { id = "Key", name = "钥匙", iconPath = "Gold&Idle&1" });
+      gd.uda.AddData(SkillTests.Type("KeyUnit", SkillTests.Skill("SK_Item", ("itemID", "Key"))));
+    });
+    SpriteDataArray spda = GameData.GetInstance().spda;
+    ItemData key = GameData.GetInstance().ida.GetItemData("Key");
+    Sprite set = spda.GetSprite("Star_Idle1");
+    List<ActionDataArray>(F("ItemData", "SetSprite", key, set)).Run();
+
+    Unit keyUnit = Unit.Create("KeyUnit", PlayTests.PlayerUnit().Pos2D + new Vector2(1, 0));
+    Engine.Tick();
+    Assert.Same(set, keyUnit.GetSprite());
+    SkillTests.WalkTo(KeyCode.D, keyUnit);
+    PlayTests.Hold(KeyCode.O, 1);
+    PlayTests.Hold(KeyCode.I, 1);
+    Assert.Same(set, Shown<UI_ItemFrame>().image.sprite);
+
+    key.iconPath = "Gold&Idle&2";
+    Assert.Same(spda.GetSprite("Gold&Idle&2"), key.GetSprite());
+  }
+
   /// <summary>
   /// A unit's box in the script functions: "向量在单位内" holds over the whole box, centred on the
   /// unit, and "设置坐标(指定中心点)" puts the given edge of the box at the point.

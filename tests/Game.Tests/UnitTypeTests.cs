@@ -170,20 +170,27 @@ public class UnitTypeTests
     Assert.Empty(LevelManager.CurrentLevel.pathList);
   }
 
-  /// <summary>A unit type picked in the palette adds its 帮助信息 to the help panel; one without adds nothing.</summary>
+  /// <summary>A unit type picked in the palette adds its 帮助信息 to the help panel; one without adds nothing; a pick
+  /// after the text is edited shows the new text in the same entry.</summary>
   [Fact]
   public void APickedUnitTypesHelpIsAddedToTheHelpPanel()
   {
     EditorTests.OpenEditor();
     UnitData brick = GameData.GetInstance().uda.GetUnitData("Brick");
     brick.helpText = "撞一下就碎";
-    Editor.pop.placeObject.List.First(sf => sf.obj is UnitData && sf.obj != brick).OnClick();
+    UI_SelectFrame other = Editor.pop.placeObject.List.First(sf => sf.obj is UnitData && sf.obj != brick);
+    other.OnClick();
     Assert.False(Editor.hip.gameObject.activeSelf);
 
-    Editor.pop.placeObject.List.Single(sf => sf.obj == brick).OnClick();
-    Engine.Tick();
-    Press(Editor.hip.grid.GetComponentInChildren<UI_HelpInfoFrame>());
-    Assert.Equal(new[] { "砖块", "撞一下就碎" }, new[] { UI_InfoBox.lastCreatedInfoBox.labelText.text, UI_InfoBox.lastCreatedInfoBox.contentText.text });
+    foreach (string help in new[] { "撞一下就碎", "改过的帮助" })
+    {
+      brick.helpText = help;
+      Editor.pop.placeObject.List.Single(sf => sf.obj == brick).OnClick();
+      other.OnClick();
+      Engine.Tick();
+      Press(Editor.hip.grid.GetComponentsInChildren<UI_HelpInfoFrame>().Single());
+      Assert.Equal(new[] { "砖块", help }, new[] { UI_InfoBox.lastCreatedInfoBox.labelText.text, UI_InfoBox.lastCreatedInfoBox.contentText.text });
+    }
   }
 
   /// <summary>A unit type with unset strings (layer, animation) opens in the object editor with every row built.</summary>
