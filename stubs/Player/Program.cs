@@ -302,6 +302,9 @@ static class Program
       else if (c is Slider slider) s.Append(" [slider ").Append(slider.value).Append(']');
       else if (c is Dropdown dd) s.Append(" [dropdown ").Append(dd.value).Append(": ").Append(string.Join(" | ", dd.options.ConvertAll(o => o.text))).Append(']');
       else if (c is Button button) s.Append(button.interactable ? " [button]" : " [button, off]");
+      // 显示的图片：单位的精灵图片，UI 的图像
+      if (c is SpriteRenderer sr && sr.sprite != null) s.Append(" [sprite ").Append(sr.sprite.name).Append(']');
+      else if (c is Image image && image.sprite != null) s.Append(" [image ").Append(image.sprite.name).Append(']');
     }
     // 单位、放置的单位、路径节点（有 SpriteRenderer 的物体）与主相机：世界位置，相机另有正交大小
     var cam = t.GetComponent<Camera>();
