@@ -115,6 +115,10 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 
 	void OnLoadGame () {
 		lastSelectObjectIndexDic.Clear ();
+		foreach (UI_HelpInfoFrame helpFrame in helpFrames.Values) {
+			Destroy (helpFrame.gameObject);
+		}
+		helpFrames.Clear ();
 		isLoad = true;
 		SetUnitDataPlaceNumber ();
 	}
@@ -498,14 +502,17 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 				}
 			}
 
-			// 有帮助信息的单位类型第一次被选中时,帮助信息加入编辑器的帮助面板,之后再选中时更新该条目
-			if (!string.IsNullOrEmpty (ud.helpText)) {
-				UI_HelpInfoFrame helpFrame;
-				if (helpFrames.TryGetValue (ud.id, out helpFrame)) {
-					helpFrame.Set (ud.name, ud.helpText);
+			// 有帮助信息的单位类型第一次被选中时,帮助信息加入编辑器的帮助面板,之后再选中时更新该条目,帮助信息清空后移除该条目
+			UI_HelpInfoFrame helpFrame;
+			if (helpFrames.TryGetValue (ud.id, out helpFrame)) {
+				if (string.IsNullOrEmpty (ud.helpText)) {
+					Destroy (helpFrame.gameObject);
+					helpFrames.Remove (ud.id);
 				} else {
-					helpFrames[ud.id] = UI_GameEditor.GetInstance ().hip.Add (ud.name, ud.helpText);
+					helpFrame.Set (ud.name, ud.helpText);
 				}
+			} else if (!string.IsNullOrEmpty (ud.helpText)) {
+				helpFrames[ud.id] = UI_GameEditor.GetInstance ().hip.Add (ud.name, ud.helpText);
 			}
 			if (E_OnSelectUnitData != null) {
 				E_OnSelectUnitData ((UnitData) sf.obj);

@@ -171,7 +171,7 @@ public class UnitTypeTests
   }
 
   /// <summary>A unit type picked in the palette adds its 帮助信息 to the help panel; one without adds nothing; a pick
-  /// after the text is edited shows the new text in the same entry.</summary>
+  /// after the text is edited shows the new text in the same entry; one after it is emptied, or a new game, removes it.</summary>
   [Fact]
   public void APickedUnitTypesHelpIsAddedToTheHelpPanel()
   {
@@ -191,6 +191,17 @@ public class UnitTypeTests
       Press(Editor.hip.grid.GetComponentsInChildren<UI_HelpInfoFrame>().Single());
       Assert.Equal(new[] { "砖块", help }, new[] { UI_InfoBox.lastCreatedInfoBox.labelText.text, UI_InfoBox.lastCreatedInfoBox.contentText.text });
     }
+
+    brick.helpText = "";
+    Editor.pop.placeObject.List.Single(sf => sf.obj == brick).OnClick();
+    other.OnClick();
+    Engine.Tick();
+    Assert.Empty(Editor.hip.grid.GetComponentsInChildren<UI_HelpInfoFrame>());
+    brick.helpText = "撞一下就碎";
+    Editor.pop.placeObject.List.Single(sf => sf.obj == brick).OnClick();
+    Press(Editor, "UI_Tool/CreateButton");
+    Engine.Tick();
+    Assert.Empty(Editor.hip.grid.GetComponentsInChildren<UI_HelpInfoFrame>());
   }
 
   /// <summary>A unit type with unset strings (layer, animation) opens in the object editor with every row built.</summary>
