@@ -145,7 +145,7 @@ public class RectangularMarqueeTool : MonoBehaviour
           continue;
         }
         // When a hit overlaps other colliders in the same depth band, only the one with the lowest
-        // local z among the overlapping set is kept.
+        // local z among the overlapping hits is kept.
         var cl = hitArray[i].collider.OverlapCollider(cf2d, c2ds);
 
         if (cl > 0)
@@ -155,7 +155,7 @@ public class RectangularMarqueeTool : MonoBehaviour
 
           for (int j = 0; j < cl; j++)
           {
-            if (z > c2ds[j].transform.localPosition.z)
+            if (z > c2ds[j].transform.localPosition.z && System.Array.Exists(hitArray, h => h.collider == c2ds[j]))
             {
               t = c2ds[j];
               z = t.transform.localPosition.z;
@@ -166,11 +166,14 @@ public class RectangularMarqueeTool : MonoBehaviour
           {
             for (int k = 0; k < cl; k++)
             {
-              // The winner is added once per overlapping collider, so the result can hold the same
-              // hit more than once.
+              // The winner is added once, though it is met once per overlapping collider and again
+              // on its own turn.
               if (hitArray[j].collider == t)
               {
-                list.Add(hitArray[j]);
+                if (!list.Contains(hitArray[j]))
+                {
+                  list.Add(hitArray[j]);
+                }
               }
               else if (hitArray[j].collider == c2ds[k])
               {
