@@ -31,6 +31,10 @@ public class UI_AudioPlayer : MonoBehaviour {
     }
 
     private void OnDestroy() {
+        // 音效播放器不是本物体的子物体，一同销毁
+        if(audioSource) {
+            Destroy(audioSource.gameObject);
+        }
     }
 
     private void OnEnable() {
@@ -135,7 +139,7 @@ public class UI_AudioPlayer : MonoBehaviour {
             if(autoPlay) {
                 audioSource.Play();
             } else if(isSame == false) {
-                audioSource.Pause();
+                Pause();
             } 
         }
     }

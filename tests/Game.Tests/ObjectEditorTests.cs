@@ -82,6 +82,23 @@ public class ObjectEditorTests
     Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(System.IO.Path.Combine(dir, "AG_Sounds", "Audio", ad.id + ".wav")));
   }
 
+  /// <summary>A sound's progress slider dragged before it is played seeks there, and stays there.</summary>
+  [Fact]
+  public void ASoundIsSeekedBeforeItIsPlayed()
+  {
+    TestGame.Fresh();
+    UI_ObjectEditor oe = OpenObjectEditor();
+    Click(Entry(GameData.GetInstance().auda.GetAllDataArray<AudioData>().First(ad => ad.name == "TP")));
+    UI_EventCallback ec = oe.aue.ap.playSlider.GetComponent<UI_EventCallback>();
+    ec.OnPointerDown(null);
+    oe.aue.ap.playSlider.value = 0.5f;
+    ec.OnPointerUp(null);
+    Engine.Frames(2);
+
+    Assert.Equal(0.5f, oe.aue.ap.playSlider.value);
+    Assert.Equal("0.50", oe.aue.ap.playTimeText.text);
+  }
+
   /// <summary>
   /// Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it,
   /// which the saved game keeps for the built-in type in a new start. A number row keeps only the digits typed
