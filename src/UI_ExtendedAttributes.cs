@@ -135,16 +135,17 @@ public class UI_ExtendedAttributes : MonoBehaviour
     void DeleteSkill(object type)
     {
         if (!(type is string)) { return; }
-        if (!(data is UnitData)) { return; }
-        UnitData ud = data as UnitData;
-        // Assumes the skill array is not empty. It builds one slot fewer and drops every entry
-        // equal to type, and the index check stops the array from overflowing. If type is missing,
-        // the last skill is dropped.
+        // The skill list's owner is the item below it in layerList, as for 添加技能.
+        if (!(layerList[layerList.Count - 2] is UnitData)) { return; }
+        UnitData ud = layerList[layerList.Count - 2] as UnitData;
+        // Assumes the skill array is not empty. It builds one slot fewer and drops the first entry
+        // equal to type (index < i once it is dropped), and the index check stops the array from
+        // overflowing. If type is missing, the last skill is dropped.
         string[] str = new string[ud.skill.Length - 1];
         int index = 0;
         for (int i = 0; i < ud.skill.Length; i++)
         {
-            if (ud.skill[i] != (string)type && index < str.Length)
+            if ((ud.skill[i] != (string)type || index < i) && index < str.Length)
             {
                 str[index] = ud.skill[i];
                 index++;
@@ -285,6 +286,7 @@ public class UI_ExtendedAttributes : MonoBehaviour
     public void Add(object obj, FieldInfo info)
     {
         UI_ExtendedAttributesFrame eaf = null;
+        int first = eafList.Count;
         // Fields listed as HIDE in SpecialAttributesDic get no row.
         if (GetSpecialAttributesValue(info.Name).Equals(HIDE)) { return; }
 
@@ -339,11 +341,11 @@ public class UI_ExtendedAttributes : MonoBehaviour
             eafList.Add(eaf);
         }
 
-        // Only the last row made is hooked to OnRevise and the image flag. An empty dictionary
-        // hooks nothing.
+        // Every row made here is hooked to OnRevise; only the last one gets the image flag. An
+        // empty dictionary hooks nothing.
         if (eaf != null)
         {
-            eaf.E_OnRevise += OnRevise;
+            for (int i = first; i < eafList.Count; i++) { eafList[i].E_OnRevise += OnRevise; }
             if (info.Name.Equals(dataIconVarName)) { eaf.isImage = true; }
         }
         SetGridSize();

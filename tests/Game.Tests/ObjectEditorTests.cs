@@ -128,6 +128,24 @@ public class ObjectEditorTests
     Assert.Equal("角色", GameData.GetInstance().uda.GetData<UnitData>("Player").classify);
   }
 
+  /// <summary>A unit type's skill list (its skill row): after a skill is opened and 返回 pressed, × on one of two
+  /// same skills deletes that one from the type.</summary>
+  [Fact]
+  public void OneOfTwoSameSkillsIsDeletedAfterASkillWasOpened()
+  {
+    TestGame.Fresh();
+    UI_ObjectEditor oe = OpenObjectEditor();
+    UnitData ud = GameData.GetInstance().uda.GetData<UnitData>("Brick");
+    ud.skill = new[] { "SK_Portal", "SK_Portal", "SK_Laser" };
+    Click(Entry(ud));
+    oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesFrame>().Single(eaf => eaf.nameText.text == "skill").OnClickEnd();
+    Click(oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesButton>()[0]);
+    Click(oe.ea.returnButton);
+    Click(oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesButton>()[0].deleteButton);
+
+    Assert.Equal(new[] { "SK_Portal", "SK_Laser" }, ud.skill);
+  }
+
   /// <summary>An image picked in the add-resource panel's file dialog becomes a sprite of the game, listed under 图片;
   /// picked as a unit type's 图标 it is still that type's icon when the saved game is loaded in a new start.</summary>
   [Fact]
