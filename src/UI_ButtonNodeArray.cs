@@ -218,10 +218,10 @@ public class UI_ButtonNodeArray : MonoBehaviour
             }
             else
             {
-                UI_ButtonNode bn = targetNode.parentNode.parentNode;
+                UI_ButtonNode bn = targetNode.parentNode;
                 while (bn)
                 {
-                    if (bn == node.parentNode)
+                    if (bn.parentNode == node.parentNode)
                     {
                         node.SetIndex(bn.GetIndex(), false);
                         break;
@@ -266,7 +266,11 @@ public class UI_ButtonNodeArray : MonoBehaviour
                 int minIndex = lastSelectedNode.GetIndex() > node.GetIndex() ? node.GetIndex() : lastSelectedNode.GetIndex() + 1;
                 for (int i = minIndex; i <= maxIndex; i++)
                 {
-                    AddSelectedNode(lastSelectedNode.parentNode.list[i]);
+                    // Nodes already selected by Ctrl are not added again.
+                    if (selectedNodeList.Contains(lastSelectedNode.parentNode.list[i]) == false)
+                    {
+                        AddSelectedNode(lastSelectedNode.parentNode.list[i]);
+                    }
                 }
             }
         }
