@@ -80,7 +80,8 @@ public class UI_PlaceUnitAttributePanel : MonoBehaviour
 
 	private void LoadAttribute()
 	{
-		if (loadAttributeEnd) return;
+		// An empty or mixed selection (see Set) has nothing to load.
+		if (loadAttributeEnd || !canLoadAttribute) return;
 		// The editable copy is made on first use, so edits never change the shared UnitData.
 		if (pua.puList[0].UD_ == null) pua.puList[0].UD_ = (UnitData)Tool.CopyOjbect(pua.puList[0].UD);
 		ud = pua.puList[0].UD_;
