@@ -163,6 +163,8 @@ public class UI_PlaceUnitSelectFrame : MonoBehaviour, IPointerEnterHandler, IPoi
         if(sf.value == "修改属性")
         {
             UI_GameEditor.GetInstance().oae.SetAndAssignment(ud, GameData.GetInstance().aada.GetObjectAttributeDataArray(ud, true));
+            // Closing the editor runs and clears its handlers; opened again before that, this frame's stays single.
+            UI_GameEditor.GetInstance().oae.E_OnAttributesEditEnd -= OnReviseAttributeEnd;
             UI_GameEditor.GetInstance().oae.E_OnAttributesEditEnd += OnReviseAttributeEnd;
         }
         else if(sf.value == "复制并粘贴")
