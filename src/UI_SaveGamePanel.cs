@@ -27,14 +27,15 @@ public class UI_SaveGamePanel : MonoBehaviour
         text.gameObject.SetActive(false);
         overlayButton.gameObject.SetActive(false);
         OnGameFileNameInputEnd(gameFileNameIF);
-        // Subscribed on every enable and removed only when a save finishes, so closing without
-        // saving leaves the handler attached.
+        // Subscribed while the panel is shown; a save made here closes the panel and subscribes
+        // again, as GameEditor reports the end of a save a frame later.
         GameEditor.E_OnSaveGameEnd += OnSaveGameEnd;
 
     }
 
     private void OnDisable()
     {
+        GameEditor.E_OnSaveGameEnd -= OnSaveGameEnd;
     }
 
     void OnSaveGameEnd()
@@ -69,6 +70,7 @@ public class UI_SaveGamePanel : MonoBehaviour
     {
         GameEditor.SaveGame(gameFileNameIF.text);
         Close();
+        GameEditor.E_OnSaveGameEnd += OnSaveGameEnd;
     }
 
     public void OnClickSaveButton()
@@ -79,6 +81,7 @@ public class UI_SaveGamePanel : MonoBehaviour
         {
             GameEditor.SaveGame(gameFileNameIF.text);
             Close();
+            GameEditor.E_OnSaveGameEnd += OnSaveGameEnd;
         }
         else
         {

@@ -144,6 +144,35 @@ public class EditorTests
     Assert.True(Vector2.Distance(start, PlayerManager.GetPlayer(0).uc.GetUnit(0).Pos2D) < 0.1f);
   }
 
+  /// <summary>测试 of a new game opens the save dialog; closed with × and opened again, its save starts the test once.</summary>
+  [Fact]
+  public void ATestThroughTheSaveDialogOpenedTwiceStartsOnce()
+  {
+    OpenEditor();
+    Click(Control("UI_Tool/TestButton"));
+    Click(Control("UI_SaveGamePanel/CloseButton"));
+    Click(Control("UI_Tool/TestButton"));
+    TestGame.Type(Editor.sgp.gameFileNameIF, "Mine");
+    Click(Control("UI_SaveGamePanel/SaveButton"));
+    Engine.Frames(2);
+    Assert.Single(Object.FindObjectsOfType<Scene>());
+  }
+
+  /// <summary>The save dialog of 测试 closed with ×: a later 保存 of a loaded game starts no test.</summary>
+  [Fact]
+  public void ASaveDialogClosedUnsavedStartsNoLaterTest()
+  {
+    OpenEditor();
+    GameEditor.SaveGame("Mine");
+    Click(Control("UI_Tool/CreateButton"));
+    Click(Control("UI_Tool/TestButton"));
+    Click(Control("UI_SaveGamePanel/CloseButton"));
+    GameEditor.GetInstance().LoadGame(Data.GameFileSavePath, "AG_Mine");
+    Click(Control("UI_Tool/SaveButton"));
+    Engine.Frames(2);
+    Assert.Empty(Object.FindObjectsOfType<Scene>());
+  }
+
   /// <summary>
   /// 起始点 (其他 → 2): saving writes where it stands as the game's start point; in a second level
   /// it is refused.
