@@ -184,14 +184,17 @@ public class UI_AddResourcePanel : MonoBehaviour
                     }
                     OnClickAddButton();
                 }
+                else
+                {
+                    info.text = "无法读取该文件！";
+                    info.color = Color.red;
+                }
             }
             catch(System.Exception e)
             {
                 info.text = "无法读取该文件！" + e;
                 info.color = Color.red;
             }
-            info.text = "无法读取该文件！";
-            info.color = Color.red;
         }
 		else 
 		{

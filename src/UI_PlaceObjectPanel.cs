@@ -76,6 +76,11 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 		PlaceUnitManager.E_OnDeletePlaceUnit += OnDeletePlaceUnit;
 	}
 
+	void OnDestroy () {
+		PlaceUnitManager.E_OnCreatePlaceUnitEnd -= OnCreatePlaceUnitEnd;
+		PlaceUnitManager.E_OnDeletePlaceUnit -= OnDeletePlaceUnit;
+	}
+
 	void OnEnable () {
 		GameEditor.E_OnLoadGameEnd += OnLoadGame;
 		EventManager.E_AddData += OnUpdateData;
