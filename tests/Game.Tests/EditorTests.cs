@@ -144,23 +144,12 @@ public class EditorTests
     Assert.True(Vector2.Distance(start, PlayerManager.GetPlayer(0).uc.GetUnit(0).Pos2D) < 0.1f);
   }
 
-  /// <summary>测试 of a new game opens the save dialog; closed with × and opened again, its save starts the test once.</summary>
+  /// <summary>
+  /// 测试 of a new game opens the save dialog: closed with ×, it leaves nothing that a later 保存 of a loaded game
+  /// runs to start a test; closed and opened again, its save starts the test once.
+  /// </summary>
   [Fact]
-  public void ATestThroughTheSaveDialogOpenedTwiceStartsOnce()
-  {
-    OpenEditor();
-    Click(Control("UI_Tool/TestButton"));
-    Click(Control("UI_SaveGamePanel/CloseButton"));
-    Click(Control("UI_Tool/TestButton"));
-    TestGame.Type(Editor.sgp.gameFileNameIF, "Mine");
-    Click(Control("UI_SaveGamePanel/SaveButton"));
-    Engine.Frames(2);
-    Assert.Single(Object.FindObjectsOfType<Scene>());
-  }
-
-  /// <summary>The save dialog of 测试 closed with ×: a later 保存 of a loaded game starts no test.</summary>
-  [Fact]
-  public void ASaveDialogClosedUnsavedStartsNoLaterTest()
+  public void TheSaveDialogOfATestStartsItOnceAndOnlyAfterASaveInIt()
   {
     OpenEditor();
     GameEditor.SaveGame("Mine");
@@ -171,6 +160,15 @@ public class EditorTests
     Click(Control("UI_Tool/SaveButton"));
     Engine.Frames(2);
     Assert.Empty(Object.FindObjectsOfType<Scene>());
+
+    Click(Control("UI_Tool/CreateButton"));
+    Click(Control("UI_Tool/TestButton"));
+    Click(Control("UI_SaveGamePanel/CloseButton"));
+    Click(Control("UI_Tool/TestButton"));
+    TestGame.Type(Editor.sgp.gameFileNameIF, "Other");
+    Click(Control("UI_SaveGamePanel/SaveButton"));
+    Engine.Frames(2);
+    Assert.Single(Object.FindObjectsOfType<Scene>());
   }
 
   /// <summary>
