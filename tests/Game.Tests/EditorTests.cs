@@ -145,6 +145,33 @@ public class EditorTests
   }
 
   /// <summary>
+  /// 测试 of a new game opens the save dialog: closed with ×, it leaves nothing that a later 保存 of a loaded game
+  /// runs to start a test; closed and opened again, its save starts the test once.
+  /// </summary>
+  [Fact]
+  public void TheSaveDialogOfATestStartsItOnceAndOnlyAfterASaveInIt()
+  {
+    OpenEditor();
+    GameEditor.SaveGame("Mine");
+    Click(Control("UI_Tool/CreateButton"));
+    Click(Control("UI_Tool/TestButton"));
+    Click(Control("UI_SaveGamePanel/CloseButton"));
+    GameEditor.GetInstance().LoadGame(Data.GameFileSavePath, "AG_Mine");
+    Click(Control("UI_Tool/SaveButton"));
+    Engine.Frames(2);
+    Assert.Empty(Object.FindObjectsOfType<Scene>());
+
+    Click(Control("UI_Tool/CreateButton"));
+    Click(Control("UI_Tool/TestButton"));
+    Click(Control("UI_SaveGamePanel/CloseButton"));
+    Click(Control("UI_Tool/TestButton"));
+    TestGame.Type(Editor.sgp.gameFileNameIF, "Other");
+    Click(Control("UI_SaveGamePanel/SaveButton"));
+    Engine.Frames(2);
+    Assert.Single(Object.FindObjectsOfType<Scene>());
+  }
+
+  /// <summary>
   /// 起始点 (其他 → 2): saving writes where it stands as the game's start point; in a second level
   /// it is refused.
   /// </summary>

@@ -82,6 +82,23 @@ public class ObjectEditorTests
     Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(System.IO.Path.Combine(dir, "AG_Sounds", "Audio", ad.id + ".wav")));
   }
 
+  /// <summary>A sound's progress slider dragged before it is played seeks there, and stays there.</summary>
+  [Fact]
+  public void ASoundIsSeekedBeforeItIsPlayed()
+  {
+    TestGame.Fresh();
+    UI_ObjectEditor oe = OpenObjectEditor();
+    Click(Entry(GameData.GetInstance().auda.GetAllDataArray<AudioData>().First(ad => ad.name == "TP")));
+    UI_EventCallback ec = oe.aue.ap.playSlider.GetComponent<UI_EventCallback>();
+    ec.OnPointerDown(null);
+    oe.aue.ap.playSlider.value = 0.5f;
+    ec.OnPointerUp(null);
+    Engine.Frames(2);
+
+    Assert.Equal(0.5f, oe.aue.ap.playSlider.value);
+    Assert.Equal("0.50", oe.aue.ap.playTimeText.text);
+  }
+
   /// <summary>
   /// Picking a unit type lists its fields; a class typed into its row (unset before) files the type under it,
   /// which the saved game keeps for the built-in type in a new start. A number row keeps only the digits typed
@@ -109,6 +126,24 @@ public class ObjectEditorTests
     TestGame.Fresh(dir);
     GameData.Create(dir, "AG_Types").LoadData();
     Assert.Equal("角色", GameData.GetInstance().uda.GetData<UnitData>("Player").classify);
+  }
+
+  /// <summary>A unit type's skill list (its skill row): after a skill is opened and 返回 pressed, × on one of two
+  /// same skills deletes that one from the type.</summary>
+  [Fact]
+  public void OneOfTwoSameSkillsIsDeletedAfterASkillWasOpened()
+  {
+    TestGame.Fresh();
+    UI_ObjectEditor oe = OpenObjectEditor();
+    UnitData ud = GameData.GetInstance().uda.GetData<UnitData>("Brick");
+    ud.skill = new[] { "SK_Portal", "SK_Portal", "SK_Laser" };
+    Click(Entry(ud));
+    oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesFrame>().Single(eaf => eaf.nameText.text == "skill").OnClickEnd();
+    Click(oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesButton>()[0]);
+    Click(oe.ea.returnButton);
+    Click(oe.ea.grid.GetComponentsInChildren<UI_ExtendedAttributesButton>()[0].deleteButton);
+
+    Assert.Equal(new[] { "SK_Portal", "SK_Laser" }, ud.skill);
   }
 
   /// <summary>An image picked in the add-resource panel's file dialog becomes a sprite of the game, listed under 图片;
