@@ -21,11 +21,12 @@ public class AutoScale : MonoBehaviour {
             return;
         }
         scaleValue = camera.orthographicSize / baseValue;
-        // Clamp bounds: with initScale 1 and size 10, base 5, factor 2 gives 2. When factor * init
-        // is below init, the bounds invert and Mathf.Clamp returns the min.
+        // The start scale times the factor, never below the start scale: with initScale 2 and size
+        // 10, base 5, factor 2 gives 4. When factor * init is below init, the bounds invert and
+        // Mathf.Clamp returns the min.
         transform.localScale = new Vector3(
-            Mathf.Clamp(scaleValue, initScale.x, scaleValue * initScale.x), 
-            Mathf.Clamp(scaleValue, initScale.y, scaleValue * initScale.y), 
-            Mathf.Clamp(scaleValue, initScale.z, scaleValue * initScale.z));
+            Mathf.Clamp(scaleValue * initScale.x, initScale.x, scaleValue * initScale.x), 
+            Mathf.Clamp(scaleValue * initScale.y, initScale.y, scaleValue * initScale.y), 
+            Mathf.Clamp(scaleValue * initScale.z, initScale.z, scaleValue * initScale.z));
     }
 }
