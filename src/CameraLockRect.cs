@@ -139,15 +139,15 @@ public class CameraLockRect : MonoBehaviour
         }
 
 
-        // The longer rect side is stretched to the matching saved side and the other keeps the
-        // rect's ratio; a square rect keeps its own size.
-        if ( s.x > s.y )
+        // A rect wider than the saved ratio is stretched to the saved width, any other to the saved
+        // height, and the other side keeps the rect's ratio; a square rect keeps its own size.
+        if ( s.x / s.y > full.x / full.y )
         {
             float r = s.y / s.x;
             s.x = full.x;
             s.y = s.x * r;
         }
-        else if ( s.y > s.x )
+        else if ( s.x != s.y )
         {
             float r = s.x / s.y;
             s.y = full.y;

@@ -10,7 +10,8 @@ using static SkillTests;
 /// </summary>
 public class PlayFixTests
 {
-  /// <summary>A display area around the player locks the camera on the area's centre.</summary>
+  /// <summary>A display area around the player locks the camera on the area's centre; the window sized to the
+  /// area (wide, but less so than the saved 1280x720) stays within the saved height.</summary>
   [Fact]
   public void TheCameraIsCentredOnALockedArea()
   {
@@ -23,6 +24,7 @@ public class PlayFixTests
 
     Assert.Equal(6.5f, Camera.main.transform.position.x, 2);
     Assert.Equal(3, Camera.main.transform.position.y, 2);
+    Assert.Equal(720, Screen.height);
   }
 
   /// <summary>In competitive mode the goal's 500 go to the first player there and a coin's score to the player who took it.</summary>
