@@ -25,9 +25,9 @@ public class KeyCodeArray
     /// <returns></returns>
     public static KeyCodeArray StringToKeyCodeArray(string keyCodeString)
     {
-        // One action's alternative keys are joined by '&'. A name that matches no KeyCode becomes
-        // KeyCode.None rather than failing.
-        string[] codeArray = keyCodeString.Split('&');
+        // One action's alternative keys are joined by '|', as Key joins actions by '&'. A name that
+        // matches no KeyCode becomes KeyCode.None rather than failing.
+        string[] codeArray = keyCodeString.Split('|');
         KeyCode[] keyCode = new KeyCode[codeArray.Length];
         for (int i = 0; i < codeArray.Length; i++)
         {
@@ -60,7 +60,7 @@ public class KeyCodeArray
             }
             else
             {
-                str += keyCodeArray.keyCode[i].ToString() + "&";
+                str += keyCodeArray.keyCode[i].ToString() + "|";
             }
         }
         return str;
@@ -220,9 +220,8 @@ public class Key
     /// <returns></returns>
     public string KeyToString()
     {
-        // Actions are joined with '&', the same separator KeyCodeArrayToString uses inside one
-        // action. An action with several keys is therefore split into separate actions when read
-        // back by StringToKey.
+        // Actions are joined with '&'; KeyCodeArrayToString joins one action's keys with '|', so an
+        // action with several keys is read back by StringToKey as one action.
         string str = string.Empty;
         for (int i = 0; i < kcaArray.Length; i++)
         {
