@@ -236,7 +236,7 @@ public class MusicManager : MonoBehaviour
   public static void AddBGMusic(AudioClip ac, bool loop = true)
   {
     // Every background source is paused so that only the requested clip plays; an existing source
-    // for the same clip is reused rather than duplicated.
+    // for the same clip is reused rather than duplicated, and moved to the top of the stack.
     AudioSource audioSource = null;
     for (int i = 0; i < GetInstance().bgMusicList.Count; i++)
     {
@@ -252,8 +252,9 @@ public class MusicManager : MonoBehaviour
       // Create reports its result only through lastCreatedAudioSource; with a null clip it returns
       // early and this would pick up an older source.
       audioSource = lastCreatedAudioSource;
-      GetInstance().bgMusicList.Add(audioSource);
     }
+    GetInstance().bgMusicList.Remove(audioSource);
+    GetInstance().bgMusicList.Add(audioSource);
     audioSource.Play();
     if (E_OnAddBGMusic != null)
     {
@@ -569,8 +570,8 @@ public class MusicManager : MonoBehaviour
   #endregion
 
   /// <summary>
-  /// Removes non-looping sources that have finished playing; i-- only when an entry was actually
-  /// removed, so the next entry is not skipped.
+  /// Removes non-looping sources that have finished playing; background music stays for its stack to
+  /// resume or remove. i-- only when an entry was actually removed, so the next entry is not skipped.
   /// </summary>
   private void Update()
   {
@@ -582,7 +583,7 @@ public class MusicManager : MonoBehaviour
         {
           continue;
         }
-        if (musicList[i].loop)
+        if (musicList[i].loop || bgMusicList.Contains(musicList[i]))
         {
           continue;
         }

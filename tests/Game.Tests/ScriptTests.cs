@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// Scripts: functions edited in the level editor's function editors, and the timers, timer windows
-/// and tasks that script actions make in a game.
+/// and tasks that script actions make in a game, and the sounds they play.
 /// </summary>
 public class ScriptTests
 {
@@ -182,5 +182,24 @@ public class ScriptTests
     spike.SetPos_Pivot(new Vector2(10, 3), new Vector2(1, 0));
     Assert.Equal(10f, spike.GetRect().xMax, 3);
     Assert.Equal(3f, spike.Pos2D.y, 3);
+  }
+
+  /// <summary>
+  /// Script sounds: background music added again comes back on top, and a paused one that doesn't loop
+  /// plays again when the music above it is removed.
+  /// </summary>
+  [Fact]
+  public void BackgroundMusicAddedAgainIsOnTopAndAPausedOneResumes()
+  {
+    PlayTests.StartPackage();
+    AudioClip level = MusicManager.GetCurrentBGMusic().clip;
+    FunctionData current = F("MusicManager", "GetCurrentBGMusic");
+    List<ActionDataArray>(F("MusicManager", "AddBGMusic", MusicManager.Get("MainMenu")), F("MusicManager", "SetLoopState", current, false),
+      F("MusicManager", "AddBGMusic", level)).Run();
+    Assert.Same(level, MusicManager.GetCurrentBGMusic().clip);
+
+    Engine.Frames(2);
+    List<ActionDataArray>(F("MusicManager", "RemoveBGMusic", level)).Run();
+    Assert.True(MusicManager.GetCurrentBGMusic() != null && MusicManager.GetCurrentBGMusic().isPlaying);
   }
 }
