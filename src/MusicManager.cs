@@ -571,7 +571,8 @@ public class MusicManager : MonoBehaviour
 
   /// <summary>
   /// Removes non-looping sources that have finished playing; background music stays for its stack to
-  /// resume or remove. i-- only when an entry was actually removed, so the next entry is not skipped.
+  /// resume or remove, and a source stopped by StopPlaying for StartPlaying. i-- only when an entry
+  /// was actually removed, so the next entry is not skipped.
   /// </summary>
   private void Update()
   {
@@ -579,7 +580,7 @@ public class MusicManager : MonoBehaviour
     {
       for (int i = 0; i < musicList.Count; i++)
       {
-        if (musicList[i].isPlaying)
+        if (musicList[i].isPlaying || !musicList[i].enabled)
         {
           continue;
         }
@@ -594,7 +595,7 @@ public class MusicManager : MonoBehaviour
       }
       for (int i = 0; i < soundList.Count; i++)
       {
-        if (soundList[i].isPlaying)
+        if (soundList[i].isPlaying || !soundList[i].enabled)
         {
           continue;
         }

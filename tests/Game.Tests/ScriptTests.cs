@@ -202,4 +202,18 @@ public class ScriptTests
     List<ActionDataArray>(F("MusicManager", "RemoveBGMusic", level)).Run();
     Assert.True(MusicManager.GetCurrentBGMusic() != null && MusicManager.GetCurrentBGMusic().isPlaying);
   }
+
+  /// <summary>Script sounds: a sound stopped by "停止播放" plays again on "恢复播放".</summary>
+  [Fact]
+  public void AStoppedSoundPlaysAgain()
+  {
+    PlayTests.StartPackage();
+    FunctionData last = F("MusicManager", "LastCreatedAudioSource");
+    List<ActionDataArray>(F("MusicManager", "CreateSound", MusicManager.Get("Save")), F("MusicManager", "StopPlaying", last)).Run();
+    AudioSource sound = MusicManager.LastCreatedAudioSource();
+
+    Engine.Frames(2);
+    List<ActionDataArray>(F("MusicManager", "StartPlaying", last)).Run();
+    Assert.True(sound != null && sound.isPlaying);
+  }
 }
