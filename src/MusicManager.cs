@@ -58,7 +58,7 @@ public class MusicManager : MonoBehaviour
     isDestroy = true;
   }
 
-  void Start()
+  void OnEnable()
   {
     SceneManager.sceneLoaded += OnLoadScene;
   }

@@ -216,4 +216,18 @@ public class ScriptTests
     List<ActionDataArray>(F("MusicManager", "StartPlaying", last)).Run();
     Assert.True(sound != null && sound.isPlaying);
   }
+
+  /// <summary>Script sounds: after "设置状态" off and on, returning to the main menu still ends the level's music.</summary>
+  [Fact]
+  public void TheLevelsMusicEndsOnReturnAfterTheSoundWasTurnedOffAndOn()
+  {
+    PlayTests.StartPackage();
+    AudioSource level = MusicManager.GetCurrentBGMusic();
+    List<ActionDataArray>(F("MusicManager", "SetActive", false), F("MusicManager", "SetActive", true)).Run();
+
+    TestGame.Press(KeyCode.Escape);
+    TestGame.Click(UI_Menu.Instance, "Return");
+    Engine.Frames(60);
+    Assert.True(level == null);
+  }
 }
