@@ -142,8 +142,7 @@ public class SpriteManager : MonoBehaviour
 
     for (int i = 0; i < sprites.Length; i++)
     {
-      // useNull is not passed on, so a missing id always yields nullSprite here and never null.
-      sprites[i] = GetSprite(ids[i]);
+      sprites[i] = GetSprite(ids[i], useNull);
     }
     return sprites;
   }
