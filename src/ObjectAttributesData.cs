@@ -303,7 +303,7 @@ public class ObjectAttributesDataArray
 	{
 		for (int i = 0; i < this.oadArray.Length; i++)
 		{
-			if (this.oadArray[i].objectName == type.ToString() &&
+			if (this.oadArray[i].objectName == type.Name &&
 					this.oadArray[i].vd.name == varName &&
 					this.oadArray[i].vd.GetType() == varType)
 				return this.oadArray[i];
