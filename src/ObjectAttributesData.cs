@@ -326,10 +326,10 @@ public class ObjectAttributesDataArray
 		List<ObjectAttributesData> oadList = new List<ObjectAttributesData>();
 		for (int i = 0; i < oada.oadArray.Length; i++)
 		{
-			// An entry with the same key and an equal value returns -1 here and is therefore added
-			// again as a duplicate.
+			// The index lookup skips an entry with the same key and an equal value, which Contains
+			// finds, so it is not added again.
 			int index = this.GetSameObjectAttributesDataIndex(oada.oadArray[i]);
-			if (index < 0)
+			if (index < 0 && !this.Contains(oada.oadArray[i]))
 				oadList.Add(oada.oadArray[i]);
 			else if (overlay)
 				this.oadArray[index] = oada.oadArray[i];
