@@ -343,9 +343,11 @@ public class SpriteData : ObjectData
             Debug.Log("空");
             this.data = null;
             this.sprite = null;
+            this.sprites = null;
             return;
         }
         this.sprite = null;
+        this.sprites = null;
         // A width or height of 0 or less takes the texture's own size.
         if (width <= 0)
         {
