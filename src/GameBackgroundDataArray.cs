@@ -55,8 +55,6 @@ public class GameBackgroundDataArray : DataArray
 		_gbd.oSprtie = new string[] { "O3-1", "O3-2", "O3-3", "O3-4" };
 		this.AddInternalData(_gbd);
 
-		// foMinSize is assigned twice, so only 0.75 takes effect and foMaxSize stays at its
-		// default of 1.
 		_gbd = new GameBackgroundData();
 		_gbd.id = "BG4";
 		_gbd.name = "背景4";
@@ -64,7 +62,7 @@ public class GameBackgroundDataArray : DataArray
 		_gbd.bottomSprite = "Bottom4";
 		_gbd.foSprite = new string[] { "FO4" };
 		_gbd.foMinSize = 0.5f;
-		_gbd.foMinSize = 0.75f;
+		_gbd.foMaxSize = 0.75f;
 		_gbd.foCreateCount = 10;
 		this.AddInternalData(_gbd);
 
