@@ -135,9 +135,8 @@ public class UnitData : ObjectData {
     }
 
     public void AddTargetType(string type) {
-        // Contains is a substring test on the comma-joined list, so a type that is part of an
-        // existing entry is treated as present and not added.
-        if (targetType != null && targetType.Contains(type))
+        // The comma-joined list is split, so only a whole entry counts as present.
+        if (targetType != null && System.Array.IndexOf(targetType.Split(','), type) >= 0)
             return;
 
         if (targetType == null) targetType = type;
