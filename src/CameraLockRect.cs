@@ -129,7 +129,7 @@ public class CameraLockRect : MonoBehaviour
 
         Vector2 p = rect.center;
         Vector2 s = rect.size;
-        // 100 pixels per world unit, so 1280x720 gives 12.8 x 9.6.
+        // 100 pixels per world unit, so 1280x720 gives 12.8 x 7.2.
         Vector2 full = new Vector2( rd.width * 0.01f, rd.height * 0.01f );
         // In full screen a width over 16 is capped to 16:9 units.
         if ( rd.isFull && full.x > 16 )//全屏-使用16：9
@@ -139,15 +139,15 @@ public class CameraLockRect : MonoBehaviour
         }
 
 
-        // A rect wider than the saved ratio is stretched to the saved width, any other to the saved
-        // height, and the other side keeps the rect's ratio; a square rect keeps its own size.
+        // A rect wider than the saved ratio is stretched to the saved width, any other (a square
+        // too) to the saved height, and the other side keeps the rect's ratio.
         if ( s.x / s.y > full.x / full.y )
         {
             float r = s.y / s.x;
             s.x = full.x;
             s.y = s.x * r;
         }
-        else if ( s.x != s.y )
+        else
         {
             float r = s.x / s.y;
             s.y = full.y;
