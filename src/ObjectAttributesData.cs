@@ -327,9 +327,11 @@ public class ObjectAttributesDataArray
 		for (int i = 0; i < oada.oadArray.Length; i++)
 		{
 			// The index lookup skips an entry with the same key and an equal value, which Contains
-			// finds, so it is not added again.
+			// finds, so it is neither added again nor overwritten.
+			if (this.Contains(oada.oadArray[i]))
+				continue;
 			int index = this.GetSameObjectAttributesDataIndex(oada.oadArray[i]);
-			if (index < 0 && !this.Contains(oada.oadArray[i]))
+			if (index < 0)
 				oadList.Add(oada.oadArray[i]);
 			else if (overlay)
 				this.oadArray[index] = oada.oadArray[i];
