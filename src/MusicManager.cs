@@ -58,7 +58,7 @@ public class MusicManager : MonoBehaviour
     isDestroy = true;
   }
 
-  void Start()
+  void OnEnable()
   {
     SceneManager.sceneLoaded += OnLoadScene;
   }
@@ -236,7 +236,7 @@ public class MusicManager : MonoBehaviour
   public static void AddBGMusic(AudioClip ac, bool loop = true)
   {
     // Every background source is paused so that only the requested clip plays; an existing source
-    // for the same clip is reused rather than duplicated.
+    // for the same clip is reused rather than duplicated, and moved to the top of the stack.
     AudioSource audioSource = null;
     for (int i = 0; i < GetInstance().bgMusicList.Count; i++)
     {
@@ -252,8 +252,9 @@ public class MusicManager : MonoBehaviour
       // Create reports its result only through lastCreatedAudioSource; with a null clip it returns
       // early and this would pick up an older source.
       audioSource = lastCreatedAudioSource;
-      GetInstance().bgMusicList.Add(audioSource);
     }
+    GetInstance().bgMusicList.Remove(audioSource);
+    GetInstance().bgMusicList.Add(audioSource);
     audioSource.Play();
     if (E_OnAddBGMusic != null)
     {
@@ -569,8 +570,9 @@ public class MusicManager : MonoBehaviour
   #endregion
 
   /// <summary>
-  /// Removes non-looping sources that have finished playing; i-- only when an entry was actually
-  /// removed, so the next entry is not skipped.
+  /// Removes non-looping sources that have finished playing; background music stays for its stack to
+  /// resume or remove, and a source stopped by StopPlaying for StartPlaying. i-- only when an entry
+  /// was actually removed, so the next entry is not skipped.
   /// </summary>
   private void Update()
   {
@@ -578,11 +580,11 @@ public class MusicManager : MonoBehaviour
     {
       for (int i = 0; i < musicList.Count; i++)
       {
-        if (musicList[i].isPlaying)
+        if (musicList[i].isPlaying || !musicList[i].enabled)
         {
           continue;
         }
-        if (musicList[i].loop)
+        if (musicList[i].loop || bgMusicList.Contains(musicList[i]))
         {
           continue;
         }
@@ -593,7 +595,7 @@ public class MusicManager : MonoBehaviour
       }
       for (int i = 0; i < soundList.Count; i++)
       {
-        if (soundList[i].isPlaying)
+        if (soundList[i].isPlaying || !soundList[i].enabled)
         {
           continue;
         }

@@ -303,7 +303,7 @@ public class ObjectAttributesDataArray
 	{
 		for (int i = 0; i < this.oadArray.Length; i++)
 		{
-			if (this.oadArray[i].objectName == type.ToString() &&
+			if (this.oadArray[i].objectName == type.Name &&
 					this.oadArray[i].vd.name == varName &&
 					this.oadArray[i].vd.GetType() == varType)
 				return this.oadArray[i];
@@ -326,8 +326,10 @@ public class ObjectAttributesDataArray
 		List<ObjectAttributesData> oadList = new List<ObjectAttributesData>();
 		for (int i = 0; i < oada.oadArray.Length; i++)
 		{
-			// An entry with the same key and an equal value returns -1 here and is therefore added
-			// again as a duplicate.
+			// The index lookup skips an entry with the same key and an equal value, which Contains
+			// finds, so it is neither added again nor overwritten.
+			if (this.Contains(oada.oadArray[i]))
+				continue;
 			int index = this.GetSameObjectAttributesDataIndex(oada.oadArray[i]);
 			if (index < 0)
 				oadList.Add(oada.oadArray[i]);

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// Scripts: functions edited in the level editor's function editors, and the timers, timer windows
-/// and tasks that script actions make in a game.
+/// and tasks that script actions make in a game, and the sounds they play.
 /// </summary>
 public class ScriptTests
 {
@@ -182,5 +182,52 @@ public class ScriptTests
     spike.SetPos_Pivot(new Vector2(10, 3), new Vector2(1, 0));
     Assert.Equal(10f, spike.GetRect().xMax, 3);
     Assert.Equal(3f, spike.Pos2D.y, 3);
+  }
+
+  /// <summary>
+  /// Script sounds: background music added again comes back on top, and a paused one that doesn't loop
+  /// plays again when the music above it is removed.
+  /// </summary>
+  [Fact]
+  public void BackgroundMusicAddedAgainIsOnTopAndAPausedOneResumes()
+  {
+    PlayTests.StartPackage();
+    AudioClip level = MusicManager.GetCurrentBGMusic().clip;
+    FunctionData current = F("MusicManager", "GetCurrentBGMusic");
+    List<ActionDataArray>(F("MusicManager", "AddBGMusic", MusicManager.Get("MainMenu")), F("MusicManager", "SetLoopState", current, false),
+      F("MusicManager", "AddBGMusic", level)).Run();
+    Assert.Same(level, MusicManager.GetCurrentBGMusic().clip);
+
+    Engine.Frames(2);
+    List<ActionDataArray>(F("MusicManager", "RemoveBGMusic", level)).Run();
+    Assert.True(MusicManager.GetCurrentBGMusic() != null && MusicManager.GetCurrentBGMusic().isPlaying);
+  }
+
+  /// <summary>Script sounds: a sound stopped by "停止播放" plays again on "恢复播放".</summary>
+  [Fact]
+  public void AStoppedSoundPlaysAgain()
+  {
+    PlayTests.StartPackage();
+    FunctionData last = F("MusicManager", "LastCreatedAudioSource");
+    List<ActionDataArray>(F("MusicManager", "CreateSound", MusicManager.Get("Save")), F("MusicManager", "StopPlaying", last)).Run();
+    AudioSource sound = MusicManager.LastCreatedAudioSource();
+
+    Engine.Frames(2);
+    List<ActionDataArray>(F("MusicManager", "StartPlaying", last)).Run();
+    Assert.True(sound != null && sound.isPlaying);
+  }
+
+  /// <summary>Script sounds: after "设置状态" off and on, returning to the main menu still ends the level's music.</summary>
+  [Fact]
+  public void TheLevelsMusicEndsOnReturnAfterTheSoundWasTurnedOffAndOn()
+  {
+    PlayTests.StartPackage();
+    AudioSource level = MusicManager.GetCurrentBGMusic();
+    List<ActionDataArray>(F("MusicManager", "SetActive", false), F("MusicManager", "SetActive", true)).Run();
+
+    TestGame.Press(KeyCode.Escape);
+    TestGame.Click(UI_Menu.Instance, "Return");
+    Engine.Frames(60);
+    Assert.True(level == null);
   }
 }
