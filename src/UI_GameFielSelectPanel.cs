@@ -296,7 +296,8 @@ public class UI_GameFielSelectPanel : MonoBehaviour
     private void OnUseKeyConfirmNode(UI_Node n)
     {
         UI_SelectFrame sf = n.GetComponent<UI_SelectFrame>();
-        if (sf && sf.GetType() == typeof(UI_GameFileSelectFrame))
+        // As the confirm button, which is only shown once the package has loaded.
+        if (sf && sf.GetType() == typeof(UI_GameFileSelectFrame) && confirmButton.gameObject.activeSelf)
         {
             OnClickSelectButton();
         }

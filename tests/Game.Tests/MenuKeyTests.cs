@@ -32,6 +32,21 @@ public class MenuKeyTests
     Assert.Equal("Game", Scene.SceneName);
   }
 
+  /// <summary>O on a package that cannot be loaded, as on its hidden 确定, leaves the panel open and the hall without a game.</summary>
+  [Fact]
+  public void KeysConfirmingAnIncompletePackageLeaveTheHallWithoutAGame()
+  {
+    MenuTests.StartMainMenu();
+    string broken = System.IO.Path.Combine(Data.GameFilePath, "AG_Broken");
+    System.IO.Directory.CreateDirectory(broken);
+    System.IO.File.WriteAllText(System.IO.Path.Combine(broken, "GameInfoData.AG"), "{\"id\": \"Broken\"}");
+    // 开始游戏, 选择游戏, down past the folder 官方 to AG_Broken, which has only its GameInfoData (its
+    // info box 无法载入游戏 closed with O), and confirm it
+    Press(KeyCode.O, KeyCode.O, KeyCode.S, KeyCode.O, KeyCode.O);
+    Assert.NotNull(Object.FindObjectOfType<UI_GameFielSelectPanel>());
+    Assert.False(Object.FindObjectOfType<UI_GameHall>().startGameButton.gameObject.activeSelf);
+  }
+
   [Fact]
   public void AVolumeIsLoweredByHoldingLeftOnItsSlider()
   {
