@@ -74,6 +74,8 @@ public class UI_NodeManager : MonoBehaviour
 
     private void OnDisable()
     {
+        // Only the top menu holds the input events, so only its closing hands them down.
+        bool isTop = currentNM == this;
         nodeManagerList.Remove(this);
         lastNM = null;
         currentNM = null;
@@ -88,7 +90,7 @@ public class UI_NodeManager : MonoBehaviour
         }
 
         //通知上一个使用者
-        if (lastNM)
+        if (lastNM && isTop)
         {
             for (int i = 0; i < pis.Length; i++)
             {

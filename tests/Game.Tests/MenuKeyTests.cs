@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -45,6 +46,24 @@ public class MenuKeyTests
     Press(KeyCode.O, KeyCode.O, KeyCode.S, KeyCode.O, KeyCode.O);
     Assert.NotNull(Object.FindObjectOfType<UI_GameFielSelectPanel>());
     Assert.False(Object.FindObjectOfType<UI_GameHall>().startGameButton.gameObject.activeSelf);
+  }
+
+  /// <summary>"输入..." of a parameter's select panel opens a text box on top as the panel closes; O on its 确定 ends the input once.</summary>
+  [Fact]
+  public void ATextBoxOpenedAsItsSelectPanelClosesTakesEachKeyOnce()
+  {
+    EditorTests.OpenEditor();
+    UI_FunctionEditor fe = UI_FunctionEditor.Create(fd => { });
+    Engine.Tick();
+    ScriptTests.Pick(fe, "添加资源");
+    fe.valueText.selectedHref = 1;
+    TestGame.Click(fe.valueText);
+    TestGame.Click(Object.FindObjectsOfType<UI_SelectFrame>().First(f => f.value == "输入...").button);
+    int ends = 0;
+    EventManager.GetInstance().E_OnTextInputBoxInputEnd += () => ends++;
+    Object.FindObjectOfType<UI_TextInputBox>().inputField.text = "3";
+    Press(KeyCode.O);
+    Assert.Equal(1, ends);
   }
 
   [Fact]
