@@ -34,6 +34,7 @@ public class UI_GameResourceFrame : MonoBehaviour
         if (!grd.useAnimation || isInit)
         {
             SetText();
+            isInit = false;
             return;
         }
 
@@ -48,8 +49,6 @@ public class UI_GameResourceFrame : MonoBehaviour
                 SetText();
             }
         }
-
-        isInit = false;
     }
     /// <summary>
     /// Starts a pulse when idle, or restarts one already past 25% after showing the current value;

@@ -175,5 +175,8 @@ public class PlayTests
     Assert.Equal(0, GameResourceManager.GetResourceData("Gold").value);
     Hold(KeyCode.O, 1);
     Assert.Equal(1, GameResourceManager.GetResourceData("Gold").value);
+    // the gold shown pulses for the change
+    Engine.Frames(5);
+    Assert.True(Object.FindObjectsOfType<UI_GameResourceFrame>().Single(f => f.grd.name == "Gold").text.transform.localScale.x > 1.1f);
   }
 }
