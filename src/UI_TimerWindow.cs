@@ -74,6 +74,15 @@ public class UI_TimerWindow : MonoBehaviour
         Destroy(gameObject);
     }
 
+    void OnDestroy()
+    {
+        // A window gone by any way lets go of its timer, whose callback would delete it again.
+        if (timer)
+        {
+            timer.Callback -= OnTimerRun;
+        }
+    }
+
     public void SetTime(float time)
     {
         // Whole seconds only. Example: 75.8 shows "1:15"; seconds are not zero-padded, so 61 shows

@@ -139,6 +139,20 @@ public class ScriptTests
     Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
   }
 
+  /// <summary>A timer window deleted by a script while its timer runs lets go of the timer.</summary>
+  [Fact]
+  public void ATimerWindowDeletedWhileItsTimerRunsLetsGoOfIt()
+  {
+    PlayTests.StartPackage();
+    List<ActionDataArray>(
+      F("Timer", "TCreate", 1f, false),
+      F("UI_TimerWindow", "Create", F("Timer", "lastCreatedTimer")),
+      F("UI_TimerWindow", "Delete", F("UI_TimerWindow", "lastCreatedTimerWindow"))
+    ).Run();
+    Engine.Tick();
+    Assert.Null(Timer.lastCreatedTimer.Callback);
+  }
+
   /// <summary>"设置图标" on an item: an item unit made after it and the picked-up item in the backpack show the picture, until the item's 图标 is edited.</summary>
   [Fact]
   public void AnItemsSetPictureIsShownByItsUnitAndInTheBackpackUntilItsIconIsEdited()
