@@ -95,11 +95,11 @@ public class UI_TextInputBox : MonoBehaviour
     public void OnConfirm()
     {
         lastInputIsCancel = false;
-        lastInputText = inputField.text;
+        lastInputText = InputCheck(inputField.text);
         // The result is stored and the event raised before the callback runs, so event listeners
         // and the callback both see the same result.
         EventManager.GetInstance().OnTextInputBoxInputEnd();
-        if (Callback != null) { Callback(inputField.text); }
+        if (Callback != null) { Callback(lastInputText); }
         Close();
     }
 

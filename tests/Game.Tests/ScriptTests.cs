@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -151,6 +152,18 @@ public class ScriptTests
     ).Run();
     Engine.Tick();
     Assert.Null(Timer.lastCreatedTimer.Callback);
+  }
+
+  /// <summary>A whole-number text box made by a script and confirmed with a lone minus sign gives "0" as the last text.</summary>
+  [Fact]
+  public void AWholeNumberTextBoxConfirmedWithALoneMinusGivesZero()
+  {
+    PlayTests.StartPackage();
+    F("UI_TextInputBox", "Create_T", "数量", "", InputField.ContentType.IntegerNumber).Run();
+    UI_TextInputBox box = Shown<UI_TextInputBox>();
+    box.inputField.text = "-";
+    TestGame.Click(box, "Confirm");
+    Assert.Equal("0", F("UI_TextInputBox", "LastInputText").Run());
   }
 
   /// <summary>"设置图标" on an item: an item unit made after it and the picked-up item in the backpack show the picture, until the item's 图标 is edited.</summary>
