@@ -208,7 +208,7 @@ public class UI_FloatingText : MonoBehaviour
     [FunctionInfoAttribute(Name = "绑定单位", Text = "·绑定的单位", Type = "R")]
     public Unit GetTarget_Unit(Unit unit)
     {
-        return unit;
+        return target ? target.GetComponent<Unit>() : null;
     }
     public void SetTarget(Transform target)
     {

@@ -166,6 +166,16 @@ public class ScriptTests
     Assert.Equal("0", F("UI_TextInputBox", "LastInputText").Run());
   }
 
+  /// <summary>"绑定单位" of a floating text made bound to a unit gives that unit.</summary>
+  [Fact]
+  public void AFloatingTextBoundToAUnitGivesThatUnit()
+  {
+    PlayTests.StartPackage();
+    Unit spike = UnitManager.GetInstance().GetUnit("s");
+    F("UI_FloatingText", "TCreate_Unit", "!", 14, spike).Run();
+    Assert.Same(spike, F("UI_FloatingText", "GetTarget_Unit", F("UI_FloatingText", "LastCreatedFloatingText")).Run());
+  }
+
   /// <summary>"设置图标" on an item: an item unit made after it and the picked-up item in the backpack show the picture, until the item's 图标 is edited.</summary>
   [Fact]
   public void AnItemsSetPictureIsShownByItsUnitAndInTheBackpackUntilItsIconIsEdited()
