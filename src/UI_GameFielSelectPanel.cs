@@ -483,10 +483,11 @@ public class UI_GameFielSelectPanel : MonoBehaviour
     }
     private void OnLoadSpriteDataEnd(DataArray da)
     {
-        // Unsubscribes first so a cached SpriteDataArray never calls back into a destroyed panel.
-        GameData.GetInstance().spda.E_OnLoadDataEnd -= OnLoadSpriteDataEnd;
+        // Unsubscribes from the data that has loaded, so it calls back only once.
+        da.E_OnLoadDataEnd -= OnLoadSpriteDataEnd;
 
-        if(currentGameInfo != null && currentGameInfo.egid != null)
+        // Only the selected package's data sets the icon, and only while the panel exists.
+        if(this != null && da == GameData.GetInstance().spda && currentGameInfo != null && currentGameInfo.egid != null)
         {
             iconImage.sprite = GameData.GetInstance().spda.GetSprite(currentGameInfo.egid.iconPath);
         }
