@@ -332,6 +332,9 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
         if (dropdown)
         {
             GameObject go = EventSystem.current.currentSelectedGameObject;
+            // An opened list selects one of its items, inside the dropdown; if the list did not
+            // open, there is nothing to link.
+            if (go == null || go == dropdown.gameObject || go.transform.IsChildOf(dropdown.transform) == false) { return; }
             GameObject go2 = go.transform.parent.gameObject;
             Toggle[] toggles_ = go2.GetComponentsInChildren<Toggle>();
             if (toggles_.Length > 0)
