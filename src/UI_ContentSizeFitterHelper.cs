@@ -29,7 +29,7 @@ public class UI_ContentSizeFitterHelper : UIBehaviour
             {
                 if(targetParent == null)
                 {
-                    targetParent = GetComponentInParent<RectTransform>();
+                    targetParent = transform.parent.GetComponent<RectTransform>();
                 }
                 targetParent.sizeDelta = new Vector2(rectT.rect.width + parentSizeOffset.x, rectT.rect.height + parentSizeOffset.y);
             }

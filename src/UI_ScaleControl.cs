@@ -81,7 +81,7 @@ public class UI_ScaleControl : MonoBehaviour, IDragHandler, IPointerDownHandler
         {
             pivotOffset.x = 1 - pivotOffset.x;
         }
-        if (relativePosition.y > 0)
+        if (relativePosition.y < 0)
         {
             pivotOffset.y = 1 - pivotOffset.y;
         }
