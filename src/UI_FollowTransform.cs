@@ -27,9 +27,12 @@ public class UI_FollowTransform : MonoBehaviour
             Vector2 screenPos = camera.WorldToScreenPoint(target.position);
             Vector2 canvasPos = canvas.worldCamera.ScreenToWorldPoint(screenPos);
             rt.transform.position = canvasPos;
-            // Uses 5 as the reference orthographic size; at size 10 the element scales to 0.5.
-            float m = 5f / camera.orthographicSize;
-            rt.transform.localScale = new Vector3(m, m, m);
+            if (autoScale)
+            {
+                // Uses 5 as the reference orthographic size; at size 10 the element scales to 0.5.
+                float m = 5f / camera.orthographicSize;
+                rt.transform.localScale = new Vector3(m, m, m);
+            }
         }
     }
 }

@@ -93,9 +93,7 @@ public class UI_InfoInputBox : MonoBehaviour
 
         if (str.Contains("gei "))
         {
-            // Splits the field text rather than str, so a replayed "=" never reaches the amount
-            // here and the try block swallows the failed parse.
-            string[] strs = inputField.text.Split(' ');
+            string[] strs = str.Split(' ');
             if (strs.Length >= 3)  //格式为 gei xxx 100
             {
                 try

@@ -55,6 +55,7 @@ public class UI_MainMenu : MonoBehaviour
 		Debug.Log(www.bytes.Length);
 		UnzipCallback uc = new UnzipCallback();
 		ZipTool.UnzipFile(www.bytes, Data.GameFilePath, null, uc);
+		www.Dispose();
 		Debug.Log("End");
 	}
 

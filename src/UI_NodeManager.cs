@@ -219,7 +219,7 @@ public class UI_NodeManager : MonoBehaviour
             {
                 currentNode.image.sprite = currentNode.defSprite;
                 Button b_ = currentNode.GetComponent<Button>();
-                if (b_)
+                if (b_ && b_.spriteState.disabledSprite)
                 {
                     // Sizes are taken from the button's disabled sprite for the normal state and
                     // its highlighted sprite for the selected state. They are then scaled by
@@ -253,7 +253,7 @@ public class UI_NodeManager : MonoBehaviour
             {
                 currentNode.image.sprite = currentNode.selectedSprite;
                 Button b_ = currentNode.GetComponent<Button>();
-                if (b_)
+                if (b_ && b_.spriteState.highlightedSprite)
                 {
                     currentNode.rt.sizeDelta = b_.spriteState.highlightedSprite.rect.size;
                     currentNode.rt.sizeDelta = new Vector2(currentNode.rt.sizeDelta.x * currentNode.sizeScale.x, currentNode.rt.sizeDelta.y * currentNode.sizeScale.y);
