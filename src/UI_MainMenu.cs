@@ -55,7 +55,6 @@ public class UI_MainMenu : MonoBehaviour
 		Debug.Log(www.bytes.Length);
 		UnzipCallback uc = new UnzipCallback();
 		ZipTool.UnzipFile(www.bytes, Data.GameFilePath, null, uc);
-		www.Dispose();
 		Debug.Log("End");
 	}
 

@@ -10,7 +10,7 @@ namespace UnityEngine
   /// 读取本地文件：file://路径、jar:file://压缩包!/条目，或普通路径。在构造时同步读完，
   /// 所以 yield return 它的协程在下一帧继续。
   /// </summary>
-  public class WWW : CustomYieldInstruction, IDisposable
+  public class WWW : CustomYieldInstruction
   {
     public string url { get; }
     /// <summary>
@@ -60,11 +60,6 @@ namespace UnityEngine
       if (url.StartsWith("file://")) url = url.Substring("file://".Length);
       return File.ReadAllBytes(url);
     }
-
-    /// <summary>
-    /// 释放请求；数据在构造时已读完，没有别的要释放
-    /// </summary>
-    public void Dispose() { }
 
     /// <summary>
     /// 以读到的数据新建一张贴图（不是图片时为 2x2 的空白贴图）
