@@ -74,6 +74,8 @@ public class UI_NodeManager : MonoBehaviour
 
     private void OnDisable()
     {
+        // Only the top menu holds the input events, so only its closing hands them down.
+        bool isTop = currentNM == this;
         nodeManagerList.Remove(this);
         lastNM = null;
         currentNM = null;
@@ -88,7 +90,7 @@ public class UI_NodeManager : MonoBehaviour
         }
 
         //通知上一个使用者
-        if (lastNM)
+        if (lastNM && isTop)
         {
             for (int i = 0; i < pis.Length; i++)
             {
@@ -217,7 +219,7 @@ public class UI_NodeManager : MonoBehaviour
             {
                 currentNode.image.sprite = currentNode.defSprite;
                 Button b_ = currentNode.GetComponent<Button>();
-                if (b_)
+                if (b_ && b_.spriteState.disabledSprite)
                 {
                     // Sizes are taken from the button's disabled sprite for the normal state and
                     // its highlighted sprite for the selected state. They are then scaled by
@@ -251,7 +253,7 @@ public class UI_NodeManager : MonoBehaviour
             {
                 currentNode.image.sprite = currentNode.selectedSprite;
                 Button b_ = currentNode.GetComponent<Button>();
-                if (b_)
+                if (b_ && b_.spriteState.highlightedSprite)
                 {
                     currentNode.rt.sizeDelta = b_.spriteState.highlightedSprite.rect.size;
                     currentNode.rt.sizeDelta = new Vector2(currentNode.rt.sizeDelta.x * currentNode.sizeScale.x, currentNode.rt.sizeDelta.y * currentNode.sizeScale.y);

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -137,6 +138,42 @@ public class ScriptTests
     Assert.Equal(0, GameResourceManager.GetResourceData("Diamond").value);
     Engine.Frames(50);
     Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
+  }
+
+  /// <summary>A timer window deleted by a script while its timer runs lets go of the timer.</summary>
+  [Fact]
+  public void ATimerWindowDeletedWhileItsTimerRunsLetsGoOfIt()
+  {
+    PlayTests.StartPackage();
+    List<ActionDataArray>(
+      F("Timer", "TCreate", 1f, false),
+      F("UI_TimerWindow", "Create", F("Timer", "lastCreatedTimer")),
+      F("UI_TimerWindow", "Delete", F("UI_TimerWindow", "lastCreatedTimerWindow"))
+    ).Run();
+    Engine.Tick();
+    Assert.Null(Timer.lastCreatedTimer.Callback);
+  }
+
+  /// <summary>A whole-number text box made by a script and confirmed with a lone minus sign gives "0" as the last text.</summary>
+  [Fact]
+  public void AWholeNumberTextBoxConfirmedWithALoneMinusGivesZero()
+  {
+    PlayTests.StartPackage();
+    F("UI_TextInputBox", "Create_T", "数量", "", InputField.ContentType.IntegerNumber).Run();
+    UI_TextInputBox box = Shown<UI_TextInputBox>();
+    box.inputField.text = "-";
+    TestGame.Click(box, "Confirm");
+    Assert.Equal("0", F("UI_TextInputBox", "LastInputText").Run());
+  }
+
+  /// <summary>"绑定单位" of a floating text made bound to a unit gives that unit.</summary>
+  [Fact]
+  public void AFloatingTextBoundToAUnitGivesThatUnit()
+  {
+    PlayTests.StartPackage();
+    Unit spike = UnitManager.GetInstance().GetUnit("s");
+    F("UI_FloatingText", "TCreate_Unit", "!", 14, spike).Run();
+    Assert.Same(spike, F("UI_FloatingText", "GetTarget_Unit", F("UI_FloatingText", "LastCreatedFloatingText")).Run());
   }
 
   /// <summary>"设置图标" on an item: an item unit made after it and the picked-up item in the backpack show the picture, until the item's 图标 is edited.</summary>
