@@ -118,8 +118,8 @@ public class CharacterUnit : PhysicsUnit
 
             lastMoveValue = moveValue;
         }
-        //与上一次的方向一样,x==0
-        else if (moveValue.x == 0 && GetState(UnitStateType.Move) != null)
+        //与上一次的方向一样,移动值为0
+        else if (moveValue == Vector2.zero && GetState(UnitStateType.Move) != null)
         {
             RemoveState(UnitStateType.Move);
 

@@ -45,7 +45,7 @@ public class PlayFixTests
     Assert.Equal(50, GameResourceManager.GetResourceData("玩家1").value);
   }
 
-  /// <summary>The player slides on ice, climbs a climbable wall with W, and a follower comes up to it.</summary>
+  /// <summary>The player slides on ice, climbs a climbable wall with W (moving all the way up), and a follower comes up to it.</summary>
   [Fact]
   public void ThePlayerSlidesOnIceAndClimbsAWallWhileAFollowerComesAlong()
   {
@@ -66,8 +66,10 @@ public class PlayFixTests
 
     WalkTo(KeyCode.D, U("w"));
     float y = player.Pos2D.y;
-    PlayTests.Hold(KeyCode.W, 20);
+    PlayTests.HoldUntil(KeyCode.W, () => player.Pos2D.y > y + 0.5f);
     Assert.True(player.Pos2D.y > y + 0.5f);
+    // Climbing straight up is still a move
+    Assert.True(player.ContainsState(UnitStateType.Move));
     Assert.Equal(1, Vector2.Distance(player.Pos2D, U("f").Pos2D), 1);
   }
 
