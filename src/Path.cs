@@ -123,6 +123,8 @@ public class Path : MonoBehaviour
       {
         pn.Next.Last = pn.Last;
       }
+      // Reapplied so a looping path closes from the last node back to the new first one.
+      SetLoop(isLoop);
       for (int i = 0; i < list.Count; i++)
       {
         list[i].name = i.ToString();
