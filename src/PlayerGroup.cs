@@ -46,7 +46,7 @@ public class PlayerGroup
   {
     if(apg == null)
     {
-      apg = PlayerGroup.Create();
+      apg = new PlayerGroup();
     }
     apg.Clear();
     for (int i = 0; i < PlayerManager.GetInstance().list.Count; i++)

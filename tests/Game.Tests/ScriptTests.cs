@@ -139,6 +139,18 @@ public class ScriptTests
     Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
   }
 
+  /// <summary>"所有玩家" fetched for the first time after "创建玩家组" leaves "最后创建的玩家组" the script's own group.</summary>
+  [Fact]
+  public void TheLastCreatedPlayerGroupIsTheScriptsOwnAfterAllPlayersAreFetched()
+  {
+    PlayTests.StartPackage();
+    List<ActionDataArray>(F("PlayerGroup", "Create")).Run();
+    PlayerGroup own = PlayerGroup.LastCreatePlayerGroup();
+    List<ActionDataArray>(F("PlayerGroup", "SelectPlayerGroupRunAction", F("PlayerGroup", "GetAllPlayer"),
+      List<ActionDataArray>(F("PlayerGroup", "AddPlayer", F("PlayerGroup", "LastCreatePlayerGroup"), F("PlayerGroup", "SelectPlayer"))))).Run();
+    Assert.Equal(1, own.GetPlayerCount());
+  }
+
   /// <summary>"设置图标" on an item: an item unit made after it and the picked-up item in the backpack show the picture, until the item's 图标 is edited.</summary>
   [Fact]
   public void AnItemsSetPictureIsShownByItsUnitAndInTheBackpackUntilItsIconIsEdited()
