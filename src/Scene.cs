@@ -74,7 +74,7 @@ public class Scene : MonoBehaviour
 
   private void Update()
   {
-    if (goToTime > 0)
+    if (goToTime > 0 || !isLoadAllDataEnd)
     {
       goToTime -= Time.deltaTime;
 
