@@ -435,10 +435,10 @@ public class Unit : MonoBehaviour {
             if (maxMoveDis > 0)
                 if (currentMoveDis > maxMoveDis)
                     currentMoveDis = maxMoveDis;
-            if (moveTarget != new Vector2()) {
+            if (moveTarget != Data.NullVector2) {
                 SetPos(Vector2.MoveTowards(GetPos(0), moveTarget, currentMoveDis), moveMode);
                 if (GetPos(0) == moveTarget) {
-                    moveTarget = new Vector2();
+                    moveTarget = Data.NullVector2;
                     moveSpeed = 0;
                     IsMove = false;
                 }
@@ -457,14 +457,14 @@ public class Unit : MonoBehaviour {
             currentScaleSize = scaleSpeed * Time.fixedDeltaTime;
             scaleSize += currentScaleSize;
             if (maxScaleSize != Vector2.zero) {
-                if (scaleSize.x >= maxScaleSize.x) {
-                    currentScaleSize.x = scaleSize.x - maxScaleSize.x;
+                if (Mathf.Abs(scaleSize.x) >= Mathf.Abs(maxScaleSize.x)) {
+                    currentScaleSize.x -= scaleSize.x - maxScaleSize.x;
                     scaleSpeed.x = 0;
                     scaleSize.x = maxScaleSize.x;
                 }
 
-                if (scaleSize.y >= maxScaleSize.y) {
-                    currentScaleSize.y = scaleSize.y - maxScaleSize.y;
+                if (Mathf.Abs(scaleSize.y) >= Mathf.Abs(maxScaleSize.y)) {
+                    currentScaleSize.y -= scaleSize.y - maxScaleSize.y;
                     scaleSpeed.y = 0;
                     scaleSize.y = maxScaleSize.y;
                 }
@@ -535,7 +535,7 @@ public class Unit : MonoBehaviour {
     [FunctionInfo(Name = "持续移动(指定速度、方向)", Text = "使·以·的速度向·方向移动，最大移动距离·", Explain = "最大距离 <=0 表示不会自动停止"),
      VarDataDefaultValue(Index = 0, Value = 2)]
     public void LastsMove_SpeedDir(float speed, Vector2 pos, float maxDis = 0) {
-        moveTarget = new Vector2();
+        moveTarget = Data.NullVector2;
         maxMoveDis = maxDis;
         moveSpeed = speed;
         moveDirection = pos - GetPos(moveMode);

@@ -151,6 +151,22 @@ public class ScriptTests
     Assert.Equal(1, own.GetPlayerCount());
   }
 
+  /// <summary>"移动(指定速度、位置)" to the origin stops the unit there; "缩放(指定时间、固定大小)" shrinks a unit to the size in the time.</summary>
+  [Fact]
+  public void AUnitMovedToTheOriginStopsThereAndOneShrunkOverTimeEndsAtTheSize()
+  {
+    PlayTests.StartPackage();
+    Unit coin = SkillTests.U("c"), spike = SkillTests.U("s");
+    List<ActionDataArray>(F("Unit", "Move_SpeedPos", coin, 10f, Vector2.zero),
+      F("Unit", "Scale_TimeSize", spike, 0.5f, new Vector2(0.32f, 0.32f))).Run();
+    Engine.Frames(10);
+    Assert.Equal(0.512f, spike.GetSize().x, 2);
+    Engine.Frames(40);
+    Assert.Equal(Vector2.zero, coin.Pos2D);
+    Assert.False(coin.TIsMove());
+    Assert.Equal(0.32f, spike.GetSize().x, 3);
+  }
+
   /// <summary>"设置图标" on an item: an item unit made after it and the picked-up item in the backpack show the picture, until the item's 图标 is edited.</summary>
   [Fact]
   public void AnItemsSetPictureIsShownByItsUnitAndInTheBackpackUntilItsIconIsEdited()
