@@ -307,7 +307,7 @@ public class UnitCollider : MonoBehaviour
     //获得碰撞单位数量
     public int GetCollisionUnitCount()
     {
-        return unitDic.Values.Count;
+        return Array.FindAll(GetAllCollisionUnit(), u => u).Length;
     }
 
     //获得碰撞单位
@@ -317,7 +317,7 @@ public class UnitCollider : MonoBehaviour
         {
             return null;
         }
-        return GetAllCollisionUnit()[0];
+        return Array.Find(GetAllCollisionUnit(), u => u);
     }
 
     //获得所有碰撞单位

@@ -329,6 +329,26 @@ public class SkillTests
     Assert.Equal(5, far, 3);
   }
 
+  /// <summary>A hidden block shown by the player's touch fades again when the player leaves, though a drawn path's node lies on it.</summary>
+  [Fact]
+  public void AShownBlockFadesWhenThePlayerLeavesThoughAPathNodeLiesOnIt()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      UnitData hidden = Type("Hidden", Skill("SK_CollisionShow", ("fadeTime", 0.2f)));
+      hidden.unitType = "MUS";
+      gd.uda.AddData(hidden);
+      Path.Create(LevelManager.GetAllLevel()[0]).AddNode(new Vector2(6.2f, 1.7f));
+      Put(null, PlayTests.Place("h", "Hidden", 6.2f, 1.7f));
+    });
+
+    WalkTo(KeyCode.D, U("h"));
+    Assert.Equal(1, U("h").us.sr.color.a);
+    PlayTests.Hold(KeyCode.A, 20);
+    Engine.Frames(20);
+    Assert.Equal(0, U("h").us.sr.color.a);
+  }
+
   /// <summary>J33: a launcher's bullets fly at the player and kill it.</summary>
   [Fact]
   public void ALauncherFiresBulletsThatKillThePlayer()
