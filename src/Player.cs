@@ -83,7 +83,7 @@ public class Player : MonoBehaviour
   public static Player GetPlayer(int index)
   {
     // Index 0 is the main player; out-of-range indices give null instead of throwing.
-    if (PlayerManager.GetInstance().list.Count <= 0 || PlayerManager.GetInstance().list.Count <= index)
+    if (PlayerManager.GetInstance().list.Count <= 0 || PlayerManager.GetInstance().list.Count <= index || index < 0)
     {
       return null;
     }

@@ -78,6 +78,10 @@ public class Task
     [FunctionInfo(Name = "完成任务", Text = "使·直接完成")]
     public void OnFulfil()
     {
+        if (isFulfil)
+        {
+            return;
+        }
         isFulfil = true;
         lastFulfilledTask = this;
         if (ada != null)

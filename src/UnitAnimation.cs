@@ -208,6 +208,11 @@ public class UnitAnimation : MonoBehaviour
                 i--;
             }
         }
+        // The animation on screen ends too when it was dropped, as in EndPlay.
+        if (!animationList.Contains(currentAnimation))
+        {
+            currentAnimation = null;
+        }
         Play();
     }
 
