@@ -106,6 +106,34 @@ public class ScriptTests
     return fda;
   }
 
+  /// <summary>"所有玩家" fetched for the first time after "创建玩家组" leaves "最后创建的玩家组" the script's own group.</summary>
+  [Fact]
+  public void TheLastCreatedPlayerGroupIsTheScriptsOwnAfterAllPlayersAreFetched()
+  {
+    PlayTests.StartPackage();
+    List<ActionDataArray>(F("PlayerGroup", "Create")).Run();
+    PlayerGroup own = PlayerGroup.LastCreatePlayerGroup();
+    List<ActionDataArray>(F("PlayerGroup", "SelectPlayerGroupRunAction", F("PlayerGroup", "GetAllPlayer"),
+      List<ActionDataArray>(F("PlayerGroup", "AddPlayer", F("PlayerGroup", "LastCreatePlayerGroup"), F("PlayerGroup", "SelectPlayer"))))).Run();
+    Assert.Equal(1, own.GetPlayerCount());
+  }
+
+  /// <summary>"移动(指定速度、位置)" to the origin stops the unit there; "缩放(指定时间、固定大小)" shrinks a unit to the size in the time.</summary>
+  [Fact]
+  public void AUnitMovedToTheOriginStopsThereAndOneShrunkOverTimeEndsAtTheSize()
+  {
+    PlayTests.StartPackage();
+    Unit coin = SkillTests.U("c"), spike = SkillTests.U("s");
+    List<ActionDataArray>(F("Unit", "Move_SpeedPos", coin, 10f, Vector2.zero),
+      F("Unit", "Scale_TimeSize", spike, 0.5f, new Vector2(0.32f, 0.32f))).Run();
+    Engine.Frames(10);
+    Assert.Equal(0.512f, spike.GetSize().x, 2);
+    Engine.Frames(40);
+    Assert.Equal(Vector2.zero, coin.Pos2D);
+    Assert.False(coin.TIsMove());
+    Assert.Equal(0.32f, spike.GetSize().x, 3);
+  }
+
   /// <summary>J51: Timer.Create calls back after its time; script actions make a timer with its window under UI_TimerManager (gone when it runs out) and a task whose reward comes once its condition holds.</summary>
   [Fact]
   public void ScriptActionsMakeATimerInItsWindowAndATaskRewardedWhenItsConditionHolds()
@@ -137,34 +165,6 @@ public class ScriptTests
     Assert.Equal(0, GameResourceManager.GetResourceData("Diamond").value);
     Engine.Frames(50);
     Assert.Equal(1, GameResourceManager.GetResourceData("Diamond").value);
-  }
-
-  /// <summary>"所有玩家" fetched for the first time after "创建玩家组" leaves "最后创建的玩家组" the script's own group.</summary>
-  [Fact]
-  public void TheLastCreatedPlayerGroupIsTheScriptsOwnAfterAllPlayersAreFetched()
-  {
-    PlayTests.StartPackage();
-    List<ActionDataArray>(F("PlayerGroup", "Create")).Run();
-    PlayerGroup own = PlayerGroup.LastCreatePlayerGroup();
-    List<ActionDataArray>(F("PlayerGroup", "SelectPlayerGroupRunAction", F("PlayerGroup", "GetAllPlayer"),
-      List<ActionDataArray>(F("PlayerGroup", "AddPlayer", F("PlayerGroup", "LastCreatePlayerGroup"), F("PlayerGroup", "SelectPlayer"))))).Run();
-    Assert.Equal(1, own.GetPlayerCount());
-  }
-
-  /// <summary>"移动(指定速度、位置)" to the origin stops the unit there; "缩放(指定时间、固定大小)" shrinks a unit to the size in the time.</summary>
-  [Fact]
-  public void AUnitMovedToTheOriginStopsThereAndOneShrunkOverTimeEndsAtTheSize()
-  {
-    PlayTests.StartPackage();
-    Unit coin = SkillTests.U("c"), spike = SkillTests.U("s");
-    List<ActionDataArray>(F("Unit", "Move_SpeedPos", coin, 10f, Vector2.zero),
-      F("Unit", "Scale_TimeSize", spike, 0.5f, new Vector2(0.32f, 0.32f))).Run();
-    Engine.Frames(10);
-    Assert.Equal(0.512f, spike.GetSize().x, 2);
-    Engine.Frames(40);
-    Assert.Equal(Vector2.zero, coin.Pos2D);
-    Assert.False(coin.TIsMove());
-    Assert.Equal(0.32f, spike.GetSize().x, 3);
   }
 
   /// <summary>"设置图标" on an item: an item unit made after it and the picked-up item in the backpack show the picture, until the item's 图标 is edited.</summary>

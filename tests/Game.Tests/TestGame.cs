@@ -19,14 +19,15 @@ static class TestGame
     Engine.Reset();
     Forget(typeof(MusicManager), "isDestroy");
     // What a run keeps in statics: the bundle unpacked once, the hall's last choices, the load info and
-    // world, the editor's place to return to, the group of all players, and the key sets and players
-    // read from the PlayerPrefs of the previous data folder
+    // world, the editor's place to return to, and the key sets and players read from the PlayerPrefs
+    // of the previous data folder
     Forget(typeof(UI_MainMenu), "loadGameEnd");
     Forget(typeof(UI_GameHall), "lastSelectGameInfo");
     Forget(typeof(UI_GameHall), "lastSelectGameMode");
     Forget(typeof(UI_GameHall), "pis");
     Forget(typeof(KeyManager), "instance");
     Forget(typeof(PlayerInfoManager), "instance");
+    // the group of all players, made at its first fetch
     Forget(typeof(PlayerGroup), "apg");
     Forget(typeof(GameWorld), "gameWorldData");
     typeof(GameWorld).GetField("gld", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, GameLoadInfo.GameLoadMode.Game);
