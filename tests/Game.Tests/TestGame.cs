@@ -27,6 +27,8 @@ static class TestGame
     Forget(typeof(UI_GameHall), "pis");
     Forget(typeof(KeyManager), "instance");
     Forget(typeof(PlayerInfoManager), "instance");
+    // the group of all players, made at its first fetch
+    Forget(typeof(PlayerGroup), "apg");
     Forget(typeof(GameWorld), "gameWorldData");
     Forget(typeof(Data), "resolutionData");
     typeof(GameWorld).GetField("gld", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, GameLoadInfo.GameLoadMode.Game);
