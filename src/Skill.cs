@@ -77,9 +77,8 @@ public class Skill : MonoBehaviour {
     /// <param name="sd">技能数据</param>
     /// <returns></returns>
     public static Skill Create (SkillData sd) {
-        // Unity does not support creating a MonoBehaviour with new. The result is not attached to
-        // any GameObject.
-        Skill s = new Skill();
+        // A MonoBehaviour must be added to a GameObject (not made with new), so it gets its own.
+        Skill s = new GameObject("Skill").AddComponent<Skill>();
         s.SetSkillData(sd);
         return s;
     }

@@ -79,7 +79,7 @@ public class SkillManager : MonoBehaviour {
             skill = (Skill)obj.AddComponent(t);
             skill.SetSkillData(sd);
         } else {
-            // An unknown type produces an unattached Skill built with new instead of null, so
+            // An unknown type produces a plain Skill on an object of its own instead of null, so
             // callers always get an object.
             skill = Skill.Create(sd);
         }

@@ -165,6 +165,18 @@ public class ScriptTests
     Assert.Same(spda.GetSprite("Gold&Idle&2"), key.GetSprite());
   }
 
+  /// <summary>"添加技能" and "删除技能" with a skill whose type the game lacks: a plain skill stands in for it and is removed, and play goes on.</summary>
+  [Fact]
+  public void ASkillOfAMissingTypeIsAddedAndRemovedByScript()
+  {
+    PlayTests.StartPackage(gd => gd.sda.AddData(new SkillData { id = "Gone", type = "SK_Gone" }));
+    Unit spike = SkillTests.U("s");
+    SkillData gone = GameData.GetInstance().sda.GetSkillData("Gone");
+    List<ActionDataArray>(F("Unit", "AddSkill_SD", spike, gone), F("Unit", "RemoveSkill_SD", spike, gone)).Run();
+    Engine.Tick();
+    Assert.Single(spike.GetAllSkill());
+  }
+
   /// <summary>
   /// A unit's box in the script functions: "向量在单位内" holds over the whole box, centred on the
   /// unit, and "设置坐标(指定中心点)" puts the given edge of the box at the point.
