@@ -193,8 +193,8 @@ public class Skill : MonoBehaviour {
         }
     }
     void OnEnable() {
-        //内部技能事件
-        AddInternalEvent();
+        //内部技能事件(技能未激活时不添加,由SetEnabled(true)添加)
+        if (enabled_) AddInternalEvent();
         AddInternalEvent_Permanent();
     }
     void OnDisable() {
@@ -372,7 +372,7 @@ public class Skill : MonoBehaviour {
             return;
         }
         SetUnit_Base(unit);
-        AddInternalEvent();
+        if (enabled_) AddInternalEvent();
         AddInternalEvent_Permanent();
         //初始化
         this.Init();

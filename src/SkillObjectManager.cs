@@ -18,22 +18,23 @@ public class SkillObjectManager : MonoBehaviour {
     private List<Skill> list = new List<Skill>();
     private List<Skill> initList = new List<Skill>();
     /// <summary>
-    /// initList is never filled here, so this always falls through to AddSkill, which adds to list
-    /// and not initList.
+    /// The init skill of a name is created once, kept in initList (not in list, whose skills GetSkill
+    /// hands out) and returned again.
     /// </summary>
     public static Skill GetInitSkill(string skillName) {
         for (int i = 0; i < GetInstance().initList.Count; i++) {
-            // Matches on ToString(). For a Unity component that includes the GameObject name and
-            // type, not just the id.
-            if (GetInstance().initList[i].ToString() == skillName) {
+            // Matches on the skill data id that the skill was created from.
+            if (GetInstance().initList[i].sd != null && GetInstance().initList[i].sd.id == skillName) {
                 return GetInstance().initList[i];
             }
         }
-        return AddSkill(skillName);
+        Skill skill = SkillManager.CreateSkill(GetInstance().gameObject, skillName);
+        GetInstance().initList.Add(skill);
+        return skill;
     }
     public static Skill GetSkill(string skillName,ObjectAttributesDataArray oada = null) {
         for (int i = 0; i < GetInstance().list.Count; i++) {
-            if (GetInstance().list[i].ToString() == skillName) {
+            if (GetInstance().list[i].sd != null && GetInstance().list[i].sd.id == skillName) {
                 return GetInstance().list[i];
             }
         }

@@ -165,6 +165,23 @@ public class ScriptTests
     Assert.Same(spda.GetSprite("Gold&Idle&2"), key.GetSprite());
   }
 
+  /// <summary>"添加技能" on a paused unit: the skill acts only once "恢复" resumes the unit; adding it again makes no second template skill.</summary>
+  [Fact]
+  public void ASkillAddedToAPausedUnitActsOnlyOnceTheUnitIsResumed()
+  {
+    PlayTests.StartPackage(gd => gd.uda.AddData(SkillTests.Type("Box", ColliderData.CollisionMode.None)));
+    Unit box = Unit.Create("Box", new Vector2(2, 4));
+    SkillData follow = GameData.GetInstance().sda.GetSkillData("SK_FollowMove");
+    List<ActionDataArray>(F("Unit", "Pause", box), F("Unit", "AddSkill_SD", box, follow), F("Unit", "AddSkill_SD", box, follow)).Run();
+    Engine.Frames(20);
+    Assert.Equal(new Vector2(2, 4), box.Pos2D);
+    Assert.Single(Object.FindObjectOfType<SkillObjectManager>().GetComponentsInChildren<Skill>());
+
+    List<ActionDataArray>(F("Unit", "UnPause", box)).Run();
+    Engine.Frames(20);
+    Assert.True(box.Pos2D.x > 2.5f);
+  }
+
   /// <summary>"添加技能" and "删除技能" with a skill whose type the game lacks: a plain skill stands in for it and is removed, and play goes on.</summary>
   [Fact]
   public void ASkillOfAMissingTypeIsAddedAndRemovedByScript()
