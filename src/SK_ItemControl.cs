@@ -233,6 +233,9 @@ public class SK_ItemControl : Skill
     [FunctionInfo(Name = "删除物品", Text = "从·中删除·")]
     public void Remove(ItemData id)
     {
+        // Add stored a copy, so the held entry with the same id is the one removed.
+        id = GetItem(id) ?? id;
+
         // The selection moves on before the item is removed, so the selection does not point at a
         // removed entry. With a single item the selection stays on it.
         if(CurrentItemData == id)

@@ -527,6 +527,25 @@ public class SkillTests
     Assert.Null(U("c"));
   }
 
+  /// <summary>J25: "删除物品" with the package's item removes the copy the player holds.</summary>
+  [Fact]
+  public void RemovingThePackagesItemRemovesTheHeldCopy()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.ida.AddData(new ItemData { id = "Key", name = "钥匙" });
+      gd.uda.AddData(Type("KeyUnit", Skill("SK_Item", ("itemID", "Key"))));
+      Put(null, PlayTests.Place("k", "KeyUnit", 5, 1.96f));
+    });
+    PlayTests.Hold(KeyCode.O, 1);
+    SK_ItemControl ic = SK_ItemControl.GetItemControlFromUnit(PlayTests.PlayerUnit());
+    ItemData key = GameData.GetInstance().ida.GetItemData("Key");
+    Assert.True(ic.HoldItem(key));
+
+    ic.Remove(key);
+    Assert.False(ic.HoldItem(key));
+  }
+
   /// <summary>J55: a world-mode game's progress is saved on quit and back after a restart; Ctrl+F12 clears it.</summary>
   [Fact]
   public void AWorldGamesArchiveIsSavedOnQuitAndCtrlF12ClearsIt()
