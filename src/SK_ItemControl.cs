@@ -195,8 +195,15 @@ public class SK_ItemControl : Skill
             return;
         }
 
-        Add(id);
-        UseItem();
+        // A new autoUse item is used inside Add already; otherwise the added (or stacked) item is
+        // selected and used.
+        bool isHeld = HoldItem(id);
+        ItemData item = Add(id);
+        if (isHeld || !item.autoUse)
+        {
+            CurrentItemData = item;
+            UseItem();
+        }
     }
 
     [FunctionInfo(Name = "持有物品", Text = "·持有·", Type = "R")]
