@@ -1148,6 +1148,8 @@ public class SK_Flash : Skill
         if (delay > 0)
         {
             delay -= Time.deltaTime;
+            // The delay holds the flash cycle; a fade under way still ends.
+            if (!isFade) return;
         }
 
         if (isFade)

@@ -286,6 +286,22 @@ public class SkillTests
     Assert.True(Apex() > top + 1);
   }
 
+  /// <summary>J31: a flashing block waits for its delay before its hiding time starts.</summary>
+  [Fact]
+  public void AFlashingBlockWaitsForItsDelayBeforeItFlashes()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Flash", Skill("SK_Flash", ("delay", 3f))));
+      Put(null, PlayTests.Place("f", "Flash", 10, 4));
+    });
+
+    Engine.Frames(100);
+    Assert.True(U("f").GetCollisionEnabled());
+    Engine.Frames(150);
+    Assert.False(U("f").GetCollisionEnabled());
+  }
+
   /// <summary>J32: a line mover keeps its direction; a path mover runs node to node and back.</summary>
   [Fact]
   public void MoversGoAlongTheirLineAndBackAndForthAlongTheirPath()
