@@ -796,7 +796,7 @@ public class SK_FalseUnit : Skill
 
     public override void OnExit_Unit(Unit targetUnit)
     {
-        base.OnEnter_Unit(targetUnit);
+        base.OnExit_Unit(targetUnit);
         if (targetUnitList.Contains(targetUnit))
         {
             targetUnitList.Remove(targetUnit);
