@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Blocks jumping while a unit is inside; jumping comes back on exit.
@@ -6,12 +7,12 @@ using UnityEngine;
 [SkillInfo(Name = "禁止跳跃")]
 public class SK_NoJumping : Skill
 {
-    private Unit targetUnit;
+    private List<Unit> targetUnitList = new List<Unit>();
 
     public override void OnEnter_Unit(Unit targetUnit)
     {
         base.OnEnter_Unit(targetUnit);  
-        this.targetUnit = targetUnit;
+        targetUnitList.Add(targetUnit);
         SK_PlayerControl sk = (SK_PlayerControl)targetUnit.GetSkill(typeof(SK_PlayerControl));
         if (sk)
         {
@@ -25,8 +26,8 @@ public class SK_NoJumping : Skill
     public override void OnExit_Unit(Unit targetUnit)
     {
         base.OnExit_Unit(targetUnit);
-        // Only the unit stored by the last entry gets jumping back.
-        if (this.targetUnit == targetUnit)
+        // Each unit that entered gets jumping back when it leaves.
+        if (targetUnitList.Remove(targetUnit))
         {
             SK_PlayerControl sk = (SK_PlayerControl)targetUnit.GetSkill(typeof(SK_PlayerControl));
             if (sk)

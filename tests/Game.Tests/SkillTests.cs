@@ -402,6 +402,26 @@ public class SkillTests
     Assert.True(Apex() > apex + 1);
   }
 
+  /// <summary>J34: a player leaving a no-jumping region jumps again while a second player is still inside.</summary>
+  [Fact]
+  public void APlayerLeavingANoJumpingRegionJumpsAgainWhileAnotherIsInside()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.Gatd.canAddPlayersInTheGame = true;
+      gd.uda.AddData(Type("NoJump", ColliderData.CollisionMode.Trigger, Skill("SK_NoJumping")));
+      Put(null, PlayTests.Place("n", "NoJump", 5, 1.96f));
+    });
+    Unit player = PlayTests.PlayerUnit();
+    PlayTests.Hold(KeyCode.F2, 1);
+    Engine.Frames(30);
+
+    PlayTests.Hold(KeyCode.A, 15);
+    float ground = player.Pos2D.y;
+    PlayTests.Hold(KeyCode.J, 1);
+    Assert.True(Apex() > ground + 1);
+  }
+
   /// <summary>J35: touching runs SK_RunAction's actions up to its count and SK_RunTrigger's every time.</summary>
   [Fact]
   public void TouchingRunsTheActionOfRunActionUpToItsCountAndOfRunTriggerEveryTime()
