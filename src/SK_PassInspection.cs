@@ -95,6 +95,7 @@ public class SK_PassInspection : Skill, IPointing
             }
             else
             {
+                be = false;
                 leadLevelSK = null;
             }
         }

@@ -534,6 +534,43 @@ public class SkillTests
     Assert.Equal("AG_S1", GameData.GetInstance().gid.GetFileName());
   }
 
+  /// <summary>J23: a gate checking a whole chain stays shut when its stage is bought and won but the stage before is not cleared.</summary>
+  [Fact]
+  public void AGateCheckingTheWholeChainStaysShutWhileAnEarlierStageIsNotCleared()
+  {
+    TestGame.Fresh();
+    TestGame.RegisterScenes();
+    string world = Data.GameFilePath + "/官方/世界关卡";
+    PlayTests.Build(world, "S2", gd =>
+    {
+      gd.uda.AddData(Type("Goal", ColliderData.CollisionMode.Trigger, Skill("SK_RunAction", ("action", Action("Win")))));
+      Put(null, PlayTests.Place("goal", "Goal", 6.5f, 1.96f));
+    });
+    PlayTests.Build(world, "World", gd =>
+    {
+      gd.Gatd.isWorldMode = true;
+      gd.uda.AddData(Type("Stage1", ColliderData.CollisionMode.Trigger, Skill("SK_LoadGame", ("gameName", "S1"))));
+      gd.uda.AddData(Type("Stage2", ColliderData.CollisionMode.Trigger, Skill("SK_LoadGame", ("gameName", "S2")),
+        Skill("SK_LevelUnlock", ("needResourceCount", 0))));
+      gd.uda.AddData(Type("Gate", Skill("SK_PassInspection", ("checkAll", true))));
+      PlaceUnitData e2 = PlayTests.Place("e2", "Stage2", 5, 1.96f), gate = PlayTests.Place("gate", "Gate", 7, 1.64f);
+      e2.pointer = new VarData { type = typeof(Unit).ToString(), Value = "e1" };
+      gate.pointer = new VarData { type = typeof(Unit).ToString(), Value = "e2" };
+      Put(null, e2, gate, PlayTests.Place("e1", "Stage1", 2, 1.96f));
+    });
+    GameWorld.ToGameWorld();
+    Engine.Frames(60);
+    PlayTests.Hold(KeyCode.O, 1);
+    PlayTests.Hold(KeyCode.O, 1);
+    Engine.Frames(60);
+    WalkTo(KeyCode.D, U("goal"));
+    TestGame.Click(Object.FindObjectOfType<UI_WinPanel>().returnButton);
+    Engine.Frames(60);
+
+    Assert.Equal("AG_World", GameData.GetInstance().gid.GetFileName());
+    Assert.False(U("gate").GetSkill(typeof(SK_PassInspection)).c2d.isTrigger);
+  }
+
   /// <summary>J25: with too little gold a shop sells nothing; with a coin picked up it takes the gold, gives the item and lowers its stock, which a restart keeps (world mode saves the archive).</summary>
   [Fact]
   public void BuyingTakesTheGoldAndTheShopsStockIsKeptAcrossARestart()
