@@ -119,9 +119,8 @@ public class SK_InteractiveLock : InteractiveSkill, IPointing
     {
         bool state = true;
 
-        // The guard tests needResourceCount while the loop walks needResource; an unknown resource
-        // name or a missing count fails.
-        if (needResource != null && needResourceCount.Length > 0)
+        // An unknown resource name or a missing count fails.
+        if (needResource != null && needResource.Length > 0)
         {
             for (int i = 0; i < needResource.Length; i++)
             {

@@ -220,7 +220,7 @@ public class SK_LoadGame : InteractiveSkill, IPointing
             bool be = true;
             // Resume the last unfinished run of this same stage (matched by egid.id); in that case
             // the archive is kept (be = false).
-            if (GameData.GetLastGameData() != null && GameData.GetLastGameData().IsNullData() == false && GameData.GetLastGameData().egid.id == egid.id && GameData.GetLastGameData().isClearance == false)
+            if (GameData.GetLastGameData() != null && GameData.GetLastGameData().IsNullData() == false && egid != null && GameData.GetLastGameData().egid.id == egid.id && GameData.GetLastGameData().isClearance == false)
             {
                 gd = GameData.GetLastGameData();
                 be = false;

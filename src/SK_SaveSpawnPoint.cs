@@ -52,8 +52,9 @@ public class SK_SaveSpawnPoint : InteractiveSkill,IPointing
 
         if (rd != null)
         {
-            // A negative maxValue means no save limit.
-            if(rd.maxValue >= 0)
+            // A negative maxValue means no save limit; re-saving at a point already saved is not
+            // limited, as it does not count.
+            if(rd.maxValue >= 0 && isSaveEnd == false)
             {
                 if (rd.value >= rd.maxValue)
                 {

@@ -33,7 +33,8 @@ public class SK_CanClimb2 : InteractiveSkill {
     }
     public override void OnExit_Unit(Unit targetUnit) {
         base.OnExit_Unit(targetUnit);
-        // Leaving turns climbing off for the remembered unit, whichever unit is actually exiting.
+        // Leaving turns climbing off for the unit that is exiting.
+        pc = (SK_PlayerControl)targetUnit.GetSkill(typeof(SK_PlayerControl));
         if (pc) {
             if (pc.GetClimbingState()) {
                 pc.SetClimbingState(false);
