@@ -97,7 +97,7 @@ public class SK_InteractiveLock : InteractiveSkill, IPointing
                     return false;
                 }
 
-                if (i < needItemCount.Length)
+                if (needItemCount != null && i < needItemCount.Length)
                 {
                     if (id.canUseCount >= needItemCount[i])
                     {
@@ -130,7 +130,7 @@ public class SK_InteractiveLock : InteractiveSkill, IPointing
                     return false;
                 }
 
-                if (i < needResourceCount.Length)
+                if (needResourceCount != null && i < needResourceCount.Length)
                 {
                     if (grd.value >= needResourceCount[i])
                     {

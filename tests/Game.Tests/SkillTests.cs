@@ -571,6 +571,19 @@ public class SkillTests
     Assert.False(U("gate").GetSkill(typeof(SK_PassInspection)).c2d.isTrigger);
   }
 
+  /// <summary>J23: an interaction lock that names a resource but sets no count stays locked for a player who enters it.</summary>
+  [Fact]
+  public void ALockNamingAResourceWithoutACountStaysLocked()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Lock", Skill("SK_InteractiveLock", ("needResource", new[] { "Gold" }))));
+      Put(null, PlayTests.Place("l", "Lock", 6, 1.96f));
+    });
+    WalkTo(KeyCode.D, U("l"));
+    Assert.True(((SK_InteractiveLock)U("l").GetSkill(typeof(SK_InteractiveLock))).CanInteractive);
+  }
+
   /// <summary>J25: with too little gold a shop sells nothing; with a coin picked up it takes the gold, gives the item and lowers its stock, which a restart keeps (world mode saves the archive).</summary>
   [Fact]
   public void BuyingTakesTheGoldAndTheShopsStockIsKeptAcrossARestart()
