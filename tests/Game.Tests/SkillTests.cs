@@ -81,6 +81,20 @@ public class SkillTests
     gd.od.originPos = VectorData.Create(new Vector2(x, y));
   }
 
+  /// <summary>A fresh start with the stage package AG_name, won at its goal, in the official world's folder (returned).</summary>
+  static string WorldWithStage(string name)
+  {
+    TestGame.Fresh();
+    TestGame.RegisterScenes();
+    string world = Data.GameFilePath + "/官方/世界关卡";
+    PlayTests.Build(world, name, gd =>
+    {
+      gd.uda.AddData(Type("Goal", ColliderData.CollisionMode.Trigger, Skill("SK_RunAction", ("action", Action("Win")))));
+      Put(null, PlayTests.Place("goal", "Goal", 6.5f, 1.96f));
+    });
+    return world;
+  }
+
   /// <summary>An action list adding 1 to a resource.</summary>
   static ActionDataArray Add(string resource)
   {
@@ -448,14 +462,7 @@ public class SkillTests
   [Fact]
   public void AClearedWorldStageOpensTheNextEntranceAndItsPackageInTheHall()
   {
-    TestGame.Fresh();
-    TestGame.RegisterScenes();
-    string world = Data.GameFilePath + "/官方/世界关卡";
-    PlayTests.Build(world, "S1", gd =>
-    {
-      gd.uda.AddData(Type("Goal", ColliderData.CollisionMode.Trigger, Skill("SK_RunAction", ("action", Action("Win")))));
-      Put(null, PlayTests.Place("goal", "Goal", 6.5f, 1.96f));
-    });
+    string world = WorldWithStage("S1");
     PlayTests.Build(world, "S2");
     PlayTests.Build(world, "World", gd =>
     {
@@ -538,14 +545,7 @@ public class SkillTests
   [Fact]
   public void AGateCheckingTheWholeChainStaysShutWhileAnEarlierStageIsNotCleared()
   {
-    TestGame.Fresh();
-    TestGame.RegisterScenes();
-    string world = Data.GameFilePath + "/官方/世界关卡";
-    PlayTests.Build(world, "S2", gd =>
-    {
-      gd.uda.AddData(Type("Goal", ColliderData.CollisionMode.Trigger, Skill("SK_RunAction", ("action", Action("Win")))));
-      Put(null, PlayTests.Place("goal", "Goal", 6.5f, 1.96f));
-    });
+    string world = WorldWithStage("S2");
     PlayTests.Build(world, "World", gd =>
     {
       gd.Gatd.isWorldMode = true;
