@@ -97,7 +97,7 @@ public class SK_InteractiveLock : InteractiveSkill, IPointing
                     return false;
                 }
 
-                if (i < needItemCount.Length)
+                if (needItemCount != null && i < needItemCount.Length)
                 {
                     if (id.canUseCount >= needItemCount[i])
                     {
@@ -119,9 +119,8 @@ public class SK_InteractiveLock : InteractiveSkill, IPointing
     {
         bool state = true;
 
-        // The guard tests needResourceCount while the loop walks needResource; an unknown resource
-        // name or a missing count fails.
-        if (needResource != null && needResourceCount.Length > 0)
+        // An unknown resource name or a missing count fails.
+        if (needResource != null && needResource.Length > 0)
         {
             for (int i = 0; i < needResource.Length; i++)
             {
@@ -131,7 +130,7 @@ public class SK_InteractiveLock : InteractiveSkill, IPointing
                     return false;
                 }
 
-                if (i < needResourceCount.Length)
+                if (needResourceCount != null && i < needResourceCount.Length)
                 {
                     if (grd.value >= needResourceCount[i])
                     {

@@ -195,8 +195,15 @@ public class SK_ItemControl : Skill
             return;
         }
 
-        Add(id);
-        UseItem();
+        // A new autoUse item is used inside Add already; otherwise the added (or stacked) item is
+        // selected and used.
+        bool isHeld = HoldItem(id);
+        ItemData item = Add(id);
+        if (isHeld || !item.autoUse)
+        {
+            CurrentItemData = item;
+            UseItem();
+        }
     }
 
     [FunctionInfo(Name = "持有物品", Text = "·持有·", Type = "R")]
@@ -233,6 +240,9 @@ public class SK_ItemControl : Skill
     [FunctionInfo(Name = "删除物品", Text = "从·中删除·")]
     public void Remove(ItemData id)
     {
+        // Add stored a copy, so the held entry with the same id is the one removed.
+        id = GetItem(id) ?? id;
+
         // The selection moves on before the item is removed, so the selection does not point at a
         // removed entry. With a single item the selection stays on it.
         if(CurrentItemData == id)

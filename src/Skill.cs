@@ -77,9 +77,8 @@ public class Skill : MonoBehaviour {
     /// <param name="sd">技能数据</param>
     /// <returns></returns>
     public static Skill Create (SkillData sd) {
-        // Unity does not support creating a MonoBehaviour with new. The result is not attached to
-        // any GameObject.
-        Skill s = new Skill();
+        // A MonoBehaviour must be added to a GameObject (not made with new), so it gets its own.
+        Skill s = new GameObject("Skill").AddComponent<Skill>();
         s.SetSkillData(sd);
         return s;
     }
@@ -194,8 +193,8 @@ public class Skill : MonoBehaviour {
         }
     }
     void OnEnable() {
-        //内部技能事件
-        AddInternalEvent();
+        //内部技能事件(技能未激活时不添加,由SetEnabled(true)添加)
+        if (enabled_) AddInternalEvent();
         AddInternalEvent_Permanent();
     }
     void OnDisable() {
@@ -373,7 +372,7 @@ public class Skill : MonoBehaviour {
             return;
         }
         SetUnit_Base(unit);
-        AddInternalEvent();
+        if (enabled_) AddInternalEvent();
         AddInternalEvent_Permanent();
         //初始化
         this.Init();

@@ -796,7 +796,7 @@ public class SK_FalseUnit : Skill
 
     public override void OnExit_Unit(Unit targetUnit)
     {
-        base.OnEnter_Unit(targetUnit);
+        base.OnExit_Unit(targetUnit);
         if (targetUnitList.Contains(targetUnit))
         {
             targetUnitList.Remove(targetUnit);
@@ -1148,6 +1148,8 @@ public class SK_Flash : Skill
         if (delay > 0)
         {
             delay -= Time.deltaTime;
+            // The delay holds the flash cycle; a fade under way still ends.
+            if (!isFade) return;
         }
 
         if (isFade)

@@ -81,6 +81,20 @@ public class SkillTests
     gd.od.originPos = VectorData.Create(new Vector2(x, y));
   }
 
+  /// <summary>A fresh start with the stage package AG_name, won at its goal, in the official world's folder (returned).</summary>
+  static string WorldWithStage(string name)
+  {
+    TestGame.Fresh();
+    TestGame.RegisterScenes();
+    string world = Data.GameFilePath + "/官方/世界关卡";
+    PlayTests.Build(world, name, gd =>
+    {
+      gd.uda.AddData(Type("Goal", ColliderData.CollisionMode.Trigger, Skill("SK_RunAction", ("action", Action("Win")))));
+      Put(null, PlayTests.Place("goal", "Goal", 6.5f, 1.96f));
+    });
+    return world;
+  }
+
   /// <summary>An action list adding 1 to a resource.</summary>
   static ActionDataArray Add(string resource)
   {
@@ -286,6 +300,22 @@ public class SkillTests
     Assert.True(Apex() > top + 1);
   }
 
+  /// <summary>J31: a flashing block waits for its delay before its hiding time starts.</summary>
+  [Fact]
+  public void AFlashingBlockWaitsForItsDelayBeforeItFlashes()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Flash", Skill("SK_Flash", ("delay", 3f))));
+      Put(null, PlayTests.Place("f", "Flash", 10, 4));
+    });
+
+    Engine.Frames(100);
+    Assert.True(U("f").GetCollisionEnabled());
+    Engine.Frames(150);
+    Assert.False(U("f").GetCollisionEnabled());
+  }
+
   /// <summary>J32: a line mover keeps its direction; a path mover runs node to node and back.</summary>
   [Fact]
   public void MoversGoAlongTheirLineAndBackAndForthAlongTheirPath()
@@ -406,6 +436,26 @@ public class SkillTests
     Assert.True(Apex() > apex + 1);
   }
 
+  /// <summary>J34: a player leaving a no-jumping region jumps again while a second player is still inside.</summary>
+  [Fact]
+  public void APlayerLeavingANoJumpingRegionJumpsAgainWhileAnotherIsInside()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.Gatd.canAddPlayersInTheGame = true;
+      gd.uda.AddData(Type("NoJump", ColliderData.CollisionMode.Trigger, Skill("SK_NoJumping")));
+      Put(null, PlayTests.Place("n", "NoJump", 5, 1.96f));
+    });
+    Unit player = PlayTests.PlayerUnit();
+    PlayTests.Hold(KeyCode.F2, 1);
+    Engine.Frames(30);
+
+    PlayTests.Hold(KeyCode.A, 15);
+    float ground = player.Pos2D.y;
+    PlayTests.Hold(KeyCode.J, 1);
+    Assert.True(Apex() > ground + 1);
+  }
+
   /// <summary>J35: touching runs SK_RunAction's actions up to its count and SK_RunTrigger's every time.</summary>
   [Fact]
   public void TouchingRunsTheActionOfRunActionUpToItsCountAndOfRunTriggerEveryTime()
@@ -432,14 +482,7 @@ public class SkillTests
   [Fact]
   public void AClearedWorldStageOpensTheNextEntranceAndItsPackageInTheHall()
   {
-    TestGame.Fresh();
-    TestGame.RegisterScenes();
-    string world = Data.GameFilePath + "/官方/世界关卡";
-    PlayTests.Build(world, "S1", gd =>
-    {
-      gd.uda.AddData(Type("Goal", ColliderData.CollisionMode.Trigger, Skill("SK_RunAction", ("action", Action("Win")))));
-      Put(null, PlayTests.Place("goal", "Goal", 6.5f, 1.96f));
-    });
+    string world = WorldWithStage("S1");
     PlayTests.Build(world, "S2");
     PlayTests.Build(world, "World", gd =>
     {
@@ -518,6 +561,49 @@ public class SkillTests
     Assert.Equal("AG_S1", GameData.GetInstance().gid.GetFileName());
   }
 
+  /// <summary>J23: a gate checking a whole chain stays shut when its stage is bought and won but the stage before is not cleared.</summary>
+  [Fact]
+  public void AGateCheckingTheWholeChainStaysShutWhileAnEarlierStageIsNotCleared()
+  {
+    string world = WorldWithStage("S2");
+    PlayTests.Build(world, "World", gd =>
+    {
+      gd.Gatd.isWorldMode = true;
+      gd.uda.AddData(Type("Stage1", ColliderData.CollisionMode.Trigger, Skill("SK_LoadGame", ("gameName", "S1"))));
+      gd.uda.AddData(Type("Stage2", ColliderData.CollisionMode.Trigger, Skill("SK_LoadGame", ("gameName", "S2")),
+        Skill("SK_LevelUnlock", ("needResourceCount", 0))));
+      gd.uda.AddData(Type("Gate", Skill("SK_PassInspection", ("checkAll", true))));
+      PlaceUnitData e2 = PlayTests.Place("e2", "Stage2", 5, 1.96f), gate = PlayTests.Place("gate", "Gate", 7, 1.64f);
+      e2.pointer = new VarData { type = typeof(Unit).ToString(), Value = "e1" };
+      gate.pointer = new VarData { type = typeof(Unit).ToString(), Value = "e2" };
+      Put(null, e2, gate, PlayTests.Place("e1", "Stage1", 2, 1.96f));
+    });
+    GameWorld.ToGameWorld();
+    Engine.Frames(60);
+    PlayTests.Hold(KeyCode.O, 1);
+    PlayTests.Hold(KeyCode.O, 1);
+    Engine.Frames(60);
+    WalkTo(KeyCode.D, U("goal"));
+    TestGame.Click(Object.FindObjectOfType<UI_WinPanel>().returnButton);
+    Engine.Frames(60);
+
+    Assert.Equal("AG_World", GameData.GetInstance().gid.GetFileName());
+    Assert.False(U("gate").GetSkill(typeof(SK_PassInspection)).c2d.isTrigger);
+  }
+
+  /// <summary>J23: an interaction lock that names a resource but sets no count stays locked for a player who enters it.</summary>
+  [Fact]
+  public void ALockNamingAResourceWithoutACountStaysLocked()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(Type("Lock", Skill("SK_InteractiveLock", ("needResource", new[] { "Gold" }))));
+      Put(null, PlayTests.Place("l", "Lock", 6, 1.96f));
+    });
+    WalkTo(KeyCode.D, U("l"));
+    Assert.True(((SK_InteractiveLock)U("l").GetSkill(typeof(SK_InteractiveLock))).CanInteractive);
+  }
+
   /// <summary>J25: with too little gold a shop sells nothing; with a coin picked up it takes the gold, gives the item and lowers its stock, which a restart keeps (world mode saves the archive).</summary>
   [Fact]
   public void BuyingTakesTheGoldAndTheShopsStockIsKeptAcrossARestart()
@@ -545,6 +631,25 @@ public class SkillTests
     Restart(dir);
     Assert.Equal(1, ((SK_Item)U("shop").GetSkill(typeof(SK_Item))).stock);
     Assert.Null(U("c"));
+  }
+
+  /// <summary>J25: "删除物品" with the package's item removes the copy the player holds.</summary>
+  [Fact]
+  public void RemovingThePackagesItemRemovesTheHeldCopy()
+  {
+    PlayTests.StartPackage(gd =>
+    {
+      gd.ida.AddData(new ItemData { id = "Key", name = "钥匙" });
+      gd.uda.AddData(Type("KeyUnit", Skill("SK_Item", ("itemID", "Key"))));
+      Put(null, PlayTests.Place("k", "KeyUnit", 5, 1.96f));
+    });
+    PlayTests.Hold(KeyCode.O, 1);
+    SK_ItemControl ic = SK_ItemControl.GetItemControlFromUnit(PlayTests.PlayerUnit());
+    ItemData key = GameData.GetInstance().ida.GetItemData("Key");
+    Assert.True(ic.HoldItem(key));
+
+    ic.Remove(key);
+    Assert.False(ic.HoldItem(key));
   }
 
   /// <summary>J55: a world-mode game's progress is saved on quit and back after a restart; Ctrl+F12 clears it.</summary>
