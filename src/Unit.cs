@@ -653,12 +653,12 @@ public class Unit : MonoBehaviour {
         
     [FunctionInfo(Name = "设置最大缩放大小", Text = "设置·的最大缩放大小为·")]
     public void SetScaleSize(Vector2 size) {
-        scaleSize = size;
+        maxScaleSize = size;
     }
         
     [FunctionInfo(Name = "最大缩放大小", Text = "·的最大缩放大小")]
     public Vector2 GetScaleSize() {
-        return scaleSize;
+        return maxScaleSize;
     }
     [FunctionInfo(Name = "停止缩放", Text = "使·停止缩放")]
     public void StopScale() {

@@ -119,7 +119,7 @@ public class ScriptTests
     Assert.Equal(1, own.GetPlayerCount());
   }
 
-  /// <summary>"移动(指定速度、位置)" to the origin stops the unit there; "缩放(指定时间、固定大小)" shrinks a unit to the size in the time.</summary>
+  /// <summary>"移动(指定速度、位置)" to the origin stops the unit there; "缩放(指定时间、固定大小)" shrinks a unit to the size in the time; "设置最大缩放大小" sets where a scaling ends.</summary>
   [Fact]
   public void AUnitMovedToTheOriginStopsThereAndOneShrunkOverTimeEndsAtTheSize()
   {
@@ -133,6 +133,12 @@ public class ScriptTests
     Assert.Equal(Vector2.zero, coin.Pos2D);
     Assert.False(coin.TIsMove());
     Assert.Equal(0.32f, spike.GetSize().x, 3);
+
+    // "设置最大缩放大小" during a growth ends it at that offset (0.32 + 0.2)
+    List<ActionDataArray>(F("Unit", "Scale_SpeedOffsetSize", spike, Vector2.one, Vector2.one),
+      F("Unit", "SetScaleSize", spike, new Vector2(0.2f, 0.2f))).Run();
+    Engine.Frames(60);
+    Assert.Equal(0.52f, spike.GetSize().x, 3);
   }
 
   /// <summary>J51: Timer.Create calls back after its time; script actions make a timer with its window under UI_TimerManager (gone when it runs out) and a task whose reward comes once its condition holds.</summary>
