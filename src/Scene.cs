@@ -74,7 +74,7 @@ public class Scene : MonoBehaviour
 
   private void Update()
   {
-    if (goToTime > 0 || !isLoadAllDataEnd)
+    if (goToTime > 0)
     {
       goToTime -= Time.deltaTime;
 
@@ -265,5 +265,10 @@ public class Scene : MonoBehaviour
     gd.E_OnLoadAllDataEnd -= OnLoadAllDataEnd;
     isLoadAllDataEnd = true;
     Debug.Log("LoadEnd");
+    // Data that ends after the countdown loads the target scene here.
+    if (goToTime <= 0)
+    {
+      LoadScene();
+    }
   }
 }

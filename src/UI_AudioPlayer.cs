@@ -70,8 +70,7 @@ public class UI_AudioPlayer : MonoBehaviour {
                     playSlider.value = audioSource.time / ac.length;
                 }
             } else {
-                // A stop that was not a pause, such as after Set(null) or a stopped source,
-                // rewinds to the start.
+                // A stop that was not a pause, such as a stopped source, rewinds to the start.
                 if(isPause == false) {
                     SetPlaybackProgress(0);
                 }
@@ -123,6 +122,7 @@ public class UI_AudioPlayer : MonoBehaviour {
             playMaxTimeText.text = String.Empty;
             playSlider.value = 0;
             audioSource.Pause();
+            audioSource.clip = null;
             playButton.interactable = false;
         } else {
             playButton.interactable = true;

@@ -68,6 +68,32 @@ public class GameFileTests
     Assert.Equal(0.5f, gd.auda.GetAudioClip("Ding").length, 2);
   }
 
+  /// <summary>A sound set whose files are still being read until the test ends its load.</summary>
+  class SlowAudioDataArray : AudioDataArray
+  {
+    public override void LoadExternalData()
+    {
+    }
+  }
+
+  /// <summary>The Load scene with the data still loading when its countdown ends goes on to Game once the data ends.</summary>
+  [Fact]
+  public void TheGameSceneIsLoadedWhenTheDataEndsAfterTheCountdown()
+  {
+    string dir = TestGame.Fresh();
+    TestGame.RegisterScenes();
+    PlayTests.Build(dir, "Slow");
+    GameData.Create(dir, "AG_Slow");
+    GameData.GetInstance().auda = new SlowAudioDataArray();
+    Scene.LoadGameScene("AG_Slow");
+    Engine.Frames(60);
+    Assert.Null(Object.FindObjectOfType<Game>());
+
+    GameData.GetInstance().auda.OnLoadEnd();
+    Engine.Frames(30);
+    Assert.NotNull(PlayTests.PlayerUnit());
+  }
+
   /// <summary>A game's archive is kept under its key, loaded back, and cleared.</summary>
   [Fact]
   public void AnArchiveIsSavedLoadedAndClearedByKey()

@@ -82,21 +82,29 @@ public class ObjectEditorTests
     Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(System.IO.Path.Combine(dir, "AG_Sounds", "Audio", ad.id + ".wav")));
   }
 
-  /// <summary>A sound's progress slider dragged before it is played seeks there, and stays there.</summary>
+  /// <summary>
+  /// A sound's progress slider dragged before it is played seeks there, and stays there: when it is first
+  /// picked, and when it is picked again after it was played and another object was picked.
+  /// </summary>
   [Fact]
   public void ASoundIsSeekedBeforeItIsPlayed()
   {
     TestGame.Fresh();
     UI_ObjectEditor oe = OpenObjectEditor();
-    Click(Entry(GameData.GetInstance().auda.GetAllDataArray<AudioData>().First(ad => ad.name == "TP")));
-    UI_EventCallback ec = oe.aue.ap.playSlider.GetComponent<UI_EventCallback>();
-    ec.OnPointerDown(null);
-    oe.aue.ap.playSlider.value = 0.5f;
-    ec.OnPointerUp(null);
-    Engine.Frames(2);
+    for (int pick = 0; pick < 2; pick++)
+    {
+      Click(Entry(GameData.GetInstance().auda.GetAllDataArray<AudioData>().First(ad => ad.name == "TP")));
+      UI_EventCallback ec = oe.aue.ap.playSlider.GetComponent<UI_EventCallback>();
+      ec.OnPointerDown(null);
+      oe.aue.ap.playSlider.value = 0.5f;
+      ec.OnPointerUp(null);
+      Engine.Frames(2);
 
-    Assert.Equal(0.5f, oe.aue.ap.playSlider.value);
-    Assert.Equal("0.50", oe.aue.ap.playTimeText.text);
+      Assert.Equal(0.5f, oe.aue.ap.playSlider.value);
+      Assert.Equal("0.50", oe.aue.ap.playTimeText.text);
+      Click(oe.aue.ap.playButton);
+      Click(Entry(GameData.GetInstance().ada.GetAnimationData("Player")));
+    }
   }
 
   /// <summary>
