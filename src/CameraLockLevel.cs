@@ -29,7 +29,7 @@ public class CameraLockLevel : MonoBehaviour
     private void SelectLevel( Level level )
     {
         // A missing or destroyed level leaves the camera where it is.
-        if ( !(bool)level )
+        if ( !level )
         {
             return;
         }
@@ -53,9 +53,9 @@ public class CameraLockLevel : MonoBehaviour
             {
                 gridCount = s.y;
             }
-            float i = GridData.InitGridSize.x>GridData.InitGridSize.y?GridData.InitGridSize.x : GridData.InitGridSize.y;
+            float maxGridSide = GridData.InitGridSize.x>GridData.InitGridSize.y?GridData.InitGridSize.x : GridData.InitGridSize.y;
             
-            camera.orthographicSize = i*0.5f* gridCount;
+            camera.orthographicSize = maxGridSide*0.5f* gridCount;
         }
         else
         {
