@@ -178,7 +178,7 @@ public class CameraLockTransform : MonoBehaviour
             {
 
                 isAllGameObjectActiveSelf = true;
-                int a = 0;
+                int lockedCount = 0;
                 for ( int i = 0; i < list.Count; i++ )
                 {
                     if ( !list[i].ActiveSelf )
@@ -196,14 +196,14 @@ public class CameraLockTransform : MonoBehaviour
                     if ( list[i].IsLock )
                     {
                         isAllGameObjectActiveSelf = false;
-                        a++;
+                        lockedCount++;
                     }
                 }
                 // When a unit drops out, speed falls to 0.1 of normal for 5 s so the camera drifts
                 // instead of snapping; when one returns, full speed comes back at once.
-                if ( a != currentLockTargetCount )
+                if ( lockedCount != currentLockTargetCount )
                 {
-                    if ( currentLockTargetCount > a )//人物非激活时 平滑的速度变慢
+                    if ( currentLockTargetCount > lockedCount )//人物非激活时 平滑的速度变慢
                     {
                         lerpSpeedScale = 0.1f;
                         lerpSpeedScaleTime_ = lerpSpeedScaleTime;
@@ -213,7 +213,7 @@ public class CameraLockTransform : MonoBehaviour
                         lerpSpeedScale = 1;
                         lerpSpeedScaleTime_ = 0;
                     }
-                    currentLockTargetCount = a;
+                    currentLockTargetCount = lockedCount;
                 }
 
 
@@ -228,18 +228,18 @@ public class CameraLockTransform : MonoBehaviour
                 // not widen the box.
                 Vector2 max = list[0].position;
                 Vector2 min = list[0].position;
-                bool be = true;
+                bool isFirst = true;
                 for ( int i = 0; i < list.Count; i++ )
                 {
                     if ( !list[i].IsLock )
                     {
                         continue;
                     }
-                    if ( be )
+                    if ( isFirst )
                     {
                         max = list[i].position;
                         min = list[i].position;
-                        be = false;
+                        isFirst = false;
                     }
                     else
                     {
