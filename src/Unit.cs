@@ -686,13 +686,13 @@ public class Unit : MonoBehaviour {
 
     [FunctionInfo(Name = "单位方向", Text = "·的方向", Type = "R")]
     public Vector2 GetDirection() {
-        var v = (Vector2) Tool.AngleToVector_New(defDirectionAngle);
+        var v = Tool.AngleToVector_New(defDirectionAngle);
         if (transform.localScale != Vector3.one) {
             if (transform.localScale.x != 0) v.x /= Mathf.Abs(transform.localScale.x);
             if (transform.localScale.y != 0) v.y /= Mathf.Abs(transform.localScale.y);
         }
 
-        return (Vector2) transform.TransformVector(v);
+        return transform.TransformVector(v);
     }
 
     #endregion
@@ -1329,18 +1329,18 @@ public class Unit : MonoBehaviour {
 
     public void AddState(UnitStateType ust) {
         if (ContainsState(ust)) return;
-        var us = UnitState.Create(ust);
-        StateList.Add(us);
+        var state = UnitState.Create(ust);
+        StateList.Add(state);
         UpdateState();
-        UnitState.lastAddState = us;
+        UnitState.lastAddState = state;
         RunUnitEvnet(UnitEvent.AddState);
     }
 
     public void RemoveState(UnitStateType ust) {
-        var us = GetState(ust);
-        if (us != null) stateList.Remove(us);
+        var state = GetState(ust);
+        if (state != null) stateList.Remove(state);
         UpdateState();
-        UnitState.lastRemoveState = us;
+        UnitState.lastRemoveState = state;
         RunUnitEvnet(UnitEvent.RemoveState);
     }
 
