@@ -13,7 +13,7 @@ public class Level : MonoBehaviour {
     public List<Path> pathList = new List<Path>();              //路径
     List<Unit> unitList = new List<Unit>();
     List<Unit> initSkillUnitList = new List<Unit>();
-    Rect r=new Rect();
+    Rect rect=new Rect();
 
     [FunctionInfo(Name = "选择关卡",Text ="选择·")]
     public void SelectLevel()
@@ -429,12 +429,12 @@ public class Level : MonoBehaviour {
     }
     public Rect GetRect()
     {
-        r.size = GetSize();
-        r.position=GetCenter();
+        rect.size = GetSize();
+        rect.position=GetCenter();
         // Setting center last moves the rect onto the origin, replacing the position set just
         // before.
-        r.center= new Vector2(0, 0);
-        return r;
+        rect.center= new Vector2(0, 0);
+        return rect;
     }
     void Awake()
     {

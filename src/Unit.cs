@@ -104,7 +104,7 @@ public class Unit : MonoBehaviour {
 
     private float defDirectionAngle;
 
-    private Rect r;
+    private Rect rect;
 
     private float deathVanishTime_;
 
@@ -699,11 +699,11 @@ public class Unit : MonoBehaviour {
 
     public Rect GetRect() {
         if (us) {
-            r.center = Vector2.zero;
-            r.size = Vector2.zero;
-            r.size = GetSize();
-            r.center = GetPos();
-            return r;
+            rect.center = Vector2.zero;
+            rect.size = Vector2.zero;
+            rect.size = GetSize();
+            rect.center = GetPos();
+            return rect;
         }
 
         return new Rect();
