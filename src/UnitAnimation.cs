@@ -41,7 +41,7 @@ public class UnitAnimation : MonoBehaviour
     private bool autoEnd = true;
 
     //正在播放动画时间
-    private float currentAnimationPlaySpeed
+    private float currentAnimationPlayTime
     {
         get
         {
@@ -170,7 +170,7 @@ public class UnitAnimation : MonoBehaviour
             
             // Frames advance at Length per playTime. For example, 10 sprites with a playTime of 2
             // gives 5 frames per second, so each frame lasts 0.2 s.
-            speed_ += Time.deltaTime * currentAnimationSprites.Length / currentAnimationPlaySpeed;
+            speed_ += Time.deltaTime * currentAnimationSprites.Length / currentAnimationPlayTime;
             if (speed_ >= 1)
             {
                 speed_ = 0;
