@@ -198,25 +198,25 @@ public class GameWorld : MonoBehaviour
                 {
                     GameResourceManager.AddResource_GAD(gameWorldData.Gad, "Star", star - wclf.star);
                 }
-                GameResourceData[] grdArray2 = wclf.grds;
+                GameResourceData[] recordGrdArray = wclf.grds;
                 if (grdArray != null)
                 {
                     for (int i = 0; i < grdArray.Length; i++)
                     {
-                        for (int j = 0; j < grdArray2.Length; j++)
+                        for (int j = 0; j < recordGrdArray.Length; j++)
                         {
-                            if (grdArray[i].name == grdArray2[j].name && grdArray[i].wsm == GameResourceData.WorldSaveMode.Extra)
+                            if (grdArray[i].name == recordGrdArray[j].name && grdArray[i].wsm == GameResourceData.WorldSaveMode.Extra)
                             {
-                                if (grdArray[i].value > grdArray2[j].value)
+                                if (grdArray[i].value > recordGrdArray[j].value)
                                 {
-                                    GameResourceManager.AddResource_GAD(gameWorldData.Gad, grdArray[i].name, grdArray[i].value - grdArray2[j].value);
-                                    grdArray2[j].value = grdArray[i].value;
+                                    GameResourceManager.AddResource_GAD(gameWorldData.Gad, grdArray[i].name, grdArray[i].value - recordGrdArray[j].value);
+                                    recordGrdArray[j].value = grdArray[i].value;
                                 }
                                 else
                                 {
                                     // A worse run takes the stored best value, so the record is
                                     // never lowered.
-                                    grdArray[i].value = grdArray2[j].value;
+                                    grdArray[i].value = recordGrdArray[j].value;
                                 }
                             }
                         }
