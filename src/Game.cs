@@ -68,7 +68,7 @@ public class Game : MonoBehaviour
     [FunctionInfo(Name = "玩家重生", Type = "E", Explain = "玩家角色重生时运行")]
     public static event D_GameEvent E_PlayerRevive;
 
-    public static void Re() {
+    public static void OnPlayerRevive() {
         if (E_PlayerRevive != null)
         {
             E_PlayerRevive();

@@ -115,7 +115,7 @@ public class SK_PlayerRevive : Skill
             }
             Player.triggerPlayer = player;
             Unit.triggerUnit = unit;
-            Game.Re();
+            Game.OnPlayerRevive();
             Player.triggerPlayer = null;
         }
     }
