@@ -407,8 +407,7 @@ public class Game : MonoBehaviour
     /// count is configured.
     /// </summary>
     private void LoadGameResource() {
-        GameResourceData grd = null;
-        grd = new GameResourceData();
+        GameResourceData grd = new GameResourceData();
         grd.icon = SpriteManager.GetSprite("Gold&Idle&1");
         grd.name = "Gold";
         grd.value = 0;
@@ -697,7 +696,7 @@ public class Game : MonoBehaviour
             {
                 copy_ld = (LevelData)Tool.CopyOjbect(copy_ld);
             }
-            Level level = LevelManager.CreateLevel(copy_ld);
+            LevelManager.CreateLevel(copy_ld);
             
         }
         // A pending InitLevel request overrides the archive start level once.
@@ -866,7 +865,7 @@ public class Game : MonoBehaviour
 
             for (int i = 0; i < pa.Length; i++)
             {
-                UI_WinInfoFrame wif = wp.AddInfo("第" + (i + 1) + "名：" + pa[i].GetPlayerName() + " - 得分：" + pa[i].GetScore());
+                wp.AddInfo("第" + (i + 1) + "名：" + pa[i].GetPlayerName() + " - 得分：" + pa[i].GetScore());
             }
         }
         else

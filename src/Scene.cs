@@ -163,7 +163,7 @@ public class Scene : MonoBehaviour
   public static void LoadGameScene(string gameFileName)
   {
     GameEditor.loadFileName = gameFileName;
-    var scene = LoadScene("Game", 0.5f);
+    LoadScene("Game", 0.5f);
   }
 
   /// <summary>
