@@ -356,21 +356,21 @@ public class Level : MonoBehaviour {
     /// </summary>
     void SetPointing()
     {
-        List<Unit> unitList = UnitManager.GetInstance().UnitList;
+        List<Unit> allUnitList = UnitManager.GetInstance().UnitList;
       
-        for (int i = 0; i < unitList.Count; i++)
+        for (int i = 0; i < allUnitList.Count; i++)
         {
-            if (unitList[i].pointer!=null)    //关于更改父物体的问题
+            if (allUnitList[i].pointer!=null)    //关于更改父物体的问题
             {
 
-                if (unitList[i].Pointer is Unit)            //如果指向者是单位
+                if (allUnitList[i].Pointer is Unit)            //如果指向者是单位
                 {
-                    Unit u = (Unit)unitList[i].Pointer;
+                    Unit u = (Unit)allUnitList[i].Pointer;
                     // Unity's bool check also rejects a target that has been destroyed.
                     if (u)
                     {
                         
-                        Skill[] sArray = unitList[i].GetAllSkill();
+                        Skill[] sArray = allUnitList[i].GetAllSkill();
                         IPointing pointing = null;
                         for (int j = 0; j < sArray.Length; j++)
                         {
@@ -383,12 +383,12 @@ public class Level : MonoBehaviour {
                         }
                         if (pointing==null)
                         {
-                            unitList[i].SetParent(u);
+                            allUnitList[i].SetParent(u);
                         }  
                     }
                    
                 }
-                else if (unitList[i].Pointer is Vector2)    //如果指向的是点
+                else if (allUnitList[i].Pointer is Vector2)    //如果指向的是点
                 {
                     Debug.Log(111111);
                 }
