@@ -13,7 +13,7 @@ public class Level : MonoBehaviour {
     public List<Path> pathList = new List<Path>();              //路径
     List<Unit> unitList = new List<Unit>();
     List<Unit> initSkillUnitList = new List<Unit>();
-    Rect r=new Rect();
+    Rect rect=new Rect();
 
     [FunctionInfo(Name = "选择关卡",Text ="选择·")]
     public void SelectLevel()
@@ -356,21 +356,21 @@ public class Level : MonoBehaviour {
     /// </summary>
     void SetPointing()
     {
-        List<Unit> unitList = UnitManager.GetInstance().UnitList;
+        List<Unit> allUnitList = UnitManager.GetInstance().UnitList;
       
-        for (int i = 0; i < unitList.Count; i++)
+        for (int i = 0; i < allUnitList.Count; i++)
         {
-            if (unitList[i].pointer!=null)    //关于更改父物体的问题
+            if (allUnitList[i].pointer!=null)    //关于更改父物体的问题
             {
 
-                if (unitList[i].Pointer is Unit)            //如果指向者是单位
+                if (allUnitList[i].Pointer is Unit)            //如果指向者是单位
                 {
-                    Unit u = (Unit)unitList[i].Pointer;
+                    Unit u = (Unit)allUnitList[i].Pointer;
                     // Unity's bool check also rejects a target that has been destroyed.
                     if (u)
                     {
                         
-                        Skill[] sArray = unitList[i].GetAllSkill();
+                        Skill[] sArray = allUnitList[i].GetAllSkill();
                         IPointing pointing = null;
                         for (int j = 0; j < sArray.Length; j++)
                         {
@@ -383,12 +383,12 @@ public class Level : MonoBehaviour {
                         }
                         if (pointing==null)
                         {
-                            unitList[i].SetParent(u);
+                            allUnitList[i].SetParent(u);
                         }  
                     }
                    
                 }
-                else if (unitList[i].Pointer is Vector2)    //如果指向的是点
+                else if (allUnitList[i].Pointer is Vector2)    //如果指向的是点
                 {
                     Debug.Log(111111);
                 }
@@ -429,12 +429,12 @@ public class Level : MonoBehaviour {
     }
     public Rect GetRect()
     {
-        r.size = GetSize();
-        r.position=GetCenter();
+        rect.size = GetSize();
+        rect.position=GetCenter();
         // Setting center last moves the rect onto the origin, replacing the position set just
         // before.
-        r.center= new Vector2(0, 0);
-        return r;
+        rect.center= new Vector2(0, 0);
+        return rect;
     }
     void Awake()
     {

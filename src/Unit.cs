@@ -104,7 +104,7 @@ public class Unit : MonoBehaviour {
 
     private float defDirectionAngle;
 
-    private Rect r;
+    private Rect rect;
 
     private float deathVanishTime_;
 
@@ -686,24 +686,24 @@ public class Unit : MonoBehaviour {
 
     [FunctionInfo(Name = "单位方向", Text = "·的方向", Type = "R")]
     public Vector2 GetDirection() {
-        var v = (Vector2) Tool.AngleToVector_New(defDirectionAngle);
+        var v = Tool.AngleToVector_New(defDirectionAngle);
         if (transform.localScale != Vector3.one) {
             if (transform.localScale.x != 0) v.x /= Mathf.Abs(transform.localScale.x);
             if (transform.localScale.y != 0) v.y /= Mathf.Abs(transform.localScale.y);
         }
 
-        return (Vector2) transform.TransformVector(v);
+        return transform.TransformVector(v);
     }
 
     #endregion
 
     public Rect GetRect() {
         if (us) {
-            r.center = Vector2.zero;
-            r.size = Vector2.zero;
-            r.size = GetSize();
-            r.center = GetPos();
-            return r;
+            rect.center = Vector2.zero;
+            rect.size = Vector2.zero;
+            rect.size = GetSize();
+            rect.center = GetPos();
+            return rect;
         }
 
         return new Rect();
@@ -1329,18 +1329,18 @@ public class Unit : MonoBehaviour {
 
     public void AddState(UnitStateType ust) {
         if (ContainsState(ust)) return;
-        var us = UnitState.Create(ust);
-        StateList.Add(us);
+        var state = UnitState.Create(ust);
+        StateList.Add(state);
         UpdateState();
-        UnitState.lastAddState = us;
+        UnitState.lastAddState = state;
         RunUnitEvnet(UnitEvent.AddState);
     }
 
     public void RemoveState(UnitStateType ust) {
-        var us = GetState(ust);
-        if (us != null) stateList.Remove(us);
+        var state = GetState(ust);
+        if (state != null) stateList.Remove(state);
         UpdateState();
-        UnitState.lastRemoveState = us;
+        UnitState.lastRemoveState = state;
         RunUnitEvnet(UnitEvent.RemoveState);
     }
 
