@@ -44,39 +44,39 @@ public class SkillDataArray : DataArray
         Debug.Log("加载内部技能数据");
         // Every type assignable to Skill becomes an internal skill entry, found by reflection over
         // the executing assembly.
-        Assembly ass = Assembly.GetExecutingAssembly();
-        Type[] types = ass.GetTypes();
+        Assembly assembly = Assembly.GetExecutingAssembly();
+        Type[] types = assembly.GetTypes();
         for (int i = 0; i < types.Length; i++)
         {
             if (typeof(Skill).IsAssignableFrom(types[i]))
             {
-                SkillData ud = new SkillData();
+                SkillData sd = new SkillData();
                 // id and type are the class name, so skill classes need distinct names.
-                ud.id = types[i].Name;
-                InfoAttribute[] ism = (InfoAttribute[])types[i].GetCustomAttributes(typeof(InfoAttribute), false);
-                if (ism != null && ism.Length > 0)
+                sd.id = types[i].Name;
+                InfoAttribute[] infos = (InfoAttribute[])types[i].GetCustomAttributes(typeof(InfoAttribute), false);
+                if (infos != null && infos.Length > 0)
                 {
-                    ud.name = ism[0].Name;
-                    ud.ia = ism[0];
+                    sd.name = infos[0].Name;
+                    sd.ia = infos[0];
                 }
                 else
                 {
-                    ud.name = types[i].Name;
+                    sd.name = types[i].Name;
                 }
-                ud.type = types[i].Name;
-                SkillInfoAttribute[] us = (SkillInfoAttribute[])types[i].GetCustomAttributes(typeof(SkillInfoAttribute), false);
-                if (us != null && us.Length > 0)
+                sd.type = types[i].Name;
+                SkillInfoAttribute[] skillInfos = (SkillInfoAttribute[])types[i].GetCustomAttributes(typeof(SkillInfoAttribute), false);
+                if (skillInfos != null && skillInfos.Length > 0)
                 {
                     // A non-null SkillInfo name overrides the Info name and the class name.
-                    if (us[0].Name != null)
+                    if (skillInfos[0].Name != null)
                     {
-                        ud.name = us[0].Name;
+                        sd.name = skillInfos[0].Name;
                     }
-                    ud.affectTargetType = us[0].AffectTargetType;
-                    ud.sia = us[0];
+                    sd.affectTargetType = skillInfos[0].AffectTargetType;
+                    sd.sia = skillInfos[0];
                 }
                 // isRepeat false is passed here.
-                AddInternalData(ud, isDefault: true, isRepeat: false);
+                AddInternalData(sd, isDefault: true, isRepeat: false);
             }
         }
     }
