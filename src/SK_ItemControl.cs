@@ -326,14 +326,14 @@ public class SK_ItemControl : Skill
 
         if (unit.IsDeath()) return;
 
-        ControlKey cct;
+        ControlKey ck;
 
-        cct = Unit.lastInputControlKey;
-        if (cct == switchCK)
+        ck = Unit.lastInputControlKey;
+        if (ck == switchCK)
         {
             OpenCloseItem();
         }
-        else if (cct == useCK && ip != null)
+        else if (ck == useCK && ip != null)
         {
             // The use key works only while the panel is open; it uses the selected item and then
             // closes the panel.
@@ -369,8 +369,8 @@ public class SK_ItemControl : Skill
     {
         base.KeyInputEnd_IgnoreCondition();
 
-        ControlKey cct = Unit.lastInputControlKey;
-        if (cct == useCK)
+        ControlKey ck = Unit.lastInputControlKey;
+        if (ck == useCK)
         {
             useItemTime = 0;
         }
