@@ -33,20 +33,20 @@ public class SK_Laser : Skill
 
         Vector2 pos = unit.GetPos_Pivot(new Vector2(-1, 0));
 
-        RaycastHit2D[] rhitD = Physics2D.RaycastAll(pos, -transform.right);
+        RaycastHit2D[] hits = Physics2D.RaycastAll(pos, -transform.right);
 
-        RaycastHit2D rhit = new RaycastHit2D();
+        RaycastHit2D hit = new RaycastHit2D();
 
         // The first hit that is not this unit's collider or one of its children ends the beam, if
         // it is a valid target or a collider without a Unit.
-        for (int i = 0; i < rhitD.Length; i++)
+        for (int i = 0; i < hits.Length; i++)
         {
-            if (uc == null || rhitD[i].transform != uc.transform && rhitD[i].transform.IsChildOf(transform) == false)
+            if (uc == null || hits[i].transform != uc.transform && hits[i].transform.IsChildOf(transform) == false)
             {
-                Unit unit = rhitD[i].transform.GetComponentInParent<Unit>();
+                Unit unit = hits[i].transform.GetComponentInParent<Unit>();
                 if ((unit && TargetDetection(unit)) || !unit)
                 {
-                    rhit = rhitD[i];
+                    hit = hits[i];
                     break;
                 }
             }
@@ -70,8 +70,8 @@ public class SK_Laser : Skill
         laser.SetAlpha(Mathf.Lerp(0.5f, 1f, t));
 
         // With no hit, the beam length is 100.
-        if (rhit == new RaycastHit2D()) rhit.distance = 100;
-        laser.SetSize_Pivot(new Vector2(rhit.distance, Mathf.Lerp(0, initLaserSize.y, t)), new Vector2(1f, 0));
+        if (hit == new RaycastHit2D()) hit.distance = 100;
+        laser.SetSize_Pivot(new Vector2(hit.distance, Mathf.Lerp(0, initLaserSize.y, t)), new Vector2(1f, 0));
 
 
         // Collision is on only once charged, so the warning beam deals no damage.

@@ -85,13 +85,13 @@ public class SK_LinearMotion : BehaviorSkill {
                 // Probes a 0.05-radius circle just beyond the bottom corner in the direction of
                 // travel. Finding no hits, or only trigger colliders, means there is no ground
                 // ahead, and the unit turns around.
-                RaycastHit2D[] hit2s = Physics2D.CircleCastAll(unit.GetPos_Pivot(new Vector2(v.x, -1), true) + new Vector2(0.03f * v.x, 0), 0.05f, Vector2.zero);
-                if (hit2s.Length > 0)
+                RaycastHit2D[] hits = Physics2D.CircleCastAll(unit.GetPos_Pivot(new Vector2(v.x, -1), true) + new Vector2(0.03f * v.x, 0), 0.05f, Vector2.zero);
+                if (hits.Length > 0)
                 {
                     bool hasBlock = true;
-                    for (int i = 0; i < hit2s.Length; i++)
+                    for (int i = 0; i < hits.Length; i++)
                     {
-                        if (!hit2s[i].collider.isTrigger)
+                        if (!hits[i].collider.isTrigger)
                         {
                             hasBlock = false;
                             break;

@@ -81,12 +81,12 @@ public class SK_PathMove : Skill, IPointing
 
         // With no node set, the start node is the first PathNode found under the unit's own
         // collider, searching at most 100 hits.
-        RaycastHit2D[] arr = new RaycastHit2D[100];
-        int count = uc.c2d.Raycast(Vector2.zero, arr);
+        RaycastHit2D[] hits = new RaycastHit2D[100];
+        int count = uc.c2d.Raycast(Vector2.zero, hits);
 
         for (int i = 0; i < count; i++)
         {
-            currentNode = arr[i].collider.gameObject.GetComponentInParent<PathNode>();
+            currentNode = hits[i].collider.gameObject.GetComponentInParent<PathNode>();
             if (currentNode != null)
             {
                 SetInitNode(currentNode);
