@@ -258,10 +258,10 @@ public class SK_CollisionHide : Skill
             // the fade length so it plays for the same time as the fade.
             if(ad != null && unit.GetUnitAnimation() == null)
             {
-                var a = ad.GetAnimationInfoData("Idle");
-                if (a != null)
+                var idleInfo = ad.GetAnimationInfoData("Idle");
+                if (idleInfo != null)
                 {
-                    a.playTime = fadeTime;
+                    idleInfo.playTime = fadeTime;
                 }
                 unit.SetUnitAnimation(ad);
             }
@@ -1256,9 +1256,9 @@ public class SK_FollowMove : Skill
         base.OnFixedUpdate();
         Unit target = Unit.GetPlayerUnit();
         if (!target) return;
-        Vector2 p = target.GetPos(0), d = p - unit.GetPos(0);
-        if (r2d) r2d.velocity = new Vector2(Mathf.Abs(d.x) > distance ? Mathf.Sign(d.x) * moveSpeed : 0, r2d.velocity.y);
-        else if (Vector2.Distance(p, unit.GetPos(0)) > distance) unit.SetPos(Vector2.MoveTowards(unit.GetPos(0), p, moveSpeed * Time.fixedDeltaTime), 0);
+        Vector2 targetPos = target.GetPos(0), offset = targetPos - unit.GetPos(0);
+        if (r2d) r2d.velocity = new Vector2(Mathf.Abs(offset.x) > distance ? Mathf.Sign(offset.x) * moveSpeed : 0, r2d.velocity.y);
+        else if (Vector2.Distance(targetPos, unit.GetPos(0)) > distance) unit.SetPos(Vector2.MoveTowards(unit.GetPos(0), targetPos, moveSpeed * Time.fixedDeltaTime), 0);
     }
 }
 /// <summary>
