@@ -34,11 +34,11 @@ public class SK_PlayerRevive : Skill
             var pg = PlayerGroup.GetAllPlayer();
             for (int i = 0; i < pg.list.Count; i++)
             {
-                var l = pg.list[i].uc.list;
-                for (int j = 0; j < l.Count; j++)
+                var units = pg.list[i].uc.list;
+                for (int j = 0; j < units.Count; j++)
                 {
                     // Any other unit still alive blocks the reload.
-                    if (l[j].GetState(UnitStateType.Death) == null && unit != l[j])
+                    if (units[j].GetState(UnitStateType.Death) == null && unit != units[j])
                     {
                         UI_InfoPanel.AddInfo("只有最后存活的玩家才能重新开始", -1);
                         return;
@@ -94,16 +94,16 @@ public class SK_PlayerRevive : Skill
         }
         else
         {
-            Level l = unit.GetPlayer().GetSpawnLevel();
-            if (l != LevelManager.CurrentLevel)
+            Level spawnLevel = unit.GetPlayer().GetSpawnLevel();
+            if (spawnLevel != LevelManager.CurrentLevel)
             {
-                LevelManager.SelectLevel(l);
+                LevelManager.SelectLevel(spawnLevel);
             }
             transform.position = unit.GetPlayer().GetSpawnPoint();
 
-            if(l != unit.Level)
+            if(spawnLevel != unit.Level)
             {
-                unit.SetLevel(l);
+                unit.SetLevel(spawnLevel);
                 // The camera level state is reset after a change of level.
                 GameCamera.GetInstance().clt.Set(false);
             }
