@@ -217,13 +217,13 @@ public class SK_LoadGame : InteractiveSkill, IPointing
             DeletePromptText();
             Debug.Log(GameData.GetInstance().gid.name);
             GameData gd = null;
-            bool be = true;
+            bool clearArchive = true;
             // Resume the last unfinished run of this same stage (matched by egid.id); in that case
-            // the archive is kept (be = false).
+            // the archive is kept (clearArchive = false).
             if (GameData.GetLastGameData() != null && GameData.GetLastGameData().IsNullData() == false && egid != null && GameData.GetLastGameData().egid.id == egid.id && GameData.GetLastGameData().isClearance == false)
             {
                 gd = GameData.GetLastGameData();
-                be = false;
+                clearArchive = false;
             }
             else
             {
@@ -255,7 +255,7 @@ public class SK_LoadGame : InteractiveSkill, IPointing
                 Game.gli.loadMode = GameLoadInfo.GameLoadMode.World;
                 Game.gli.gameMode = GameMode.None;
                 // True for a fresh start, false when resuming the last run.
-                Game.gli.clearGameArchiveData = be;
+                Game.gli.clearGameArchiveData = clearArchive;
             }
             else
             {
