@@ -21,7 +21,7 @@ public class RectangularMarqueeTool : MonoBehaviour
   private List<RaycastHit2D> list = new List<RaycastHit2D>();
   private ContactFilter2D cf2d = new ContactFilter2D();
   private Collider2D[] c2ds = new Collider2D[20];
-  private RaycastHit2D hit = new RaycastHit2D();
+  private RaycastHit2D emptyHit = new RaycastHit2D();
 
   private void Clear()
   {
@@ -140,35 +140,35 @@ public class RectangularMarqueeTool : MonoBehaviour
 
       for (int i = 0; i < hitArray.Length; i++)
       {
-        if (hitArray[i] == hit)
+        if (hitArray[i] == emptyHit)
         {
           continue;
         }
         // When a hit overlaps other colliders in the same depth band, only the one with the lowest
         // local z among the overlapping hits is kept.
-        var cl = hitArray[i].collider.OverlapCollider(cf2d, c2ds);
+        var overlapCount = hitArray[i].collider.OverlapCollider(cf2d, c2ds);
 
-        if (cl > 0)
+        if (overlapCount > 0)
         {
-          var t = hitArray[i].collider;
-          var z = t.transform.localPosition.z;
+          var front = hitArray[i].collider;
+          var z = front.transform.localPosition.z;
 
-          for (int j = 0; j < cl; j++)
+          for (int j = 0; j < overlapCount; j++)
           {
             if (z > c2ds[j].transform.localPosition.z && System.Array.Exists(hitArray, h => h.collider == c2ds[j]))
             {
-              t = c2ds[j];
-              z = t.transform.localPosition.z;
+              front = c2ds[j];
+              z = front.transform.localPosition.z;
             }
           }
 
           for (int j = 0; j < hitArray.Length; j++)
           {
-            for (int k = 0; k < cl; k++)
+            for (int k = 0; k < overlapCount; k++)
             {
               // The winner is added once, though it is met once per overlapping collider and again
               // on its own turn.
-              if (hitArray[j].collider == t)
+              if (hitArray[j].collider == front)
               {
                 if (!list.Contains(hitArray[j]))
                 {
@@ -179,7 +179,7 @@ public class RectangularMarqueeTool : MonoBehaviour
               {
                 // Overlapped hits that lose are overwritten with the default hit so the outer loop
                 // skips them through the equality check above.
-                hitArray[j] = hit;
+                hitArray[j] = emptyHit;
               }
             }
           }
@@ -208,22 +208,22 @@ public class RectangularMarqueeTool : MonoBehaviour
     // centre of each grid cell.
     var rectNodeScale = new Vector2(rectNode.transform.localScale.x / minSize.x, rectNode.transform.localScale.y / minSize.y);
     var nodePosition = (Vector2)rect.position + new Vector2(rectNode.transform.localScale.x * -0.5f, rectNode.transform.localScale.y * 0.5f);
-    var _list = new List<RaycastHit2D>();
+    var hitList = new List<RaycastHit2D>();
 
     for (int y = 0; y < rectNodeScale.x; y++)
     {
       for (int x = 0; x < rectNodeScale.y; x++)
       {
         var ch = Physics2D.Raycast(nodePosition + new Vector2(y * minSize.x, x * -minSize.y) + new Vector2(minSize.x * 0.5f, -minSize.y * 0.5f), Vector2.zero, 0, 1 << LayerMask.NameToLayer("PlaceUnitSprite"), depth - 0.99f, depth);
-        if (ch && !_list.Contains(ch))
+        if (ch && !hitList.Contains(ch))
         {
-          _list.Add(ch);
+          hitList.Add(ch);
         }
       }
     }
-    var chs = _list.ToArray();
-    _list.Clear();
-    _list = null;
+    var chs = hitList.ToArray();
+    hitList.Clear();
+    hitList = null;
     return chs;
   }
 
