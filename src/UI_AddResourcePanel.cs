@@ -52,13 +52,13 @@ public class UI_AddResourcePanel : MonoBehaviour
 		}
 		// Suffix is the text after the last dot and is matched case-sensitively; with no dot it is
 		// null and fails the check.
-		int k = URLInputField.text.LastIndexOf ('.');
-		string str = null;
-		if(k >= 0)
+		int dotIndex = URLInputField.text.LastIndexOf ('.');
+		string suffix = null;
+		if(dotIndex >= 0)
 		{
-			str = URLInputField.text.Substring(k + 1, URLInputField.text.Length - k - 1);
+			suffix = URLInputField.text.Substring(dotIndex + 1, URLInputField.text.Length - dotIndex - 1);
 		}
-		if (isAudio && (str != "wav" && str != "mp3" && str != "ogg"))
+		if (isAudio && (suffix != "wav" && suffix != "mp3" && suffix != "ogg"))
 		{
 			info.text = "链接后缀必须是 mp3、wav、ogg 中的一个！";
 			info.color = Color.red;
@@ -66,8 +66,8 @@ public class UI_AddResourcePanel : MonoBehaviour
 		}
 		if(isSprite)
 		{
-            Debug.Log(str + "===" + (str == "jpeg"));
-			if (str != "jpg" && str != "png" && str != "jpeg")
+            Debug.Log(suffix + "===" + (suffix == "jpeg"));
+			if (suffix != "jpg" && suffix != "png" && suffix != "jpeg")
 			{
 				info.text = "链接后缀必须是 jpg、jpeg、png 中的一个！";
 				info.color = Color.red;
