@@ -82,15 +82,15 @@ public class UI_ExtendedAttributes : MonoBehaviour
             layerList.RemoveAt(layerList.Count - 1);
             if (layerList.Count > 0)
             {
-                object o = layerList[layerList.Count - 1];
+                object previous = layerList[layerList.Count - 1];
                 layerList.RemoveAt(layerList.Count - 1);
-                if (o is string[])
+                if (previous is string[])
                 {
-                    SetSkill((string[])o);
+                    SetSkill((string[])previous);
                 }
                 else
                 {
-                    SetData(o);
+                    SetData(previous);
                 }
             }
             else
@@ -141,17 +141,17 @@ public class UI_ExtendedAttributes : MonoBehaviour
         // Assumes the skill array is not empty. It builds one slot fewer and drops the first entry
         // equal to type (index < i once it is dropped), and the index check stops the array from
         // overflowing. If type is missing, the last skill is dropped.
-        string[] str = new string[ud.skill.Length - 1];
+        string[] skillArray = new string[ud.skill.Length - 1];
         int index = 0;
         for (int i = 0; i < ud.skill.Length; i++)
         {
-            if ((ud.skill[i] != (string)type || index < i) && index < str.Length)
+            if ((ud.skill[i] != (string)type || index < i) && index < skillArray.Length)
             {
-                str[index] = ud.skill[i];
+                skillArray[index] = ud.skill[i];
                 index++;
             }
         }
-        ud.skill = str;
+        ud.skill = skillArray;
         Return(null);
         SetSkill(ud.skill);
     }
@@ -168,10 +168,10 @@ public class UI_ExtendedAttributes : MonoBehaviour
         }
         // The item below the skill array in layerList is the owner object, normally the UnitData.
         // CreateSkill needs it, so SetSkill expects at least two layers.
-        UI_ExtendedAttributesButton e = Add("添加技能", layerList[layerList.Count - 2]);
-        e.E_Callback += CreateSkill;
-        e.SetColor(new Color(0.5f, 1f, 0.5f, 1f));
-        e.ShowDeleteButton = false;
+        UI_ExtendedAttributesButton addButton = Add("添加技能", layerList[layerList.Count - 2]);
+        addButton.E_Callback += CreateSkill;
+        addButton.SetColor(new Color(0.5f, 1f, 0.5f, 1f));
+        addButton.ShowDeleteButton = false;
         returnButton.gameObject.SetActive(true);
     }
 
