@@ -72,23 +72,23 @@ public class UI_ExtendedAttributesFrame : MonoBehaviour {
         eaf.dropdownArray = dropdownArray;
         return eaf;
     }
-    void SetInputType(GameObject obj) {
-        if (obj == this.toggle.gameObject) {
+    void SetInputType(GameObject control) {
+        if (control == this.toggle.gameObject) {
             this.inputField.gameObject.SetActive(false);
             this.dropdown.gameObject.SetActive(false);
             this.image.gameObject.SetActive(false);
             this.toggle.gameObject.SetActive(true);
-        } else if (obj == this.button.gameObject) {
+        } else if (control == this.button.gameObject) {
             this.inputField.gameObject.SetActive(false);
             this.dropdown.gameObject.SetActive(false);
             this.image.gameObject.SetActive(false);
             this.button.gameObject.SetActive(true);
-        } else if (obj == this.dropdown.gameObject) {
+        } else if (control == this.dropdown.gameObject) {
             this.inputField.gameObject.SetActive(false);
             this.button.gameObject.SetActive(false);
             this.image.gameObject.SetActive(false);
             this.dropdown.gameObject.SetActive(true);
-        } else if (obj == this.image.gameObject) {
+        } else if (control == this.image.gameObject) {
             this.inputField.gameObject.SetActive(false);
             this.button.gameObject.SetActive(false);
             this.dropdown.gameObject.SetActive(false);
