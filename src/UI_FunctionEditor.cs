@@ -144,12 +144,12 @@ public class UI_FunctionEditor : MonoBehaviour
     /// </summary>
     public static UI_FunctionEditor Create(D_Callback Callback, FunctionData initFd = null)
     {
-        UI_FunctionEditor component = OBJ.CreateUI("UI/UI_FunctionEditor", UI_GameEditor.GetInstance().canHideTransfrom).GetComponent<UI_FunctionEditor>();
-        UI_Panel.Create(component.transform, UI_Panel.PanelMode.Common);
+        UI_FunctionEditor fe = OBJ.CreateUI("UI/UI_FunctionEditor", UI_GameEditor.GetInstance().canHideTransfrom).GetComponent<UI_FunctionEditor>();
+        UI_Panel.Create(fe.transform, UI_Panel.PanelMode.Common);
 
-        component.Callback = Callback;
-        component.SetInitFunctionData(initFd);
-        return component;
+        fe.Callback = Callback;
+        fe.SetInitFunctionData(initFd);
+        return fe;
     }
 
     

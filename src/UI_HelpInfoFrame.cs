@@ -14,9 +14,9 @@ public class UI_HelpInfoFrame : MonoBehaviour
     }
     public static UI_HelpInfoFrame Create(Transform parent,string label,string content)
     {
-        UI_HelpInfoFrame component= OBJ.CreateUI("UI/GameEditor/HelpInfoFrame",parent).GetComponent<UI_HelpInfoFrame>();
-        component.Set(label,content);
-        return component;
+        UI_HelpInfoFrame frame= OBJ.CreateUI("UI/GameEditor/HelpInfoFrame",parent).GetComponent<UI_HelpInfoFrame>();
+        frame.Set(label,content);
+        return frame;
     }
 
     public void Set(string label,string content)
