@@ -44,12 +44,12 @@ public class UI_MiniMap : MonoBehaviour, IPointerDownHandler, IDragHandler
 			// Shows the world view as a fraction of the level view, e.g. a 10-wide world view over
 			// a 40-wide level gives 0.25 of the minimap width.
 			scale = new Vector2(worldSize.x / levelSize.x, worldSize.y / levelSize.y);
-			Vector2 v1 = WorldCamera.transform.position - LevelCamera.transform.position;
-			Vector2 v = new Vector2(v1.x / levelSize.x, v1.y / levelSize.y);
+			Vector2 cameraOffset = WorldCamera.transform.position - LevelCamera.transform.position;
+			Vector2 offsetRatio = new Vector2(cameraOffset.x / levelSize.x, cameraOffset.y / levelSize.y);
 			displayRangeImage.rectTransform.sizeDelta = new Vector2(scale.x * size.x, scale.y * size.y);
 			// The offset between the two cameras, as a fraction of the level size, places the
 			// frame relative to the minimap centre.
-			displayRangeImage.rectTransform.anchoredPosition = new Vector2(v.x * size.x, v.y * size.y);
+			displayRangeImage.rectTransform.anchoredPosition = new Vector2(offsetRatio.x * size.x, offsetRatio.y * size.y);
 		}
 	}
 
