@@ -284,35 +284,35 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 			uda = (UnitDataArray) da;
 		}
 		if (uda != null && classify != null) {
-			UnitData[] ud;
+			UnitData[] uds;
 			if (EditorManager.GetEditorMode () == EditorManager.EditorMode.World) {
-				ud = uda.GetAllAvailableDataArray <UnitData> ();   //所有单位
+				uds = uda.GetAllAvailableDataArray <UnitData> ();   //所有单位
 			} else {
-				ud = uda.GetAllDataArray <UnitData> ();
+				uds = uda.GetAllDataArray <UnitData> ();
 			}
 			
 
 			//添加常规对象
-			int numV = 0;
-			for (int i = 0; i < ud.Length; i++) {
-				if (ud[i].classify == classify) {
+			int shortcutCount = 0;
+			for (int i = 0; i < uds.Length; i++) {
+				if (uds[i].classify == classify) {
 					// Units tied to a parent unit are skipped here and listed under that parent
 					// instead.
-					if (ud[i].AssociatedUnitData != null) {
+					if (uds[i].AssociatedUnitData != null) {
 						continue;
 					}
-					UI_UnitDataSelectFrame sf = AddPlaceObject (ud[i]);
+					UI_UnitDataSelectFrame sf = AddPlaceObject (uds[i]);
 					// The first ten units get keys Alpha1 to Alpha10.
-					if (numV <= 9) {
-						sf.SetKeyboardShortcuts ("Alpha" + (numV + 1), false);
-						numV++;
+					if (shortcutCount <= 9) {
+						sf.SetKeyboardShortcuts ("Alpha" + (shortcutCount + 1), false);
+						shortcutCount++;
 					}
 				}
 			}
 
 			//将关联单位加入常规对象的List中
-			for (int i = 0; i < ud.Length; i++) {
-				UnitData unitData = ud[i];
+			for (int i = 0; i < uds.Length; i++) {
+				UnitData unitData = uds[i];
 				if (unitData.AssociatedUnitData != null) {
 					for (int j = 0; j < placeObject.List.Count; j++) {
 						// A reference match places each associated unit under its parent's frame.
@@ -340,11 +340,11 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 
 		// The final "空" (empty) entry with key Space clears the selection, which reaches listeners
 		// as a null UnitData.
-		UI_SelectFrame input = placeObject.Add ("空", null);
-		input.SetObject(SpriteManager.GetNullSprite(), "空");
-		input.SetIconAlpha(0);
+		UI_SelectFrame emptyFrame = placeObject.Add ("空", null);
+		emptyFrame.SetObject(SpriteManager.GetNullSprite(), "空");
+		emptyFrame.SetIconAlpha(0);
 
-		input.SetKeyboardShortcuts (KeyCode.Space);
+		emptyFrame.SetKeyboardShortcuts (KeyCode.Space);
 
 		if (classify != null && lastSelectObjectIndexDic.ContainsKey (classify)) {
 			placeObject.Select (lastSelectObjectIndexDic[classify]);
@@ -528,10 +528,10 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 	void SetAvailablePlaceMode (PlaceMode pm) {
 		for (int i = 0; i < placeMode.List.Count; i++) {
 			if (placeMode.List[i].obj is PlaceMode) {
-				string strA = pm.ToString();
+				string availableModes = pm.ToString();
 				// Membership is tested on the flags' string form, for example "Common, Pull"
 				// contains "Pull". All enables every mode.
-				if (strA.IndexOf(((PlaceMode) placeMode.List[i].obj).ToString()) < 0 && pm != PlaceMode.All) {
+				if (availableModes.IndexOf(((PlaceMode) placeMode.List[i].obj).ToString()) < 0 && pm != PlaceMode.All) {
 					placeMode.List[i].SetInteractable (false);
 				} else {
 					placeMode.List[i].SetInteractable (true);
