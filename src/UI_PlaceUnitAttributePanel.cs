@@ -25,18 +25,18 @@ public class UI_PlaceUnitAttributePanel : MonoBehaviour
 	/// </summary>
 	public void Set()
 	{
-		bool is_ = true;
+		bool canEdit = true;
 		if (pua.puList.Count > 1)
 		{
-			UnitData ud_ = null;
+			UnitData firstUd = null;
 			for (int i = 0; i < pua.puList.Count; i++)
 			{
-				if (i == 0) ud_ = pua.puList[i].UD;
+				if (i == 0) firstUd = pua.puList[i].UD;
 				else
 				{
-					if (ud_ != pua.puList[i].UD)
+					if (firstUd != pua.puList[i].UD)
 					{
-						is_ = false;
+						canEdit = false;
 						break;
 					}
 				}
@@ -44,12 +44,12 @@ public class UI_PlaceUnitAttributePanel : MonoBehaviour
 		}
 		else if (pua.puList.Count <= 0)
 		{
-			is_ = false;
+			canEdit = false;
 		}
-		canLoadAttribute = is_;
+		canLoadAttribute = canEdit;
 		// Forces LoadAttribute to read from the new selection again.
 		loadAttributeEnd = false;
-		if (is_)
+		if (canEdit)
 		{
 			attributePanel.gameObject.SetActive(true);
 			NonEditLabel.gameObject.SetActive(false);
@@ -71,10 +71,10 @@ public class UI_PlaceUnitAttributePanel : MonoBehaviour
 		UI_SelectFrame sf = sp.GetCurrentSelectFrame();
 		if (sf != null)
 		{
-			bool cr = sp.canRepeat;
+			bool savedCanRepeat = sp.canRepeat;
 			sp.canRepeat = true;
 			sp.Select(sf);
-			sp.canRepeat = cr;
+			sp.canRepeat = savedCanRepeat;
 		}
 	}
 
@@ -126,15 +126,15 @@ public class UI_PlaceUnitAttributePanel : MonoBehaviour
 	void Start()
 	{
 		sp.Add("信息", OnSelectInfo);
-		UI_SelectFrame sf1 = sp.Add("技能", OnSelectSkillArray);
-		UI_SelectFrame sf = sp.Add("属性", OnSelectAttribute);
+		UI_SelectFrame skillFrame = sp.Add("技能", OnSelectSkillArray);
+		UI_SelectFrame attributeFrame = sp.Add("属性", OnSelectAttribute);
 		sp.AutoSelect();
 		// In world mode on an editor level, the level settings decide whether skills and
 		// attributes can be edited.
 		if (EditorManager.GetEditorMode() == EditorManager.EditorMode.World && GameData.GetInstance().Gatd.IsEditorLevel())
 		{
-			sf1.button.interactable = GameData.GetInstance().Gatd.ead.canSetObjectSkill;
-			sf.button.interactable = GameData.GetInstance().Gatd.ead.canSetObjectAttribute;
+			skillFrame.button.interactable = GameData.GetInstance().Gatd.ead.canSetObjectSkill;
+			attributeFrame.button.interactable = GameData.GetInstance().Gatd.ead.canSetObjectAttribute;
 		}
 		oae.E_OnAttributesSaveEnd += OnSaveAttributeEnd;
 		sa.Callback = OnSkillArraySetEnd;
