@@ -169,11 +169,11 @@ public class UI_PlaceUnitSelectFrame : MonoBehaviour, IPointerEnterHandler, IPoi
         }
         else if(sf.value == "复制并粘贴")
         {
-            UnitData ud_ = (UnitData)Tool.CopyOjbect(ud);
+            UnitData copy = (UnitData)Tool.CopyOjbect(ud);
             // The copy gets a new ID before it is added, so it does not clash with the source.
             // Adding data triggers a grid rebuild.
-            ud_.type = Tool.GetID(typeof(UnitData));
-            GameData.GetInstance().uda.AddData(ud_);
+            copy.type = Tool.GetID(typeof(UnitData));
+            GameData.GetInstance().uda.AddData(copy);
         }
         else if(sf.value == "删除")
         {
@@ -251,9 +251,8 @@ public class UI_PlaceUnitSelectFrame : MonoBehaviour, IPointerEnterHandler, IPoi
 
     public static UI_PlaceUnitSelectFrame Create(UnitData ud, Transform parent)
     {
-        GameObject obj = OBJ.CreateUI("UI/GameEditor/PlaceUnitSelectFrame", parent);
-        UI_PlaceUnitSelectFrame rtn = obj.GetComponent<UI_PlaceUnitSelectFrame>();
-        rtn.SetUnitData(ud);
-        return rtn;
+        UI_PlaceUnitSelectFrame pusf = OBJ.CreateUI("UI/GameEditor/PlaceUnitSelectFrame", parent).GetComponent<UI_PlaceUnitSelectFrame>();
+        pusf.SetUnitData(ud);
+        return pusf;
     }
 }
