@@ -238,10 +238,10 @@ public class UI_ButtonNodeArray : MonoBehaviour
     /// </summary>
     void OnClickNode(UI_ButtonNode node)
     {
-        bool parentNodeFlag = true;
-        if (lastSelectedNode != null && lastSelectedNode.parentNode != node.parentNode) { parentNodeFlag = false; }
+        bool isSameParent = true;
+        if (lastSelectedNode != null && lastSelectedNode.parentNode != node.parentNode) { isSameParent = false; }
 
-        if (isControlKeyDown == true && parentNodeFlag == true)
+        if (isControlKeyDown == true && isSameParent == true)
         {
             if (selectedNodeList.Contains(node) == false)
             {
@@ -256,7 +256,7 @@ public class UI_ButtonNodeArray : MonoBehaviour
                 }
             }
         }
-        else if (isShiftKeyDown == true && parentNodeFlag == true && lastSelectedNode != null && lastSelectedNode != node)
+        else if (isShiftKeyDown == true && isSameParent == true && lastSelectedNode != null && lastSelectedNode != node)
         {
             if (node.parentNode)
             {
