@@ -148,13 +148,13 @@ public class UI_GameEditor : MonoBehaviour
         {
             // A placed "Origin_Test" unit, if present, overrides the start level and point for the
             // test run.
-            PlaceUnit tempPlaceUnit = PlaceUnitManager.GetPlaceUnit_Type("Origin_Test");
+            PlaceUnit testOrigin = PlaceUnitManager.GetPlaceUnit_Type("Origin_Test");
 
-            if (tempPlaceUnit)
+            if (testOrigin)
             {
                 Debug.Log("使用测试起点");
-                Game.InitLevel = tempPlaceUnit.GetLevel();
-                Game.InitPoint = tempPlaceUnit.transform.position;
+                Game.InitLevel = testOrigin.GetLevel();
+                Game.InitPoint = testOrigin.transform.position;
             }
           
             GameEditor.isTestMode = true;
