@@ -88,21 +88,21 @@ public class EditorManager
 				return availableDataDic_ [type];
 			} else {
 				AvailableData[] ads = null;
-				string[] stype = null;
+				string[] entries = null;
 				if (type == typeof(UnitData).ToString ()) {
-					stype = GameData.GetInstance ().Gatd.ead.canUseUnitData;
+					entries = GameData.GetInstance ().Gatd.ead.canUseUnitData;
 				} else if (type == typeof(SkillData).ToString ()) {
-					stype = GameData.GetInstance ().Gatd.ead.canUseSkillData;
+					entries = GameData.GetInstance ().Gatd.ead.canUseSkillData;
 				}
-				if (stype != null) {
-					ads = new AvailableData[stype.Length];
-					for (int i = 0; i < stype.Length; i++) {
+				if (entries != null) {
+					ads = new AvailableData[entries.Length];
+					for (int i = 0; i < entries.Length; i++) {
 						// Entries may be "id:extra"; only the part before the first colon is the
 						// ID. A leading colon (index 0) keeps the whole string.
-						if (stype [i].IndexOf (':') > 0) {
-							ads [i] = new AvailableData (stype [i].Split (':') [0]);
+						if (entries [i].IndexOf (':') > 0) {
+							ads [i] = new AvailableData (entries [i].Split (':') [0]);
 						} else {
-							ads [i] = new AvailableData (stype [i]);
+							ads [i] = new AvailableData (entries [i]);
 						}
 					}
 					availableDataDic_.Add (type, ads);
