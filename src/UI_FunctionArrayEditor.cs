@@ -121,18 +121,18 @@ public class UI_FunctionArrayEditor : MonoBehaviour {
             }
         } else if (Input.GetKey(KeyCode.LeftShift) && this.selectFunctionFrameList.Count > 0 && ff != this.selectFunctionFrameList[0]) {
             int min, max;
-            UI_FunctionFrame ff_ = this.selectFunctionFrameList[0];
+            UI_FunctionFrame firstFrame = this.selectFunctionFrameList[0];
             ClearSelectFunctionFrame();
-            SelectFunctionFrame(ff_);
-            if (ff_.transform.GetSiblingIndex() < ff.transform.GetSiblingIndex()) {
-                min = ff_.transform.GetSiblingIndex();
+            SelectFunctionFrame(firstFrame);
+            if (firstFrame.transform.GetSiblingIndex() < ff.transform.GetSiblingIndex()) {
+                min = firstFrame.transform.GetSiblingIndex();
                 max = ff.transform.GetSiblingIndex();
             } else {
                 min = ff.transform.GetSiblingIndex();
-                max = ff_.transform.GetSiblingIndex();
+                max = firstFrame.transform.GetSiblingIndex();
             }
             for (int i = min; i <= max; i++) {
-                if (ff_ != this.functionFrameList[i]) {
+                if (firstFrame != this.functionFrameList[i]) {
                     SelectFunctionFrame(this.functionFrameList[i]);
                 }
             }
