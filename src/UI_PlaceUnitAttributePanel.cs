@@ -228,7 +228,7 @@ public class UI_PlaceUnitAttributePanel : MonoBehaviour
 
 	public void ASSize(int value)
 	{
-		pua.ASSize((float)value * Vector2.one);
+		pua.ASSize(value * Vector2.one);
 	}
 
 	public void ASRotate(int value)

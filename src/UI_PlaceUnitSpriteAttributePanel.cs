@@ -46,7 +46,7 @@ public class UI_PlaceUnitSpriteAttributePanel : MonoBehaviour
 	public void ASSize(int value)
 	{
 		// The size step is a multiple of the grid size.
-		puc.ASPusSize((float)value * GridData.GridSize);
+		puc.ASPusSize(value * GridData.GridSize);
 	}
 
 	public void ASDepth(int value)
