@@ -316,7 +316,7 @@ public class UI_PlaceObjectPanel : MonoBehaviour {
 				if (unitData.AssociatedUnitData != null) {
 					for (int j = 0; j < placeObject.List.Count; j++) {
 						// A reference match places each associated unit under its parent's frame.
-						if ((object) unitData.AssociatedUnitData == placeObject.List[j].obj) {
+						if (unitData.AssociatedUnitData == placeObject.List[j].obj) {
 							if (((UI_UnitDataSelectFrame) placeObject.List[j]).AssociatedUnitDataList == null) {
 								((UI_UnitDataSelectFrame) placeObject.List[j]).AssociatedUnitDataList = new List <UnitData> ();
 							}
