@@ -40,7 +40,7 @@ public class TargetTypeManager
     {
       targetTypeArray = new string[] { targetType };
     }
-    bool isDate = false;
+    bool isMatch = false;
 
     for (int i = 0; i < typeArray.Length; i++)
     {
@@ -52,10 +52,10 @@ public class TargetTypeManager
         }
         else if (typeArray[i].Equals(targetTypeArray[j]))
         {
-          isDate = true;
+          isMatch = true;
         }
       }
     }
-    return isDate;
+    return isMatch;
   }
 }
