@@ -10,29 +10,29 @@ public class PlaceUnitDataArray
     /// </summary>
     public static PlaceUnitDataArray Create(Level level)
     {
-        PlaceUnit[] pu = level.puList.ToArray();
-        Debug.Log(pu.Length);
+        PlaceUnit[] puArray = level.puList.ToArray();
+        Debug.Log(puArray.Length);
 
-        PlaceUnitDataArray pdArray = new PlaceUnitDataArray();
-        pdArray.pudArray = new PlaceUnitData[pu.Length];
+        PlaceUnitDataArray puda = new PlaceUnitDataArray();
+        puda.pudArray = new PlaceUnitData[puArray.Length];
      
-        for (int i = 0; i < pdArray.pudArray.Length; i++)
+        for (int i = 0; i < puda.pudArray.Length; i++)
         {
-            pu[i].pud.pos = VectorData.Create(pu[i].transform.localPosition);
-            pu[i].pud.rotate = VectorData.Create(pu[i].transform.eulerAngles);
-            pu[i].pud.size = VectorData.Create(pu[i].pus.spriteSize);
-            pu[i].pud.flipX = pu[i].pus.sr.flipX;
-            pu[i].pud.flipY = pu[i].pus.sr.flipY;
+            puArray[i].pud.pos = VectorData.Create(puArray[i].transform.localPosition);
+            puArray[i].pud.rotate = VectorData.Create(puArray[i].transform.eulerAngles);
+            puArray[i].pud.size = VectorData.Create(puArray[i].pus.spriteSize);
+            puArray[i].pud.flipX = puArray[i].pus.sr.flipX;
+            puArray[i].pud.flipY = puArray[i].pus.sr.flipY;
             // An empty attribute array is dropped, so only non-empty arrays are saved.
-            if (pu[i].pud.oada != null && pu[i].pud.oada.oadArray.Length <= 0)
+            if (puArray[i].pud.oada != null && puArray[i].pud.oada.oadArray.Length <= 0)
             {
-                pu[i].pud.oada = null;
+                puArray[i].pud.oada = null;
             }
-            pu[i].SetLevel(level);
-            pdArray.pudArray[i] = pu[i].pud;
+            puArray[i].SetLevel(level);
+            puda.pudArray[i] = puArray[i].pud;
         }
 
 
-        return pdArray;
+        return puda;
     }
 }
