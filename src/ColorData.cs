@@ -17,16 +17,14 @@ public class ColorData {
     }
     public static ColorData Create(Color c) {
         // Casting truncates, so 0.999 becomes 254, not 255. Values outside 0–1 are not clamped.
-        ColorData color = new ColorData() {
+        return new ColorData() {
             r = (int)(255f * c.r),
             g = (int)(255f * c.g),
             b = (int)(255f * c.b),
             a = (int)(255f * c.a)
         };
-        return color;
     }
     public Color ToColor() {
-        Color color = new Color(r / 255f, g / 255f, b / 255f, a / 255f);
-        return color;
+        return new Color(r / 255f, g / 255f, b / 255f, a / 255f);
     }
 }

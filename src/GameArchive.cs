@@ -45,8 +45,7 @@ public class GameArchive
             return null;
         }
         Debug.Log("载入存档 - " + gd.gid.name + "-" + GetKey(gd));
-        GameArchiveData gad = InternalData.Load<GameArchiveData>(GetKey(gd));
-        return gad;
+        return InternalData.Load<GameArchiveData>(GetKey(gd));
     }
 
     public static GameArchiveData Load(GameLoadInfo.GameLoadMode glm, ExtendedGameInfoData egid)
@@ -55,8 +54,7 @@ public class GameArchive
         {
             return null;
         }
-        GameArchiveData data = InternalData.Load<GameArchiveData>(GetKey(glm, egid));
-        return data;
+        return InternalData.Load<GameArchiveData>(GetKey(glm, egid));
     }
 
 

@@ -250,8 +250,7 @@ public class GameData
 	/// </summary>
 	public static GameData Create()
 	{
-		GameData gd = new GameData();
-		return gd;
+		return new GameData();
 	}
 
 	/// <summary>

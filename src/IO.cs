@@ -17,8 +17,7 @@ public class IO  {
         }
         // Only subfolders directly under the path are returned, not nested ones; a missing folder
         // is created first, so the result is empty rather than an exception.
-        DirectoryInfo[] dir = di.GetDirectories();
-        return dir;
+        return di.GetDirectories();
 
     }
     /// <summary>

@@ -147,7 +147,6 @@ public class PlayerInfoManager
             if (list[i].playerID == id)
                 return list[i];
         }
-        PlayerInfo p = Add(id);
-        return p;
+        return Add(id);
     }
 }
