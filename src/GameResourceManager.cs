@@ -96,14 +96,14 @@ public class GameResourceManager : MonoBehaviour
             }
 
             GameArchiveData gad = Game.GameArchiveData;
-            GameResourceData grd2 = null;
+            GameResourceData archivedGrd = null;
             if (gad != null)
             {
-                grd2 = gad.GetGameResourcesArchiveData(grd.name, false);
+                archivedGrd = gad.GetGameResourcesArchiveData(grd.name, false);
             }
-            if (grd2 != null)
+            if (archivedGrd != null)
             {
-                SetResource(grd, grd2.value);
+                SetResource(grd, archivedGrd.value);
             }
         }
     }

@@ -48,10 +48,10 @@ public class PlayerInfoManager
             // as it got; nothing is re-created or re-saved here.
             try
             {
-                PlayerInfo[] list_ = JsonToPlayerInfoArray(PlayerPrefs.GetString(SAVE_NAME));
-                for (int i = 0; i < list_.Length; i++)
+                PlayerInfo[] savedPlayers = JsonToPlayerInfoArray(PlayerPrefs.GetString(SAVE_NAME));
+                for (int i = 0; i < savedPlayers.Length; i++)
                 {
-                    Add(list_[i]);
+                    Add(savedPlayers[i]);
                 }
             }
             catch(System.Exception)
