@@ -202,11 +202,11 @@ public class PlaceUnitData
         // stored as null, so the getter falls back to the defaults.
         set
         {
-            bool b = true;
+            bool isDefault = true;
 
             if (value.Length != GetUnitData().skill.Length)
             {
-                b = false;
+                isDefault = false;
             }
             else
             {
@@ -214,13 +214,13 @@ public class PlaceUnitData
                 {
                     if (value[i] != GetUnitData().skill[i])
                     {
-                        b = false;
+                        isDefault = false;
                         break;
                     }
                 }
             }
 
-            if (b)
+            if (isDefault)
             {
                 skill = null;
             }
@@ -377,7 +377,7 @@ public class PlaceUnitData
 
     public SkillData[] GetAllSkill()
     {
-        List<SkillData> l1 = new List<SkillData>();
+        List<SkillData> sdList = new List<SkillData>();
 
         // Skill ids with no matching SkillData are skipped, so the result can be shorter than
         // Skill.
@@ -386,11 +386,11 @@ public class PlaceUnitData
             SkillData sd = GameData.GetInstance().sda.GetSkillData(Skill[i]);
             if (sd != null)
             {
-                l1.Add(sd);
+                sdList.Add(sd);
             }
         }
 
-        return l1.ToArray();
+        return sdList.ToArray();
     }
 
 }
