@@ -117,18 +117,18 @@ public class LevelManager : MonoBehaviour {
     /// </summary>
     public static void SetWall(Rect rect)
     {
-        float xAngle = rect.x + rect.width;
-        float yAngle = rect.y + rect.height;
+        float xExtent = rect.x + rect.width;
+        float yExtent = rect.y + rect.height;
 
-        float sizeAngle = xAngle > yAngle ? xAngle : yAngle;
+        float wallSize = xExtent > yExtent ? xExtent : yExtent;
 
-        sizeAngle += 100;   //增强一些
+        wallSize += 100;   //增强一些
 
         LevelManager lm = GetInstance();
         
         for (int i = 0; i < 4; i++)
         {
-            lm.wall[i].localScale = new Vector3(sizeAngle, sizeAngle, lm.wall[i].localScale.z);
+            lm.wall[i].localScale = new Vector3(wallSize, wallSize, lm.wall[i].localScale.z);
             // Half of the wall's size in the world: its scale times the collider size.
             float x = lm.wall[i].localScale.x * lm.wall[i].GetComponent<BoxCollider2D>().size.x * 0.5f;
             float y = lm.wall[i].localScale.y* lm.wall[i].GetComponent<BoxCollider2D>().size.y * 0.5f;
