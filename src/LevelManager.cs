@@ -180,7 +180,7 @@ public class LevelManager : MonoBehaviour {
         {
             // The box is the wall's scale times 1.28, less 0.05 so it does not pick up units that
             // only touch the wall. A unit hit by two walls is listed twice.
-            RaycastHit2D[] rArray = Physics2D.BoxCastAll((Vector2)wall[i].transform.position, (Vector2)wall[i].localScale*1.28f-new Vector2(0.05f,0.05f), 0, Vector2.zero);
+            RaycastHit2D[] rArray = Physics2D.BoxCastAll(wall[i].transform.position, (Vector2)wall[i].localScale*1.28f-new Vector2(0.05f,0.05f), 0, Vector2.zero);
             for (int j = 0; j < rArray.Length; j++)
             {
                 PlaceUnit pu = rArray[j].collider.GetComponentInParent<PlaceUnit>();
