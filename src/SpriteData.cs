@@ -234,18 +234,18 @@ public class SpriteData : ObjectData
     /// <returns></returns>
     public Sprite[] ToSprites()
     {
-        Sprite s= GetSprite();
-        if (s == null)
+        Sprite sp = GetSprite();
+        if (sp == null)
         {
             return null;
         }
-        Texture2D t2 = s.texture;
+        Texture2D t2d = sp.texture;
         // An offset past the texture edge is reset to 0.
-        if (sliceOffsetX > t2.width)
+        if (sliceOffsetX > t2d.width)
         {
             sliceOffsetX = 0;
         }
-        if (sliceOffsetY > t2.height)
+        if (sliceOffsetY > t2d.height)
         {
             sliceOffsetY = 0;
         }
@@ -253,14 +253,14 @@ public class SpriteData : ObjectData
         // slices and padding 2 gives (256-0)/4-2 = 62 px per tile.
         if (sliceNumberX > 1 || sliceNumberY > 1)
         {
-            sliceWidthX = (t2.width - sliceOffsetX) / (sliceNumberX) - slicePaddingX;
-            sliceWidthY = (t2.height - sliceOffsetY) / (sliceNumberY) - slicePaddingY;
+            sliceWidthX = (t2d.width - sliceOffsetX) / (sliceNumberX) - slicePaddingX;
+            sliceWidthY = (t2d.height - sliceOffsetY) / (sliceNumberY) - slicePaddingY;
         }
         else if (sliceWidthX > 0 && sliceWidthY > 0)
         {
             // With fixed widths the count is derived instead. Example: 256/(62+2) = 4.
-            sliceNumberX = ((t2.width - sliceOffsetX) / (sliceWidthX + slicePaddingX));
-            sliceNumberY = ((t2.height - sliceOffsetY) / (sliceWidthY + slicePaddingY));
+            sliceNumberX = ((t2d.width - sliceOffsetX) / (sliceWidthX + slicePaddingX));
+            sliceNumberY = ((t2d.height - sliceOffsetY) / (sliceWidthY + slicePaddingY));
         }
         else
         {
@@ -307,15 +307,15 @@ public class SpriteData : ObjectData
                     sliceOffsetY + (i * (sliceWidthY + slicePaddingY)));
                 //长宽
                 Vector2 spriteSize = new Vector2(
-                    Mathf.Clamp(sliceWidthX, 1, (t2.width - sliceStartPos.x)),
-                    Mathf.Clamp(sliceWidthY, 1, (t2.height - sliceStartPos.y)));
+                    Mathf.Clamp(sliceWidthX, 1, (t2d.width - sliceStartPos.x)),
+                    Mathf.Clamp(sliceWidthY, 1, (t2d.height - sliceStartPos.y)));
 
                 // Sprite rects start at the bottom-left, so y is flipped. Example: height 256,
                 // start y 0, tile 62 gives rect y 194.
-                sps[k] = Sprite.Create(t2,
+                sps[k] = Sprite.Create(t2d,
                     new Rect(
                         sliceStartPos.x,
-                        t2.height - sliceStartPos.y - spriteSize.y,
+                        t2d.height - sliceStartPos.y - spriteSize.y,
                         spriteSize.x,
                         spriteSize.y),
                     new Vector2(0.5f, 0.5f));
@@ -389,7 +389,7 @@ public class SpriteData : ObjectData
     private bool JudgeTransparentPic(TextureFormat format)
     {
         // Formats are matched by enum name against this fixed list.
-        string[] str = new string[]{
+        string[] alphaFormatNames = new string[]{
             TextureFormat.Alpha8.ToString(),
             TextureFormat.ARGB32.ToString(),
             TextureFormat.ARGB4444.ToString(),
@@ -399,10 +399,10 @@ public class SpriteData : ObjectData
             TextureFormat.RGBA32.ToString(),
             TextureFormat.RGBA4444.ToString()
         };
-        string s = format.ToString();
-        for (int i = 0; i < str.Length; i++)
+        string formatName = format.ToString();
+        for (int i = 0; i < alphaFormatNames.Length; i++)
         {
-            if (s == str[i])
+            if (formatName == alphaFormatNames[i])
             {
                 return true;
             }
