@@ -222,9 +222,9 @@ public class PlayerInput
                         }
                     }
                 }
-                ControlKey ck_ = k.GetControlKey(i);
+                ControlKey ck = k.GetControlKey(i);
                 if (E_Input_IC != null)
-                    E_Input_IC(ck_, state);
+                    E_Input_IC(ck, state);
             }
 
             state = k.kcaArray[i].InputState();
@@ -265,10 +265,10 @@ public class PlayerInput
         {
             if (E_InputAxis_IC != null)
             {
-                Vector2 axis__IC = axis_IC;
-                axis__IC.x = Mathf.Clamp(axis__IC.x, -1, 1);
-                axis__IC.y = Mathf.Clamp(axis__IC.y, -1, 1);
-                E_InputAxis_IC(axis__IC);
+                Vector2 clampedAxis_IC = axis_IC;
+                clampedAxis_IC.x = Mathf.Clamp(clampedAxis_IC.x, -1, 1);
+                clampedAxis_IC.y = Mathf.Clamp(clampedAxis_IC.y, -1, 1);
+                E_InputAxis_IC(clampedAxis_IC);
             }
             lastAxis_IC = axis_IC;
         }
@@ -276,10 +276,10 @@ public class PlayerInput
         {
             if (E_InputAxis != null)
             {
-                Vector2 axis__ = axis;
-                axis__.x = Mathf.Clamp(axis__.x, -1, 1);
-                axis__.y = Mathf.Clamp(axis__.y, -1, 1);
-                E_InputAxis(axis__);
+                Vector2 clampedAxis = axis;
+                clampedAxis.x = Mathf.Clamp(clampedAxis.x, -1, 1);
+                clampedAxis.y = Mathf.Clamp(clampedAxis.y, -1, 1);
+                E_InputAxis(clampedAxis);
             }
             lastAxis = axis;
         }
