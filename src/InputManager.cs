@@ -144,9 +144,9 @@ public class Key
     /// <summary>
     /// A null argument gives eight empty actions, matching the eight slots that ControlKey indexes.
     /// </summary>
-    public Key(KeyCodeArray[] KeyCodeArray)
+    public Key(KeyCodeArray[] keyCodeArrays)
     {
-        if (KeyCodeArray == null)
+        if (keyCodeArrays == null)
         {
             kcaArray = new KeyCodeArray[8]{
             new KeyCodeArray(new KeyCode()),
@@ -161,7 +161,7 @@ public class Key
         }
         else
         {
-            kcaArray = KeyCodeArray;
+            kcaArray = keyCodeArrays;
         }
     }
 
@@ -258,9 +258,9 @@ public class Key
     /// </summary>
     public void Save()
     {
-        string name__ = SAVE_PREFIX + name;
+        string saveKey = SAVE_PREFIX + name;
         
-        PlayerPrefs.SetString(name__, KeyToString());
+        PlayerPrefs.SetString(saveKey, KeyToString());
     }
     
     /// <summary>
@@ -270,10 +270,10 @@ public class Key
     /// <returns></returns>
     public static Key Load(string name)
     {
-        string name__ = SAVE_PREFIX + name;
-        if (PlayerPrefs.HasKey(name__))
+        string saveKey = SAVE_PREFIX + name;
+        if (PlayerPrefs.HasKey(saveKey))
         {
-            return StringToKey(PlayerPrefs.GetString(name__));
+            return StringToKey(PlayerPrefs.GetString(saveKey));
         }
         Debug.LogError("一个空的Key");
         return null;
@@ -323,15 +323,15 @@ public class KeyManager
     /// 创建一个按键
     /// </summary>
     /// <param name="name"></param>
-    /// <param name="KeyCodeArray"></param>
+    /// <param name="keyCodeArrays"></param>
     /// <param name="addToList">是否加入按键列表</param>
     /// <returns></returns>
-    public static Key CreateKey(string name, KeyCodeArray[] KeyCodeArray, bool addToList = true)
+    public static Key CreateKey(string name, KeyCodeArray[] keyCodeArrays, bool addToList = true)
     {
         // The name is made unique only after the key is added to the list. So, with addToList, the
         // key is compared against itself as well: its default name "Key" collides with itself and
         // turns into "Key_1".
-        Key key = new Key(KeyCodeArray);
+        Key key = new Key(keyCodeArrays);
 
         if (addToList)
         {
@@ -386,17 +386,17 @@ public class KeyManager
         {
             Debug.Log("读取Key");
             string str = PlayerPrefs.GetString(SAVE_NAME);
-            string[] strs = str.Split('&');
-            for (int i = 0; i < strs.Length; i++)
+            string[] keyNames = str.Split('&');
+            for (int i = 0; i < keyNames.Length; i++)
             {
-                Key key = Key.Load(strs[i]);
+                Key key = Key.Load(keyNames[i]);
                 if (key != null)
                 {
                     GetInstance().list.Add(key);
                     // The key is already in the list when it is renamed, so the name check also
                     // matches the key itself. Its name "Key" from the constructor then becomes a
-                    // "Key_n" variant, not strs[i].
-                    SetKeyName(key, strs[i]);
+                    // "Key_n" variant, not keyNames[i].
+                    SetKeyName(key, keyNames[i]);
                 }
             }
         }
@@ -438,14 +438,14 @@ public class KeyManager
     {
         // On a clash the suffix is appended to the name that already has a suffix, and the scan
         // restarts. For example "按键1" becomes "按键1_1", then "按键1_1_2".
-        int num = 1;
+        int suffixNumber = 1;
 
         for (int i = 0; i < GetInstance().list.Count; i++)
         {
             if (name == GetInstance().list[i].Name)
             {
-                name = name + "_" + num;
-                num++;
+                name = name + "_" + suffixNumber;
+                suffixNumber++;
                 i = -1;
             }
         }
