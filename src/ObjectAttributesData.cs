@@ -150,18 +150,18 @@ public class ObjectAttributesData
 		// keep their values and extra vds entries are ignored.
 		if (this.vds != null && this.vd.Get(false) is Array)
 		{
-			Array a = (Array)this.vd.Get(false);
-			for (int i = 0; i < a.Length; i++)
+			Array valueArray = (Array)this.vd.Get(false);
+			for (int i = 0; i < valueArray.Length; i++)
 			{
 				if (this.vds.Length <= i)
 					break;
 
-				a.SetValue(this.vds[i].Get(false), i);
+				valueArray.SetValue(this.vds[i].Get(false), i);
 
 				Debug.Log(this.vds[i].Get(false));
 			}
 
-			this.vd.Set(a);
+			this.vd.Set(valueArray);
 		}
 
 		return this.vd.Get(false);
