@@ -25,7 +25,7 @@ public class UI_Over : MonoBehaviour
 	private void OnEnable()
 	{
 		Time.timeScale = 0;
-		XTween tween = XTween.CreateUIScale(gameObject, 0.5f);
+		XTween.CreateUIScale(gameObject, 0.5f);
 	}
 
 	private void OnDisable()

@@ -41,7 +41,7 @@ public class UI_WinPanel : MonoBehaviour
         // Paired with Recovery in OnDisable.
         Game.Pause();
 
-        XTween xt = XTween.CreateUIScale(gameObject, 0.5f);
+        XTween.CreateUIScale(gameObject, 0.5f);
     }
 
     void OnDisable()
