@@ -308,8 +308,7 @@ public class UI_Belvanex : MonoBehaviour
             }
             if (aso.rt.sizeDelta.x > 200)
             {
-                Vector2 v2 = new Vector2(200, aso.rt.sizeDelta.y + ((int)(aso.rt.sizeDelta.x / 200) * (text.fontSize + 2)));
-                aso.rt.sizeDelta = v2;
+                aso.rt.sizeDelta = new Vector2(200, aso.rt.sizeDelta.y + ((int)(aso.rt.sizeDelta.x / 200) * (text.fontSize + 2)));
             }
             text.horizontalOverflow = HorizontalWrapMode.Wrap;
             // Repositioning must follow the resize, since the on-screen test uses the new size.

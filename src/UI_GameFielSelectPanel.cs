@@ -69,8 +69,7 @@ public class UI_GameFielSelectPanel : MonoBehaviour
 
     public static UI_GameFielSelectPanel Create(D_OnClickSelectButton callback)
     {
-        GameObject go = OBJ.CreateUI("UI/UI_GameFileSelectPanel", null);
-        UI_GameFielSelectPanel result = go.GetComponent<UI_GameFielSelectPanel>();
+        UI_GameFielSelectPanel result = OBJ.CreateUI("UI/UI_GameFileSelectPanel", null).GetComponent<UI_GameFielSelectPanel>();
         result.E_OnClickSelectButton += callback;
         return result;
     }

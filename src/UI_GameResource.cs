@@ -178,8 +178,7 @@ public class UI_GameResourceFrame : MonoBehaviour
 
     public static UI_GameResourceFrame Create(GameResourceData grd, Transform parent)
     {
-        GameObject go = OBJ.CreateUI("UI/UI_ResourceFrame", parent);
-        UI_GameResourceFrame result = go.GetComponent<UI_GameResourceFrame>();
+        UI_GameResourceFrame result = OBJ.CreateUI("UI/UI_ResourceFrame", parent).GetComponent<UI_GameResourceFrame>();
 
         result.grd = grd;
         result.SetIcon(grd.icon);

@@ -26,8 +26,6 @@ public class UI_ItemFrame : MonoBehaviour
 
     public static UI_ItemFrame Create(Transform parent)
     {
-        UI_ItemFrame itemFrame = OBJ.CreateUI("UI/Game/UI_ItemFrame", parent).GetComponent<UI_ItemFrame>();
-
-        return itemFrame;
+        return OBJ.CreateUI("UI/Game/UI_ItemFrame", parent).GetComponent<UI_ItemFrame>();
     }
 }

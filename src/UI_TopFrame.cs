@@ -5,9 +5,7 @@ public class UI_TopFrame : MonoBehaviour {
 
     public static UI_TopFrame Create(Transform parent)
     {
-        UI_TopFrame inst = OBJ.CreateUI("UI/UI_TopFrame", parent).GetComponent<UI_TopFrame>();
-
-        return inst;
+        return OBJ.CreateUI("UI/UI_TopFrame", parent).GetComponent<UI_TopFrame>();
     }
 
     /// <summary>

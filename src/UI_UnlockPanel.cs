@@ -13,8 +13,7 @@ public class UI_UnlockPanel : UI_NodeManager
 
     public static UI_UnlockPanel Create()
     {
-        UI_UnlockPanel t = OBJ.CreateUI("UI/UI_UnlockPanel").GetComponent<UI_UnlockPanel>();
-        return t;
+        return OBJ.CreateUI("UI/UI_UnlockPanel").GetComponent<UI_UnlockPanel>();
     }
 
     private void Start()

@@ -10,8 +10,7 @@ public class UI_WinInfoFrame : MonoBehaviour
 
     public static UI_WinInfoFrame Create(Transform parent)
     {
-        UI_WinInfoFrame wif = OBJ.CreateUI("UI/Game/WinInfoFrame", parent).GetComponent<UI_WinInfoFrame>();
-        return wif;
+        return OBJ.CreateUI("UI/Game/WinInfoFrame", parent).GetComponent<UI_WinInfoFrame>();
     }
 
     public void SetDisplayDelay(float time)

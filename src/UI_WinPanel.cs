@@ -51,8 +51,7 @@ public class UI_WinPanel : MonoBehaviour
 
     public static UI_WinPanel Create()
     {
-        UI_WinPanel wp = OBJ.CreateUI("UI/Game/UI_WinPanel", null).GetComponent<UI_WinPanel>();
-        return wp;
+        return OBJ.CreateUI("UI/Game/UI_WinPanel", null).GetComponent<UI_WinPanel>();
     }
 
     public void SetContent(string content)
