@@ -52,12 +52,12 @@ public class UI_GameHall : MonoBehaviour
             }
         }
         // The hall hides itself rather than being destroyed when its node manager closes.
-        GetComponentInChildren<UI_NodeManager>().E_OnClose += new UI_NodeManager.D_OnClose(Close);
+        GetComponentInChildren<UI_NodeManager>().E_OnClose += Close;
     }
 
     public void SelectGameFile()
     {
-        UI_GameFielSelectPanel.Create(new UI_GameFielSelectPanel.D_OnClickSelectButton(SelectGameFileEnd));
+        UI_GameFielSelectPanel.Create(SelectGameFileEnd);
     }
 
     void SelectGameFileEnd(GameInfo gi)

@@ -39,7 +39,7 @@ public class UI_InfoBox : MonoBehaviour
     {
         if (nm)
         {
-            GetComponent<UI_NodeManager>().E_OnClose += new UI_NodeManager.D_OnClose(Close);
+            GetComponent<UI_NodeManager>().E_OnClose += Close;
         }
         if (Scene.IsGameScene)
         {
@@ -51,7 +51,7 @@ public class UI_InfoBox : MonoBehaviour
     {
         if (nm)
         {
-            GetComponent<UI_NodeManager>().E_OnClose -= new UI_NodeManager.D_OnClose(Close);
+            GetComponent<UI_NodeManager>().E_OnClose -= Close;
         }
         // Close handlers run on any disable, including destruction, not only on an explicit close.
         OnClose();
