@@ -246,12 +246,12 @@ public class UI_FloatingText : MonoBehaviour
     /// </summary>
     public static UI_FloatingText Create(UI_FloatingTextManager ftm)
     {
-        GameObject rt = OBJ.CreateUI("UI/UI_FloatingText", ftm.transform);
+        GameObject go = OBJ.CreateUI("UI/UI_FloatingText", ftm.transform);
         // The bottom-centre pivot makes the text sit above the point it marks.
-        rt.GetComponent<UI_FloatingText>().SetPivot(new Vector2(0.5f, 0f));
-        rt.GetComponent<UI_FloatingText>().ftm = ftm;
-        ftm.list.Add(rt.GetComponent<UI_FloatingText>());
-        lastCreatedFloatingText = rt.GetComponent<UI_FloatingText>();
-        return rt.GetComponent<UI_FloatingText>();
+        go.GetComponent<UI_FloatingText>().SetPivot(new Vector2(0.5f, 0f));
+        go.GetComponent<UI_FloatingText>().ftm = ftm;
+        ftm.list.Add(go.GetComponent<UI_FloatingText>());
+        lastCreatedFloatingText = go.GetComponent<UI_FloatingText>();
+        return go.GetComponent<UI_FloatingText>();
     }
 }
