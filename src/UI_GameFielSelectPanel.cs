@@ -154,12 +154,12 @@ public class UI_GameFielSelectPanel : MonoBehaviour
         // hidden at the root so browsing cannot leave the root by this entry.
         if (path.Replace("\\", "/") != Data.GameFilePath)
         {
-            UI_SelectFrame w = sp.Add("返回上一级");
-            w.SetTextColor(Color.white);
+            UI_SelectFrame sf = sp.Add("返回上一级");
+            sf.SetTextColor(Color.white);
 
-            ColorBlock cb = w.button.colors;
+            ColorBlock cb = sf.button.colors;
             cb.highlightedColor = new Color(1, 1, 1, 0.5f);
-            w.button.colors = cb;
+            sf.button.colors = cb;
         }
         for (int i = 0; i < dis.Length; i++)
         {
@@ -167,13 +167,13 @@ public class UI_GameFielSelectPanel : MonoBehaviour
             // instead.
             if (dis[i].Name.IndexOf(Data.GameFilePrefix) < 0)
             {
-                UI_SelectFrame w = sp.Add(dis[i].Name);
-                w.SetTextColor(Color.white);
-                w.obj = dis[i];
+                UI_SelectFrame sf = sp.Add(dis[i].Name);
+                sf.SetTextColor(Color.white);
+                sf.obj = dis[i];
 
-                ColorBlock cb = w.button.colors;
+                ColorBlock cb = sf.button.colors;
                 cb.highlightedColor = new Color(1, 1, 1, 0.5f);
-                w.button.colors = cb;
+                sf.button.colors = cb;
             }
         }
     }
@@ -229,12 +229,12 @@ public class UI_GameFielSelectPanel : MonoBehaviour
             GameInfoData gid = AddGameInfoData(name);
             if (gid != null)
             {
-                UI_SelectFrame w = UI_GameFileSelectFrame.Create(gid.GetFileName(), grid.transform);
-                sp.Add(w);
+                UI_GameFileSelectFrame sf = UI_GameFileSelectFrame.Create(gid.GetFileName(), grid.transform);
+                sp.Add(sf);
 
-                ((UI_GameFileSelectFrame)(w)).fileNameText.text = name;
-                ((UI_GameFileSelectFrame)(w)).gameNameText.text = gid.name;
-                ((UI_GameFileSelectFrame)(w)).authorNameText.text = gid.author;
+                sf.fileNameText.text = name;
+                sf.gameNameText.text = gid.name;
+                sf.authorNameText.text = gid.author;
 
                 // Outside the editor, a world-level package with no clearance record, or with no
                 // progress data at all, is shown greyed out and cannot be clicked or reached by
@@ -243,19 +243,19 @@ public class UI_GameFielSelectPanel : MonoBehaviour
                 {
                     if (Gad == null || Gad.GetClearanceData(gid.ID) == null)
                     {
-                        UI_Node node = w.gameObject.GetComponent<UI_Node>();
+                        UI_Node node = sf.gameObject.GetComponent<UI_Node>();
                         if(node)
                         {
                             node.enabled = false;
                         }
-                        ((UI_GameFileSelectFrame)w).gameNameText.text = "未解锁";
-                        ((UI_GameFileSelectFrame)w).button.enabled = false;
-                        ((UI_GameFileSelectFrame)w).SetColor(new Color(0.5f, 0.5f, 0.5f));
-                        ((UI_GameFileSelectFrame)w).gameNameText.color = Color.red;
+                        sf.gameNameText.text = "未解锁";
+                        sf.button.enabled = false;
+                        sf.SetColor(new Color(0.5f, 0.5f, 0.5f));
+                        sf.gameNameText.color = Color.red;
                     }
                 }
 
-                w.obj = gid;
+                sf.obj = gid;
                 // The file name is set again after the frame is built; GetFileName must equal the
                 // folder name for the comparison below and for the saved selection.
                 gid.SetFileName(name);
@@ -264,7 +264,7 @@ public class UI_GameFielSelectPanel : MonoBehaviour
                 // layout, so GoTo can measure its position.
                 if (gid.GetFileName() == currentSelectGameFileName)
                 {
-                    gotoSF = w;
+                    gotoSF = sf;
                     Timer.Create_DelayFrame(GoTo, 0);
                 }
             }
