@@ -421,11 +421,11 @@ public class UI_GameFielSelectPanel : MonoBehaviour
             InternalData.Save("LastGameData", sd);
 
             ExtendedGameInfoData egid = GameEditor.GameFileToData<ExtendedGameInfoData>(path, currentSelectGameFileName);
-            GameAttributeData dgid = GameEditor.GameFileToData<GameAttributeData>(path, currentSelectGameFileName);
+            GameAttributeData gatd = GameEditor.GameFileToData<GameAttributeData>(path, currentSelectGameFileName);
 
             // Both extended info and attribute data are required; if either is missing the confirm
             // button stays hidden.
-            if (egid == null || dgid == null)
+            if (egid == null || gatd == null)
             {
                 UI_InfoBox.Create("无法载入游戏！", "游戏文件不完整！");
                 return;
@@ -436,7 +436,7 @@ public class UI_GameFielSelectPanel : MonoBehaviour
 
             currentGameInfo.gid = selectGameInfoData;
             currentGameInfo.egid = egid;
-            currentGameInfo.gad = dgid;
+            currentGameInfo.gad = gatd;
             GameData gd = GameData.GetInstance();
             // GameData may be absent when this scene runs directly in the editor, so one is
             // created here.
