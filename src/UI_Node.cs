@@ -229,14 +229,14 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
     /// <returns>true：是，false：不是</returns>
     public bool IsUnitySprite()
     {
-        Image i = image;
-        if (i == null && button != null)
+        Image img = image;
+        if (img == null && button != null)
         {
-            i = button.image;
+            img = button.image;
         }
-        if (i)
+        if (img)
         {
-            if (i.sprite == null || i.sprite.name == "UISprite")
+            if (img.sprite == null || img.sprite.name == "UISprite")
             {
                 return true;
             }
@@ -249,16 +249,16 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
     /// <param name="c">颜色</param>
     public void SetColor(Color c)
     {
-        Image i = image;
-        if (i == null && button != null)
+        Image img = image;
+        if (img == null && button != null)
         {
-            i = button.image;
+            img = button.image;
         }
-        if (i == null)
+        if (img == null)
         {
             return;
         }
-        i.color = c;
+        img.color = c;
     }
 
     public void Control_Move(Vector2 v, UI_NodeManager nm)
