@@ -335,8 +335,8 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
             // An opened list selects one of its items, inside the dropdown; if the list did not
             // open, there is nothing to link.
             if (go == null || go == dropdown.gameObject || go.transform.IsChildOf(dropdown.transform) == false) { return; }
-            GameObject go2 = go.transform.parent.gameObject;
-            Toggle[] toggles_ = go2.GetComponentsInChildren<Toggle>();
+            GameObject listContent = go.transform.parent.gameObject;
+            Toggle[] toggles_ = listContent.GetComponentsInChildren<Toggle>();
             if (toggles_.Length > 0)
             {
                 for (int i = 0; i < toggles_.Length; i++)
@@ -350,7 +350,7 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
                         n_.up.down = n_;
                     }
                 }
-                UI_NodeManager nm_ = go2.AddComponent<UI_NodeManager>();
+                UI_NodeManager nm_ = listContent.AddComponent<UI_NodeManager>();
                 nm_.currentNode = toggles_[0].GetComponent<UI_Node>();
             }
         }
