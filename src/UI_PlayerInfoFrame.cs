@@ -20,10 +20,10 @@ public class UI_PlayerInfoFrame : MonoBehaviour
 
 	public static UI_PlayerInfoFrame Create(PlayerInfo pi, Transform parent, UI_PlayerInfoPanel pip = null)
 	{
-		UI_PlayerInfoFrame puip = OBJ.CreateUI("UI/PlayerInfoFrame", parent).GetComponent<UI_PlayerInfoFrame>();
-		puip.pip = pip;
-		puip.pi = pi;
-		return puip;
+		UI_PlayerInfoFrame pif = OBJ.CreateUI("UI/PlayerInfoFrame", parent).GetComponent<UI_PlayerInfoFrame>();
+		pif.pip = pip;
+		pif.pi = pi;
+		return pif;
 	}
 
 	public void SetName(string name)
