@@ -68,7 +68,7 @@ public class UI_ScaleControl : MonoBehaviour, IDragHandler, IPointerDownHandler
     /// <param name="size">尺寸</param>
     private void SetSize(Vector2 size)
     {
-        Vector2 v = target.sizeDelta;
+        Vector2 oldSize = target.sizeDelta;
 
         // Dragging away from the anchored edge makes the panel bigger, and the size is kept within
         // minSize and maxSize.
@@ -87,7 +87,7 @@ public class UI_ScaleControl : MonoBehaviour, IDragHandler, IPointerDownHandler
         }
         // The panel is moved by the size change it actually got, times the pivot share, so the
         // opposite edge stays still. Example: pivot 0.5, width +20 moves the panel 10.
-        target.anchoredPosition += new Vector2((target.sizeDelta.x - v.x) * relativePosition.x * pivotOffset.x, (target.sizeDelta.y - v.y) * relativePosition.y * pivotOffset.y);
+        target.anchoredPosition += new Vector2((target.sizeDelta.x - oldSize.x) * relativePosition.x * pivotOffset.x, (target.sizeDelta.y - oldSize.y) * relativePosition.y * pivotOffset.y);
     }
 
     private Vector2 pos;
