@@ -30,8 +30,8 @@ public class UI_FollowTransform : MonoBehaviour
             if (autoScale)
             {
                 // Uses 5 as the reference orthographic size; at size 10 the element scales to 0.5.
-                float m = 5f / camera.orthographicSize;
-                rt.transform.localScale = new Vector3(m, m, m);
+                float scale = 5f / camera.orthographicSize;
+                rt.transform.localScale = new Vector3(scale, scale, scale);
             }
         }
     }
