@@ -78,14 +78,14 @@ public class UI_GameResourceFrame : MonoBehaviour
         }
         else
         {
-            int m = (int)grd.value / 60;
-            if (m <= 0)
+            int minutes = (int)grd.value / 60;
+            if (minutes <= 0)
             {
                 text.text = grd.value.ToString();
             }
             else
             {
-                text.text = m + ":" + ((int)grd.value % 60);
+                text.text = minutes + ":" + ((int)grd.value % 60);
             }
         }
 
@@ -97,14 +97,14 @@ public class UI_GameResourceFrame : MonoBehaviour
             }
             else
             {
-                int m = (int)grd.baseValue / 60;
-                if (m <= 0)
+                int minutes = (int)grd.baseValue / 60;
+                if (minutes <= 0)
                 {
                     text.text += " / " + grd.baseValue;
                 }
                 else
                 {
-                    text.text += " / " + m + ":" + ((int)grd.baseValue % 60);
+                    text.text += " / " + minutes + ":" + ((int)grd.baseValue % 60);
                 }
             }
 
@@ -126,14 +126,14 @@ public class UI_GameResourceFrame : MonoBehaviour
             }
             else
             {
-                int m = (int)grd.maxValue / 60;
-                if (m <= 0)
+                int minutes = (int)grd.maxValue / 60;
+                if (minutes <= 0)
                 {
                     text.text += " / <color=red>" + (grd.maxValue) + "</color>";
                 }
                 else
                 {
-                    text.text += " / <color=red>" + m + ":" + ((int)grd.maxValue % 60) + "</color>";
+                    text.text += " / <color=red>" + minutes + ":" + ((int)grd.maxValue % 60) + "</color>";
                 }
             }
 
