@@ -87,35 +87,35 @@ public class UI_AutoSetOrientation : MonoBehaviour
             else if (dir == new Vector2(0, 0)) localPoint += new Vector2(rt.sizeDelta.x, -rt.sizeDelta.y);
             else if (dir == new Vector2(1, 0)) localPoint += new Vector2(-rt.sizeDelta.x, -rt.sizeDelta.y);
             Vector2 newDir = dir;
-            Vector2 localScalePos = rt.localScale;
+            Vector2 newScale = rt.localScale;
             if (localPoint.x < 0)
             {
                 newDir.x = 0;
-                localScalePos.x = -1;
+                newScale.x = -1;
             }
             else if (localPoint.x > canvasRt.sizeDelta.x)
             {
                 newDir.x = 1;
-                localScalePos.x = 1;
+                newScale.x = 1;
             }
             if (localPoint.y < 0)
             {
                 newDir.y = 1;
-                localScalePos.y = 1;
+                newScale.y = 1;
             }
             else if (localPoint.y > canvasRt.sizeDelta.y)
             {
                 newDir.y = 0;
-                localScalePos.y = -1;
+                newScale.y = -1;
             }
             rt.anchorMax = newDir;
             rt.anchorMin = newDir;
-            rt.localScale = localScalePos;
+            rt.localScale = newScale;
             for (int i = 0; i < textArray.Length; i++)
             {
                 // Texts get the same scale as the rect, so on a flipped axis -1 × -1 leaves them
                 // readable.
-                textArray[i].transform.localScale = localScalePos;
+                textArray[i].transform.localScale = newScale;
             }
         }
         else
