@@ -229,14 +229,14 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
     /// <returns>true：是，false：不是</returns>
     public bool IsUnitySprite()
     {
-        Image i = image;
-        if (i == null && button != null)
+        Image img = image;
+        if (img == null && button != null)
         {
-            i = button.image;
+            img = button.image;
         }
-        if (i)
+        if (img)
         {
-            if (i.sprite == null || i.sprite.name == "UISprite")
+            if (img.sprite == null || img.sprite.name == "UISprite")
             {
                 return true;
             }
@@ -249,16 +249,16 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
     /// <param name="c">颜色</param>
     public void SetColor(Color c)
     {
-        Image i = image;
-        if (i == null && button != null)
+        Image img = image;
+        if (img == null && button != null)
         {
-            i = button.image;
+            img = button.image;
         }
-        if (i == null)
+        if (img == null)
         {
             return;
         }
-        i.color = c;
+        img.color = c;
     }
 
     public void Control_Move(Vector2 v, UI_NodeManager nm)
@@ -335,8 +335,8 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
             // An opened list selects one of its items, inside the dropdown; if the list did not
             // open, there is nothing to link.
             if (go == null || go == dropdown.gameObject || go.transform.IsChildOf(dropdown.transform) == false) { return; }
-            GameObject go2 = go.transform.parent.gameObject;
-            Toggle[] toggles_ = go2.GetComponentsInChildren<Toggle>();
+            GameObject listContent = go.transform.parent.gameObject;
+            Toggle[] toggles_ = listContent.GetComponentsInChildren<Toggle>();
             if (toggles_.Length > 0)
             {
                 for (int i = 0; i < toggles_.Length; i++)
@@ -350,7 +350,7 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
                         n_.up.down = n_;
                     }
                 }
-                UI_NodeManager nm_ = go2.AddComponent<UI_NodeManager>();
+                UI_NodeManager nm_ = listContent.AddComponent<UI_NodeManager>();
                 nm_.currentNode = toggles_[0].GetComponent<UI_Node>();
             }
         }
