@@ -204,6 +204,8 @@ public class Skill : MonoBehaviour {
 
     public void Init() {
         OnInit();
+        // A skill that can't be switched off is active, though SetUnit_Base found its unit paused.
+        if (!canSetEnabled) enabled_ = true;
         // Setting enabled to true triggers OnEnable, which re-adds the events. The flags keep that
         // from duplicating.
         enabled = true;

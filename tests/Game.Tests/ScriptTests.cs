@@ -236,11 +236,15 @@ public class ScriptTests
     Assert.Same(spda.GetSprite("Gold&Idle&2"), key.GetSprite());
   }
 
-  /// <summary>"添加技能" on a paused unit: the skill acts only once "恢复" resumes the unit; adding it again makes no second template skill.</summary>
+  /// <summary>"添加技能" on a paused unit: the skill acts only once "恢复" resumes the unit, contact damage too; adding it again makes no second template skill.</summary>
   [Fact]
   public void ASkillAddedToAPausedUnitActsOnlyOnceTheUnitIsResumed()
   {
-    PlayTests.StartPackage(gd => gd.uda.AddData(SkillTests.Type("Box", ColliderData.CollisionMode.None)));
+    PlayTests.StartPackage(gd =>
+    {
+      gd.uda.AddData(SkillTests.Type("Box", ColliderData.CollisionMode.None));
+      gd.uda.AddData(SkillTests.Type("Trap"));
+    });
     Unit box = Unit.Create("Box", new Vector2(2, 4));
     SkillData follow = GameData.GetInstance().sda.GetSkillData("SK_FollowMove");
     List<ActionDataArray>(F("Unit", "Pause", box), F("Unit", "AddSkill_SD", box, follow), F("Unit", "AddSkill_SD", box, follow)).Run();
@@ -251,6 +255,15 @@ public class ScriptTests
     List<ActionDataArray>(F("Unit", "UnPause", box)).Run();
     Engine.Frames(20);
     Assert.True(box.Pos2D.x > 2.5f);
+
+    // Contact damage can't be switched off: added while the unit is paused, it acts once resumed.
+    Unit trap = Unit.Create("Trap", new Vector2(6.5f, 1.64f));
+    SkillData damage = GameData.GetInstance().sda.GetSkillData("SK_CollisionDamage");
+    List<ActionDataArray>(F("Unit", "Pause", trap), F("Unit", "AddSkill_SD", trap, damage), F("Unit", "UnPause", trap)).Run();
+    CharacterUnit player = PlayTests.PlayerUnit();
+    PlayTests.HoldUntil(KeyCode.D, () => player.IsDeath());
+    Assert.True(player.IsDeath());
+    Assert.True(player.Pos2D.x < 6.5f);
   }
 
   /// <summary>"添加技能" and "删除技能" with a skill whose type the game lacks: a plain skill stands in for it and is removed, and play goes on.</summary>
